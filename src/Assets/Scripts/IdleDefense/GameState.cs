@@ -1,0 +1,12 @@
+namespace IdleDefense
+{
+    public class GAME_STATE
+    {
+        public const int HOME = 0;
+        public const int RUNNING = 1;
+        public const int PAUSE = 2;
+        public const int WIN = 3;
+        public const int LOST = 4;
+        public const int PRESTIGE = 5;
+    }
+}

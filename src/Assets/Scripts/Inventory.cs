@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace IdleDefense
+{
+    public class Inventory : MonoBehaviour, IHasChanged
+    {
+        [SerializeField]
+        private Transform slots;
+
+        public void HasChanged()
+        {
+        }
+    }
+}

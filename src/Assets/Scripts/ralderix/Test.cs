@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace IdleDefense
+{
+	public class Test
+	{
+		public static void test ()
+		{
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace IdleDefense
+{
+	class A14CleaveSkillController : A9FireBreathSkillController
+	{
+		
+	}
+}

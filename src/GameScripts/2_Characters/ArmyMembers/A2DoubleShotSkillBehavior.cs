@@ -1,0 +1,33 @@
+using UnityEngine;
+
+namespace IdleDefense
+{
+	public class A2DoubleShotSkillBehavior : BaseSkillBehavior
+	{
+		protected override float onSkillActived()
+		{
+			return 0;
+		}
+
+		public override Rect getEffectRange()
+		{
+			var pos = getCharacter().transform.position;
+			return new Rect(pos.x, pos.y, 0, 0);
+		}
+
+		protected override bool hasTarget()
+		{
+			return true;
+		}
+
+		public override void onManagedUpdate(float pSecondsElapsed)
+		{
+			
+		}
+
+		protected override void onSkillCastEventHandle(string pAnimationName, string pEventName)
+		{
+			
+		}
+	}
+}

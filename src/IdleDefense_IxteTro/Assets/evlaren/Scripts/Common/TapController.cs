@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace IdleDefense
+{
+	public class TapController : MonoBehaviour
+	{
+		public GameManager gameManager;
+	}
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+namespace IdleDefense
+{
+	internal class A3SpeedUpAfterCastSkillBehavior : BaseSkillBehavior
+	{
+		#region implement method
+		protected override void onSkillCastEventHandle (string pAnimationName, string pEventName)
+		{
+		}
+
+		protected override bool hasTarget ()
+		{
+			return true;
+		}
+
+		public override Rect getEffectRange ()
+		{
+			Vector3 position = getCharacter ().transform.position;
+			return new Rect (position.x, position.y, 0, 0);
+		}
+
+		public override void onSkillCastFinished ()
+		{
+			getCharacter ().addEffect (getCharacter (), 1, this);
+		}
+		#endregion
+	}
+}

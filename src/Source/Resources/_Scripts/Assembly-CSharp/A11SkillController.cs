@@ -1,0 +1,6 @@
+namespace IdleDefense
+{
+    public class A11SkillController : BaseSkillController
+    {
+    }
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+using ralderix;
+
+namespace IdleDefense
+{
+    public class A12PoisonAttackSkillBehavior : BaseSkillBehavior
+    {
+        protected override float onSkillActived()
+        {
+            return 0f;
+        }
+
+        public override Rect getEffectRange()
+        {
+            Vector3 position = this.getCharacter().transform.position;
+            return new Rect(position.x, position.y, 0f, 0f);
+        }
+
+        protected override bool hasTarget()
+        {
+            return true;
+        }
+
+        protected override void onSkillCastEventHandle(string pAnimationName, string pEventName)
+        {
+        }
+
+        public override void onManagedUpdate(float pSecondsElapsed)
+        {
+        }
+    }
+}

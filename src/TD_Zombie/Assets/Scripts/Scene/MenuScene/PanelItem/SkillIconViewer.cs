@@ -1,0 +1,51 @@
+using UnityEngine;
+using UnityEngine.UI;
+using ralderix;
+
+namespace IdleDefense
+{
+    public class SkillIconViewer : MonoBehaviour
+    {
+        public Image iconImg;
+        public Transform lockView;
+        public Text rankRequire;
+        public SkillInfoBoard infoBoard;
+        public Sprite nullSkillSprite;
+
+        private SkillData mData;
+        private int mSlot;
+
+        public void setData(SkillData pData,int pSlot)
+        {
+            mData = pData;
+            mSlot = pSlot;
+            UIHelper.setVisible(iconImg, mData != null);
+            UIHelper.setVisible(lockView, mData != null);
+            UIHelper.setVisible(rankRequire, mData != null);
+            if (mData != null)
+            {
+                UIHelper.setSprite(iconImg, pData.isUnlocked() ? Utils.getSprite(pData.getSkillIconName()) : Utils.getSprite(pData.getSkillIconName() + "D"));
+                UIHelper.setVisible(lockView, !pData.isUnlocked());
+                UIHelper.setText(rankRequire, "rank " + pData.getRankToUnlock());
+            }
+            else
+            {
+                UIHelper.setVisible(iconImg, true);
+                UIHelper.setSprite(iconImg, nullSkillSprite);
+            }
+        }
+
+        public SkillData getData()
+        {
+            return mData;
+        }
+
+        public void toggleInfoBoardShow()
+        {
+            if (mData != null)
+            {
+                infoBoard.showInfo(this, mSlot);
+            }
+        }
+    }
+}
