@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using UnityEngine.UI;
-using RaldeRix;
+using ralderix;
 using ralderix;
 using System.Collections.Generic;
 

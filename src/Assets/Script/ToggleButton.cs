@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using RaldeRix;
+using ralderix;
 
 namespace ralderix {
 	public class ToggleButton : MonoBehaviour {

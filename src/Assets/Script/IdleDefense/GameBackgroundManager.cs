@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using RaldeRix;
+using ralderix;
 using ralderix;
 
 namespace IdleDefense {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using RaldeRix;
+using ralderix;
 using System;
 using ralderix;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using RaldeRix;
+using ralderix;
 using ralderix;
 
 namespace IdleDefense {

@@ -1,4 +1,4 @@
-using RaldeRix;
+using ralderix;
 
 namespace ralderix {
 	public class BoolData : FunData {
