@@ -1,14 +1,185 @@
-// The start of the game outside Unity: it will build the scenes and run the frame loop (issue 8).
+// The start of the game outside Unity (issue 8): it plays Unity's part on the stand-ins of stubs/. It starts the game
+// server's stand-in and points the game's hosts at it, builds scene 0 and registers "GamePrototype", runs the frame
+// loop at a fixed step and reads a player's commands from stdin, one a line:
+//   click NAME | press NAME | release NAME | key KEY | tap NAME | wait SECONDS | show [NAME] | quit
+// At the end of its input it quits as a player closing the app would (OnApplicationQuit, then OnDestroy: the game saves).
 using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using IdleDefense;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace Host
 {
     public static class Program
     {
+        public const float Step = 1f / 30f;
+
         public static int Main(string[] args)
         {
-            Console.WriteLine("Idle Defense: the scenes are not built yet.");
+            StandIn.GameServer server = StandIn.GameServer.Start();
+            string at = "127.0.0.1:" + server.Port;
+            Environment.SetEnvironmentVariable("IDLEDEFENSE_HOSTS",
+                "game-server.example=" + at + ",gameserver.example=" + at + ",iap-verify.example=" + at);
+            Screen.SetResolution(1920, 1440, true);
+            EngineLoop.RegisterScene("GamePrototype", Scenes.BuildGame);
+            Scenes.BuildBoot();
+            Play(Console.In, Console.Out);
+            EngineLoop.Quit();
+            server.Stop();
             return 0;
         }
+
+        public static void Play(TextReader input, TextWriter output)
+        {
+            string line;
+            while (!EngineLoop.QuitRequested && (line = input.ReadLine()) != null)
+            {
+                string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length == 0) continue;
+                string arg = words.Length > 1 ? words[1].Trim() : null;
+                output.WriteLine("> " + line.Trim());
+                switch (words[0])
+                {
+                    case "wait": Run(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+                    case "click": Click(arg, output); break;
+                    case "press": Pointer(arg, true, output); break;
+                    case "release": Pointer(arg, false, output); break;
+                    case "key": EngineLoop.FeedKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); Run(Step); break;
+                    case "tap": Tap(arg, output); break;
+                    case "show": output.Write(Show(arg)); break;
+                    case "quit": return;
+                    default: output.WriteLine("unknown command: " + words[0]); break;
+                }
+            }
+        }
+
+        // Game time passes, one fixed step a frame.
+        public static void Run(float seconds)
+        {
+            for (float t = 0; t < seconds && !EngineLoop.QuitRequested; t += Step) EngineLoop.RunFrame(Step);
+        }
+
+        // The active objects, in hierarchy order.
+        public static IEnumerable<Transform> Live(Transform under = null)
+        {
+            IEnumerable<Transform> roots = under != null ? new[] { under }
+                : UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null);
+            foreach (Transform root in roots)
+                foreach (Transform t in Tree(root)) yield return t;
+        }
+
+        static IEnumerable<Transform> Tree(Transform t)
+        {
+            if (!t.gameObject.activeInHierarchy) yield break;
+            yield return t;
+            for (int i = 0; i < t.childCount; i++)
+                foreach (Transform c in Tree(t.GetChild(i))) yield return c;
+        }
+
+        static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
+
+        // The active object of that name (or path end) with a component of that type: the last one drawn (the topmost),
+        // or the k-th in hierarchy order for "NAME[k]" (e.g. the third hero slot's button: upgradeButton[2]).
+        public static GameObject Find(string name, Type with = null)
+        {
+            int k = -1, open = name.LastIndexOf('[');
+            if (open > 0 && name.EndsWith("]")) { k = int.Parse(name.Substring(open + 1, name.Length - open - 2)); name = name.Substring(0, open); }
+            Transform[] found = Live().Where(t => (t.name == name || Path(t).EndsWith("/" + name)) && (with == null || t.GetComponent(with) != null)).ToArray();
+            Transform t0 = k < 0 ? found.LastOrDefault() : k < found.Length ? found[k] : null;
+            return t0 != null ? t0.gameObject : null;
+        }
+
+        // A click on the active Button of that name, delivered as Unity's input module does: down, up, click.
+        static void Click(string name, TextWriter output)
+        {
+            GameObject go = Find(name, typeof(Button));
+            if (go == null) { output.WriteLine("no active button " + name); return; }
+            PointerEventData d = new PointerEventData(EventSystem.current);
+            ExecuteEvents.ExecuteHierarchy(go, d, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.ExecuteHierarchy(go, d, ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.ExecuteHierarchy(go, d, ExecuteEvents.pointerClickHandler);
+            Run(Step);
+        }
+
+        // Pointer down, or up and out, on the object of that name (the hero slots' hold-to-upgrade and skill buttons).
+        static void Pointer(string name, bool down, TextWriter output)
+        {
+            GameObject go = Find(name);
+            if (go == null) { output.WriteLine("no active object " + name); return; }
+            PointerEventData d = new PointerEventData(EventSystem.current);
+            if (down) ExecuteEvents.ExecuteHierarchy(go, d, ExecuteEvents.pointerDownHandler);
+            else
+            {
+                ExecuteEvents.ExecuteHierarchy(go, d, ExecuteEvents.pointerUpHandler);
+                ExecuteEvents.ExecuteHierarchy(go, d, ExecuteEvents.pointerExitHandler);
+            }
+            Run(Step);
+        }
+
+        static void Tap(string name, TextWriter output)
+        {
+            GameObject go = Find(name);
+            if (go == null) { output.WriteLine("no active object " + name); return; }
+            Vector3 screen = Camera.main.WorldToScreenPoint(go.transform.position);
+            EngineLoop.FeedMouseDown(screen);
+            Run(Step);
+            EngineLoop.FeedMouseUp(screen);
+            Run(Step);
+        }
+
+        // What the screen shows, as text: the active Texts, the fill of the bars, and the battle's state.
+        public static string Show(string name)
+        {
+            StringBuilder s = new StringBuilder();
+            GameObject under = name != null ? Find(name) : null;
+            if (name != null && under == null) return "no active object " + name + "\n";
+            foreach (Transform t in Live(under != null ? under.transform : null))
+            {
+                Text text = t.GetComponent<Text>();
+                if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+                    s.Append(Path(t)).Append(": ").AppendLine(text.text.Replace("\n", " / "));
+                Image image = t.GetComponent<Image>();
+                if (image != null && image.fillAmount < 1f)
+                    s.Append(Path(t)).Append(": fill ").AppendLine(image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
+            }
+            GameData data = GameData.getInstance();
+            if (name == null && data != null && GameManager.instance != null && GameManager.instance.poolsManager.getAliveEnemies() != null)
+                s.AppendLine("battle: wave " + data.getGamePlayGroup().getCurrentWave() + ", gold " + data.getCurrencyGroup().getCurrentGold()
+                    + ", allies " + GameManager.instance.poolsManager.getAliveTroops().Count
+                    + ", enemies " + GameManager.instance.poolsManager.getAliveEnemies().Count);
+            return s.ToString();
+        }
+    }
+
+    // Unity's EventTrigger as the prefabs use it: pointer events on this object call methods of target (a reference that
+    // Instantiate points at the copy).
+    public class PointerCalls : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerExitHandler
+    {
+        public MonoBehaviour target;
+        public string down, up, exit;
+
+        public static void On(GameObject go, MonoBehaviour target, string down, string up, string exit)
+        {
+            PointerCalls calls = Fill.Add<PointerCalls>(go);
+            calls.target = target;
+            calls.down = down;
+            calls.up = up;
+            calls.exit = exit;
+        }
+
+        void Call(string method)
+        {
+            if (method != null) target.GetType().GetMethod(method).Invoke(target, null);
+        }
+
+        public void OnPointerDown(PointerEventData d) { Call(down); }
+        public void OnPointerUp(PointerEventData d) { Call(up); }
+        public void OnPointerExit(PointerEventData d) { Call(exit); }
     }
 }

@@ -5,6 +5,7 @@ namespace IdleDefense
         private const bool RELEASE = true;
         private const bool LOG_ENABLE = true;
         private const bool CHARACTER_DEBUG_ENABLE = false;
+        public const int CONST_SECOND_IN_MIN = 60;
 
         public static bool isRelease()
         {

@@ -54,7 +54,7 @@ namespace IdleDefense
             mTxtGemAmount.text = pGem;
         }
 
-        public Vector3 getGemIconPosition(bool inCanvas)
+        public Vector3 getGemIconPosition(bool inCanvas = false)
         {
             if (inCanvas)
             {
@@ -66,7 +66,7 @@ namespace IdleDefense
             }
         }
 
-        public Vector3 getGoldIconPosition(bool inCanvas)
+        public Vector3 getGoldIconPosition(bool inCanvas = false)
         {
             if (inCanvas)
             {

@@ -1275,7 +1275,7 @@ namespace IdleDefense
                     );
 
             {
-                LogicGeneral.collectRewards(9, totalRune + savedRune);
+                LogicGeneral.collectRewards(9, totalRune + savedRune, -1, true);
             }
 
             PowerUpData powerUpData = mGameData.getPowerUpGroup().getPowerUpById(4);

@@ -134,6 +134,8 @@ namespace IdleDefense
 	}
 	
 	public class ItemData : BaseItemData {
+		public enum PowerDistribution { MAIN } // the index in getPowerDistribution()
+
 	    private ItemAtt mInfo;
 	    
 	    private long mLastArtifactBuff;

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using ralderix;
 using UnityEngine.Events;
-using QuavavexCommon.Multitext;
+//using QuavavexCommon.Multitext;
 
 namespace IdleDefense
 {

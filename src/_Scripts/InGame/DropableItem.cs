@@ -39,7 +39,11 @@ namespace IdleDefense {
 			}
 		}
 
-		internal void initialize(ralderix.NetBigInteger pValue, int pCurrencyType) {
+		public const int ITEM_TYPE_GOLD = 0;
+		public const int ITEM_TYPE_GEM = 1;
+		public const int ITEM_TYPE_RUNE = 2;
+
+		internal void initialize(ralderix.NetBigInteger pValue = null, int pCurrencyType = ITEM_TYPE_GOLD) {
 			if (mRenderers == null) {
 				mRenderers = new List<Renderer>();
 				foreach (Transform eChild in transform) {

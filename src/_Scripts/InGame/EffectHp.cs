@@ -12,7 +12,7 @@ namespace IdleDefense {
 			mHealing = true;
 		}
 
-		public EffectHp setInfo(GameCharacterController pKiller, ralderix.NetBigInteger pHpChange, bool pHealing) {
+		public EffectHp setInfo(GameCharacterController pKiller, ralderix.NetBigInteger pHpChange, bool pHealing = false) {
 			mKiller = pKiller;
 			mHpChange = pHpChange;
 			mHealing = pHealing;

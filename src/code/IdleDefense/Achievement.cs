@@ -22,6 +22,8 @@ namespace IdleDefense
 	}
 
 	public class AchievementData: ObjectiveData{
+		public enum AchievementType { ITEM_DROP = ID.ID_ACHI_GET_ITEMS }
+
 		public bool shouldReset;
 		public int count;
 		public int grow;
@@ -85,18 +87,18 @@ namespace IdleDefense
 		}
 
 		public NetBigInteger getNextGoldTarget(){
-			NetBigInteger result = LogicGeneral.createBig(1);
+			NetBigInteger result = NetBigInteger.create(1);
 			if (grow > 0 && hasNextTarget()) {
 				if (shouldAdd) {
-					result = mCurrentTarget.getValue () == 1 ? LogicGeneral.createBig(count) : LogicGeneral.createBig(count).Add(LogicGeneral.createBig(grow).Multiply(LogicGeneral.createBig(mCurrentTarget.getValue() -1)));
+					result = mCurrentTarget.getValue () == 1 ? NetBigInteger.create(count) : NetBigInteger.create(count).Add(NetBigInteger.create(grow).Multiply(NetBigInteger.create(mCurrentTarget.getValue() -1)));
 				} else {
-					result = (LogicGeneral.createBig(count).Multiply(LogicGeneral.createBig(grow).Pow(mCurrentTarget.getValue()-1)));
+					result = (NetBigInteger.create(count).Multiply(NetBigInteger.create(grow).Pow(mCurrentTarget.getValue()-1)));
 				}
 			} else if(!hasNextTarget()){
 				if (shouldAdd) {
-					result = LogicGeneral.createBig(count).Add(LogicGeneral.createBig(max-1).Multiply(LogicGeneral.createBig(grow)));
+					result = NetBigInteger.create(count).Add(NetBigInteger.create(max-1).Multiply(NetBigInteger.create(grow)));
 				} else {
-					result = LogicGeneral.createBig(count).Multiply(LogicGeneral.createBig(grow).Pow(max - 1));
+					result = NetBigInteger.create(count).Multiply(NetBigInteger.create(grow).Pow(max - 1));
 				}
 			}
 			return result;

@@ -4,7 +4,7 @@ using System;
 using ralderix;
 
 namespace IdleDefense {
-	public class Utils {
+	public class Utils : ralderix.Utils {
 
 		public static Sprite getAlliesIconBW (CharacterData pCharacterData) {
 			return getSprite(ralderix.Utils.formatString("i_allies_{0}D", pCharacterData.getId()));

@@ -4,6 +4,8 @@ using ralderix;
 
 namespace IdleDefense{
 	public class CharacterData : CardData {
+		public enum UnitType { MINION = ID.MINION, MINI_BOSS = ID.MINI_BOSS, BOSS = ID.BOSS, MAIN }
+
 		public delegate void OnInfoChangedDelegate();
 		public OnInfoChangedDelegate onInfoChanged;
 

@@ -36,7 +36,7 @@ public class ChickenEggCollection {
     {
 		eggs = new List<ChickenEggStaticData>();
 		string data = ParserUtils.getTextContent (PATH, true);
-		List<ChickenEggStaticData> list = JsonHelper.getJsonArray<ChickenEggStaticData> (data);
+		ChickenEggStaticData[] list = JsonHelper.getJsonArray<ChickenEggStaticData> (data);
 		foreach (ChickenEggStaticData d in list) {
 			ChickenEggStaticData egg = new ChickenEggStaticData (d.id, d.rewardType, d.rewardId, d.rewardAmount, d.rate, d.video);
 			eggs.Add (egg);

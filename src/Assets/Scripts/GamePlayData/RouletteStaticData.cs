@@ -4,6 +4,17 @@ namespace IdleDefense
 {
     public class RouletteStaticData
     {
+        // the reward types of roulette, chests, eggs and shop items: the values of ID.REWARD_TYPE_*
+        public enum RewardType
+        {
+            GEM = ID.REWARD_TYPE_GEM, GOLD = ID.REWARD_TYPE_GOLD, ITEM = ID.REWARD_TYPE_ITEM,
+            NORMAL_CARD = ID.REWARD_TYPE_NORMAL_CARD, RARE_CARD = ID.REWARD_TYPE_RARE_CARD, EPIC_CARD = ID.REWARD_TYPE_EPIC_CARD,
+            COLLECTABLE_CHARACTER = ID.REWARD_TYPE_CARDS, POWERUP = ID.REWARD_TYPE_POWER_UP, RUNE = ID.REWARD_TYPE_RUNE,
+            CHEST = ID.REWARD_TYPE_CHEST, OFFLINE_GOLD = ID.REWARD_TYPE_OFFLINE_GOLD, UNLOCKED_CHARACTER = ID.REWARD_TYPE_ACTIVE_CARD,
+            FREE_SPIN = ID.REWARD_TYPE_FREE_SPIN, POWERUP_DURATION = ID.REWARD_TYPE_POWER_UP_DURATION,
+            WAVE_GOLD = ID.REWARD_TYPE_X_GOLD_CURRENT_WAVE, INCOMPLETE_CARD = ID.REWARD_TYPE_UNLOCK_CARD, SILO = ID.REWARD_TYPE_UPGRADE_SILO
+        }
+
         public int id;
         public string name;
         public int rewardType;

@@ -88,7 +88,7 @@ namespace IdleDefense
             }
             catch (Exception lException)
             {
-                Crashlytics.Crashlytics.RecordCustomException("My Custom Exception", String.Empty, lException.StackTrace);
+                Fabric.Crashlytics.Crashlytics.RecordCustomException("My Custom Exception", String.Empty, lException.StackTrace);
 
                 Debug.LogError(lException);
                 return false;

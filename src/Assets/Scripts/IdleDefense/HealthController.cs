@@ -165,7 +165,7 @@ namespace IdleDefense
 			}
 		}
 
-		public void resetData(NetBigInteger pMaxHp, NetBigInteger pAddingHp)
+		public void resetData(NetBigInteger pMaxHp, NetBigInteger pAddingHp = null)
 		{
 			mMaxHp = pMaxHp;
 			if (pAddingHp != null)
@@ -193,7 +193,7 @@ namespace IdleDefense
 		{
 			if (hpProgress)
 			{
-				hpProgress.color = (pCharType == GameCharacterType.HERO) ? Utils.hexToColor("00ff00") : Utils.hexToColor("ed4032");
+				hpProgress.color = (pCharType == GameCharacterType.ALLIES) ? Utils.hexToColor("00ff00") : Utils.hexToColor("ed4032");
 			}
 		}
 	}

@@ -28,7 +28,7 @@ namespace IdleDefense
             base.init(pNameKey);
             this.mManaCost = pManaCost;
             this.mDamageMultiplier = NetBigInteger.create((long)pDamangeMultiplier);
-            setWaveToUnlock((long)pWaveToUnlock);
+            setWaveToUnlock(pWaveToUnlock);
             return this;
         }
         public static SpellData create(int pId, int pNameKey, int pDamangeMultiplier, int pManaCost, int pWaveToUnlock)

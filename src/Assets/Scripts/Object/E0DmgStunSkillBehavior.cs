@@ -66,7 +66,7 @@ namespace IdleDefense
 			{
 				OneTimeFxController hitFx = character.getGameManager().getPoolsManager().obtainHitFx(mSkillFx.transform);
 				hitFx.transform.localScale = new Vector3(character.isFaceToLeft() ? -0.5f : 0.5f, 0.5f, 0.5f);
-				hitFx.show(character.transform.position);
+				hitFx.show(character.transform.position, character.getCurrentZOrder() + 1);
 				
 				AttackController attackController = character.getAttackController();
 				NetBigInteger damage = attackController.calcReleaseDamage(attackController.getData().getBiggestAttackData(), false).damage;
@@ -86,7 +86,7 @@ namespace IdleDefense
 						float targetStunnedDuration = getSkillDuration();
 						if (target.onBlocked(targetStunnedDuration, true))
 						{
-							target.getAnimationController().playAnimation((int)AnimationState.hit1, true);
+							target.getAnimationController().playAnimation((int)AnimationState.hit1, true, 1, AnimCfg.ANIM_NONE);
 							LeanTween.moveY(target.gameObject,target.transform.position.y+1,0.15f).setOnComplete(delegate() {
 								LeanTween.moveY(target.gameObject,target.transform.position.y-1,0.15f);
 							});

@@ -20,7 +20,7 @@ namespace IdleDefense
             Dictionary<CharacterData, List<ItemData>> itemAndCharData = LogicGeneral.dropItem(this);
             if (itemAndCharData != null && itemAndCharData.Count > 0)
             {
-                MenuScene.instance.showNewItemsNotification(itemAndCharData);
+                MenuScene.instance.showNewItemsNotification(itemAndCharData, false, null);
             }
             ObjectiveGroup objectiveGroup = gameData.getObjectiveGroup();
             objectiveGroup.addAchievementCount(5, 1);

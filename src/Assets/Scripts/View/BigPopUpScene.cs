@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
+using ralderix;
 
 namespace IdleDefense {
 	public abstract class BigPopUpScene : MonoBehaviour, IPanel {

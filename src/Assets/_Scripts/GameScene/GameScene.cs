@@ -88,7 +88,7 @@ namespace IdleDefense
 
         public Image getTowerProgress(GameCharacterType pCharacterType)
         {
-            return (pCharacterType == GameCharacterType.Allies ? alliesTowerHpProgress : enemyTowerHpProgress);
+            return (pCharacterType == GameCharacterType.ALLIES ? alliesTowerHpProgress : enemyTowerHpProgress);
         }
 
         public AlliesSlot getNearestHeroCanUpgrade()

@@ -6,6 +6,9 @@ namespace IdleDefense
 {
 	public class A13TinkerBell : GameCharacterController
 	{
+		const string ACTION_STANDING = "idle";
+		const string ACTION_DEATH = "die";
+
 		GameCharacterController		mOwer;
 		GameCharacterController		mProtectedTarget;
 		List<A13TinkerBell>			mTinkerList;

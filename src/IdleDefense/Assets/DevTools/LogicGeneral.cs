@@ -8,6 +8,14 @@ namespace IdleDefense
 {
 	public class LogicGeneral
 	{
+		// reward types of chest rewards (RewardData), the values of ID.REWARD_TYPE_*; the hero card types all show a hero
+		public enum RewardObjectType { NONE = 0, GEM = ID.REWARD_TYPE_GEM, GOLD = ID.REWARD_TYPE_GOLD, ITEM = ID.REWARD_TYPE_ITEM,
+			CHARACTER = ID.REWARD_TYPE_NORMAL_CARD, WARRIOR = ID.REWARD_TYPE_RARE_CARD, RANGER = ID.REWARD_TYPE_EPIC_CARD, SUPPORTER = ID.REWARD_TYPE_CARDS,
+			POWER_UP = ID.REWARD_TYPE_POWER_UP, RESTRICTED_ARTEFACT = ID.REWARD_TYPE_RUNE, OFFLINE_GOLD = ID.REWARD_TYPE_OFFLINE_GOLD }
+
+		// the gift rewards (no amount shown) of a courier egg
+		public enum RewardType { POWERUP = ID.REWARD_TYPE_POWER_UP, CHEST = ID.REWARD_TYPE_CHEST, FOR_RING = ID.REWARD_TYPE_FREE_SPIN }
+
 		[Serializable]
 		public class RewardInfoTemp
 		{
@@ -1439,7 +1447,7 @@ namespace IdleDefense
 			return result;
 		}
 
-		public static void addItemsToCharacter(List<ItemAtt> pBaseItems, int pStatus)
+		public static void addItemsToCharacter(List<ItemAtt> pBaseItems, int pStatus = Const.STATUS_UNLOCKED)
 		{
 			List<ItemData> items = createNewItems(pBaseItems);
 			addItemsToCharacter(items, pStatus);

@@ -6,6 +6,8 @@ namespace IdleDefense
 
     public class PowerUpData : DataGroup
     {
+        public enum PowerUpType { AUTO_SKILL = PowerUpGroup.AUTO_SKILL, DEAMAGE_ONE_MINUTE = PowerUpGroup.BOOST_DAMAGE, OFFLINE_GOLD = PowerUpGroup.BOOST_GOLD }
+
         public delegate void OnInfoChangedDelegate();
         public OnInfoChangedDelegate onInfoChanged;
         private int mPowerUpType;

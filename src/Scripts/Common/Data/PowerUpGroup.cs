@@ -7,6 +7,11 @@ namespace IdleDefense
 
     public class PowerUpGroup : DataGroup
     {
+        // the power-up types (PowerUpData.getType)
+        public const int SPEED_UP = 0;
+        public const int AUTO_SKILL = 1;
+        public const int BOOST_DAMAGE = 2;
+        public const int BOOST_GOLD = 3;
         private const string PATH = "Data/PowerUpData";
 
         private DataGroup mTaskGroup;

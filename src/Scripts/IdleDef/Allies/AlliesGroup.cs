@@ -120,7 +120,7 @@ namespace IdleDefense
             }
         }
 
-        public CharacterData getRandomLockCharacter(int pRarity)
+        public CharacterData getRandomLockCharacter(int pRarity = -1)
         {
             List<CharacterData> vCharacters = new List<CharacterData>();
             for (int i = 0; i < mAlliesList.Count; i++)
@@ -150,7 +150,7 @@ namespace IdleDefense
             }
         }
 
-        public CharacterData getRandomInactiveCharacter(int pRarity)
+        public CharacterData getRandomInactiveCharacter(int pRarity = -1)
         {
             List<CharacterData> vCharacters = new List<CharacterData>();
             for (int i = 0; i < mAlliesList.Count; i++)

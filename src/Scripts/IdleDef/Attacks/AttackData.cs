@@ -30,7 +30,7 @@ namespace IdleDefense
 
         }
 
-        public float getAttackSpeed(long pBuffPerentage)
+        public float getAttackSpeed(long pBuffPerentage = 0)
         {
             float lValue = LogicGeneral.calcBonusValue(mAttackSpeed, MathUtils.abs(pBuffPerentage), pBuffPerentage >= 0L ? false : true);
             if (lValue < 0)

@@ -1,12 +1,12 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Boomlagoon.JSON;
+//using Boomlagoon.JSON;
 using UnityEngine;
 using UnityEngine.UI;
 using ralderix;
 using UnityEngine.Advertisements;
-using Com.LuisPedroFonseca.ProCamera2D;
+//using Com.LuisPedroFonseca.ProCamera2D;
 
 namespace IdleDefense
 {

@@ -130,7 +130,7 @@ namespace IdleDefense
 			if (pCharacter is TowerController)
 			{
 				// tower sound
-				if (pCharacter.getCharacterType() == CharacterType.ENEMY)
+				if (pCharacter.getCharacterType() == GameCharacterType.ENEMY)
 				{
 					playBattleSFX(SoundsCollection.KEY.tree_turn_evil);
 					playBattleSFX(SoundsCollection.KEY.lose);

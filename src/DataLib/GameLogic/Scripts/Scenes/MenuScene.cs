@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using Zenrolor.Popups.ChestRewards;
+//using Zenrolor.Popups.ChestRewards;
 using ralderix;
 using UnityEngine.UI;
 
@@ -513,7 +513,7 @@ namespace IdleDefense
             showPanel(offlineGoldPopup);
         }
 
-        public void showPurchaseCharacterPanel(CharacterData pCharacterData, int pDailyOfferIndex)
+        public void showPurchaseCharacterPanel(CharacterData pCharacterData, int pDailyOfferIndex = -1)
         {
             purchaseCharacterPopup.setInfo(pCharacterData, pDailyOfferIndex);
             showPanel(purchaseCharacterPopup);

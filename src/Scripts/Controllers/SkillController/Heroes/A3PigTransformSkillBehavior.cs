@@ -40,7 +40,7 @@ namespace IdleDefense
 					target.transformTo (pigInfo, GameData.getInstance ().getDummyPig (target.getData ().getAverageAttackSpeed ()), this);
 					ralderix.NetBigInteger damage = gameCharacter.getAttackController ().getAttackData (true).getDamage (false);
 					ralderix.NetBigInteger bonusValue = LogicGeneral.calcBonusValue (damage, getSkillPower () / 2L, true);
-					target.getHit (new AttackInfo (gameCharacter, bonusValue));
+					target.getHit (new AttackInfo (gameCharacter, bonusValue, false, true));
 					target.onBlocked (1.5f);
 					OneTimeFxController fx = poolsManager.obtainHitFx (mSkillFx);
 					fx.show (target.transform.position, target.getCurrentZOrder () + 1);

@@ -34,7 +34,7 @@ namespace IdleDefense
 				if (target.canBeTarget () && !(target is A1Rabbit)) {
 					target.addEffect (getCharacter (), 4, this);
 					target.showPassiveBuffFx ("atk");
-					FxController fx = target.showFx (target.getGameManager ().getPoolsManager ().getAtkFxPrefab (), getSkillDuration ());
+					ParticleSpineFX fx = target.showFx (target.getGameManager ().getPoolsManager ().getAtkFxPrefab (), getSkillDuration ());
 					fx.container.transform.localPosition = new Vector3 (0, 1, 0);
 				}
 			}

@@ -8,7 +8,7 @@ namespace IdleDefense
     {
         private AttackData getWeapon()
         {
-            return this.getCharacter().getAttackController().getAttackData(melee: true);
+            return this.getCharacter().getAttackController().getAttackData(true);
         }
 
         protected override void onSkillCastEventHandle(string pAnimationName, string pEventName)
@@ -27,11 +27,11 @@ namespace IdleDefense
                     {
                         AttackController controller = character.getAttackController();
                         NetBigInteger dmg = controller.calcReleaseDamage(controller.getData().getBiggestAttackData(), false, true).damage;
-                        target.getHit(new AttackInfo(this.getCharacter(), dmg, ignoreEvationAndDef: true));
+                        target.getHit(new AttackInfo(this.getCharacter(), dmg, false, true));
 
                         if (!target.getCharacterState().isDead())
                         {
-                            target.onBlocked(1, critical: true);
+                            target.onBlocked(1, true);
                         }
 
                         target.getGameManager().getPoolsManager().obtainCritText("HeadShot", target.calcDmgTextPosition());
@@ -104,7 +104,7 @@ namespace IdleDefense
 
         protected override string getSkillAnimation()
         {
-            return this.getAnimationController().getAnimConfig().get(AnimCfg.SKILL_APEAR);
+            return this.getAnimationController().getAnimConfig().get(AnimCfg.ANIM_SKILL);
         }
 
         public override Rect getEffectRange()

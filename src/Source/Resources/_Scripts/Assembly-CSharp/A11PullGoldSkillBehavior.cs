@@ -8,7 +8,7 @@ namespace IdleDefense
     {
         private AttackData getWeapon()
         {
-            return this.getCharacter().getAttackController().getAttackData(melee: true);
+            return this.getCharacter().getAttackController().getAttackData(true);
         }
 
         protected override void onSkillCastEventHandle(string pAnimationName, string pEventName)

@@ -26,7 +26,7 @@ namespace IdleDefense
             int sign = character.isFaceToLeft() ? -1 : 1;
 
             AttackController attackController = character.getAttackController();
-            AttackData weapon = attackController.getAttackData(melee: true);
+            AttackData weapon = attackController.getAttackData(true);
             Vector3 defaultTargetToShoot = new Vector3(x + sign * weapon.getMaxAttackRange(), y, src.z);
 
             GameCharacterController enemy = attackController.getCurrentEnemy();

@@ -13,7 +13,7 @@ namespace IdleDefense
             base.init(pGameManager, pAnimationController);
 
             PoolsManager poolsManager = pGameManager.getPoolsManager();
-            this.mTinkerBellPool = poolsManager.createCharacterPool<A13TinkerBell>(this.a13TinkerBell, GameCharacterType.ALLIES, null);
+            this.mTinkerBellPool = poolsManager.createCharacterPool<A13TinkerBell>(this.a13TinkerBell, GameCharacterType.ALLIES, null, null);
         }
 
         protected override void onSkillPostEquip()

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DG.Tweening;
+//using DG.Tweening;
 using ralderix;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -159,8 +159,8 @@ namespace IdleDefense
             if (isCharacterReady() && mInsideGameView)
             {
                 CharacterStateController characterState = getCharacterState();
-                return characterState.notState(CharacterStateController.STATE_DIED)
-                    && characterState.notState(CharacterStateController.STATE_NOT_READY);
+                return characterState.notState(CHARACTER_STATE.DIE)
+                    && characterState.notState(CHARACTER_STATE.STORE);
             }
             return false;
         }
@@ -173,7 +173,7 @@ namespace IdleDefense
         public virtual GameCharacterController setCharacterType(GameCharacterType pCharacterType)
         {
             this.mCharacterType = pCharacterType;
-            mAttackDirection = mCharacterType == GameCharacterType.Ally ? 1 : -1;
+            mAttackDirection = mCharacterType == GameCharacterType.ALLIES ? 1 : -1;
             getHealthController().updateHpProgressColor(mCharacterType);
             return this;
         }
@@ -273,7 +273,7 @@ namespace IdleDefense
 
         public void setToIdle()
         {
-            this.getCharacterState().setCurrentState(CharacterStateController.STATE_IDLE);
+            this.getCharacterState().setCurrentState(CHARACTER_STATE.IDLE);
             this.getMovementController().stopMoving();
             GameCharacterController lCurrentEnemy = this.getAttackController().getCurrentEnemy();
             if (lCurrentEnemy != null)
@@ -282,7 +282,7 @@ namespace IdleDefense
             }
             else
             {
-                turnFaceTo(this.getCharacterType() == GameCharacterType.Ally ? false : true);
+                turnFaceTo(this.getCharacterType() == GameCharacterType.ALLIES ? false : true);
             }
             if (this.mStandingPointChange)
             {
@@ -293,7 +293,7 @@ namespace IdleDefense
 
         public void setToCastingSkill()
         {
-            this.getCharacterState().setCurrentState(CharacterStateController.STATE_CASTING);
+            this.getCharacterState().setCurrentState(CHARACTER_STATE.SKILL);
             this.getMovementController().stopMoving();
         }
 
@@ -446,7 +446,7 @@ namespace IdleDefense
             this.getAttackController().resetGame();
             this.getMovementController().stopMoving();
             this.setCharacterReady(false);
-            this.mCharacterState.setCurrentState(CharacterStateController.STATE_NOT_READY);
+            this.mCharacterState.setCurrentState(CHARACTER_STATE.STORE);
             this.gameObject.SetActive(false);
         }
 
@@ -548,7 +548,7 @@ namespace IdleDefense
                 }
                 updateBaseInfo(pSecondsElapsed);
                 bool wIsGameRunning = getGameManager().isGameRunning();
-                if (wIsGameRunning && isInsideGameView() && getCharacterState().notState(CharacterStateController.STATE_DIED))
+                if (wIsGameRunning && isInsideGameView() && getCharacterState().notState(CHARACTER_STATE.DIE))
                 {
                     updateBattleLogic(pSecondsElapsed);
                 }
@@ -571,7 +571,7 @@ namespace IdleDefense
 
             switch (this.getCharacterState().getCurrentState())
             {
-                case CharacterStateController.STATE_WALK:
+                case CHARACTER_STATE.MOVE:
                     float pVelX = this.getMovementController().getVelocity().x;
                     bool pTargetLeft = this.mFlipHorizontal == isLeft;
                     if (pVelX > 0)
@@ -600,7 +600,7 @@ namespace IdleDefense
                         }
                     }
                     break;
-                case CharacterStateController.STATE_DIED:
+                case CHARACTER_STATE.DIE:
                     if (mSecondsDelayToFree > 0)
                     {
                         mSecondsDelayToFree -= pSecondsElapsed;
@@ -634,7 +634,7 @@ namespace IdleDefense
             int lCurrentState = this.getCharacterState().getCurrentState();
             switch (lCurrentState)
             {
-                case CharacterStateController.STATE_BLOCKED:
+                case CHARACTER_STATE.BLOCK:
                     if (this.mSecondsBlocked > 0)
                     {
                         this.mSecondsBlocked -= pSecondsElapsed;
@@ -686,8 +686,8 @@ namespace IdleDefense
             }
 
             CharacterStateController wState = getCharacterState();
-            return !(wState.isState(CharacterStateController.STATE_DIED)
-                  || wState.isState(CharacterStateController.STATE_CASTING));
+            return !(wState.isState(CHARACTER_STATE.DIE)
+                  || wState.isState(CHARACTER_STATE.SKILL));
         }
 
         public virtual void getHit(AttackInfo pInfo)
@@ -733,8 +733,8 @@ namespace IdleDefense
             }
             else
             {
-                if (this.getCharacterState().isState(CharacterStateController.STATE_IDLE)
-                    || this.getCharacterState().isState(CharacterStateController.STATE_WALK))
+                if (this.getCharacterState().isState(CHARACTER_STATE.IDLE)
+                    || this.getCharacterState().isState(CHARACTER_STATE.MOVE))
                 {
                     if (lIsFinished)
                     {
@@ -776,9 +776,9 @@ namespace IdleDefense
             }
             this.getAttackController().resetGame();
             this.getMovementController().stopMoving();
-            this.mCharacterState.setCurrentState(CharacterStateController.STATE_DIED);
+            this.mCharacterState.setCurrentState(CHARACTER_STATE.DIE);
 
-            this.mSecondsDelayToFree = this.getAnimationController().getAnimationSecondDuration(AnimationController.STATE_DIE);
+            this.mSecondsDelayToFree = this.getAnimationController().getAnimationSecondDuration(AnimCfg.ANIM_DIE);
             if (this.mSecondsDelayToFree <= 0)
             {
                 this.mSecondsDelayToFree = 0.001f;
@@ -808,14 +808,14 @@ namespace IdleDefense
         public bool onBlocked(float pBlockSeconds, bool pShowStunFx = true)
         {
             CharacterStateController lState = getCharacterState();
-            if (lState.isState(CharacterStateController.STATE_DIED)
-                || lState.isState(CharacterStateController.STATE_CASTING))
+            if (lState.isState(CHARACTER_STATE.DIE)
+                || lState.isState(CHARACTER_STATE.SKILL))
             {
                 return false;
             }
             this.mSecondsBlocked = pBlockSeconds;
             this.getMovementController().stopMoving();
-            this.getCharacterState().setCurrentState(CharacterStateController.STATE_BLOCKED);
+            this.getCharacterState().setCurrentState(CHARACTER_STATE.BLOCK);
 
             this.getAttackController().onBlocked();
             if (pShowStunFx)
@@ -827,7 +827,7 @@ namespace IdleDefense
 
         public float moveToTarget(Vector3 pPosition)
         {
-            this.getCharacterState().setCurrentState(CharacterStateController.STATE_WALK);
+            this.getCharacterState().setCurrentState(CHARACTER_STATE.MOVE);
             long lSpeedBonus = this.getDurationEffectManager().getEffectValue(BEGameCharacterInfo.EFFECT_ID_SPEED_PERCENT, false);
             return this.getMovementController().moveToTarget(pPosition, this.getData().getMoveSpeed(lSpeedBonus));
         }
@@ -862,9 +862,9 @@ namespace IdleDefense
             if (this.getGameManager().isGameRunning())
             {
                 CharacterStateController lCurState = this.getCharacterState();
-                if (lCurState.isState(CharacterStateController.STATE_BLOCKED)
-                    || lCurState.isState(CharacterStateController.STATE_DIED)
-                    || lCurState.isState(CharacterStateController.STATE_NOT_READY))
+                if (lCurState.isState(CHARACTER_STATE.BLOCK)
+                    || lCurState.isState(CHARACTER_STATE.DIE)
+                    || lCurState.isState(CHARACTER_STATE.STORE))
                 {
                     return false;
                 }

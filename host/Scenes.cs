@@ -1,0 +1,222 @@
+// The game's two scenes and the prefabs its code instantiates, built as Unity would load them (shared/jobs.md §1, §2):
+// objects made inactive, components added, references set (explicitly where a job needs a particular object,
+// generically by Fill otherwise), then activated in the order the game needs.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using IdleDefense;
+using Spine.Unity;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public static class Scenes
+    {
+        static Camera mMainCamera;
+
+        static GameObject Root(string name)
+        {
+            GameObject go = Fill.Child(name, null);
+            go.SetActive(false);
+            return go;
+        }
+
+        static T Root<T>(string name) where T : Component { return Fill.Add<T>(Root(name)); }
+
+        static Camera NewCamera(string name, bool main)
+        {
+            Camera cam = Root<Camera>(name);
+            cam.orthographic = true;
+            cam.orthographicSize = 7.2f;
+            if (main) cam.gameObject.tag = "MainCamera";
+            return cam;
+        }
+
+        // Fills what is still empty, then activates the roots in the given order (Awake, OnEnable now; Start on the next frame).
+        static void Activate(params Component[] roots)
+        {
+            foreach (Component c in roots) Fill.Components(c.gameObject, 3);
+            foreach (Component c in roots) c.gameObject.SetActive(true);
+        }
+
+        // Scene 0: the boot and loading scene.
+        public static void BuildBoot()
+        {
+            Camera cam = NewCamera("Main Camera", true);
+            LoadingScene loading = Root<LoadingScene>("LoadingScene");
+            loading.splashScene = Fill.Child("splashScene", loading.transform).transform;
+            loading.loadingScene = Fill.Child("loadingScene", loading.transform).transform;
+            loading.imgProgress = Fill.Make<Image>("imgProgress", loading.loadingScene);
+            GameInit init = Root<GameInit>("GameInit");
+            PriorityUI priority = Root<PriorityUI>("PriorityUI");
+            Fill.Add<Canvas>(priority.gameObject).worldCamera = cam;
+            priority.messagePopup = Fill.Make<MessagePopup>("messagePopup", priority.transform);
+            priority.messagePopup.gameObject.SetActive(false);
+            // LoadingScene's Awake before GameInit's (jobs.md §1a), so that init runs once, from LoadingScene.Start.
+            Activate(cam, loading, init, priority);
+        }
+
+        // "GamePrototype": the menu and the battle.
+        public static void BuildGame()
+        {
+            Camera cam = NewCamera("Main Camera", true);
+            mMainCamera = cam;
+            CameraFollower follower = Fill.Add<CameraFollower>(cam.gameObject);
+            follower.viewCamera = cam;
+            Camera uiCam = NewCamera("UICamera", false);
+            CameraRenderer renderer = Root<CameraRenderer>("CameraRenderer");
+            Fill.Set(renderer, "mMainCamera", cam);
+            Fill.Set(renderer, "mUiCamera", uiCam);
+
+            PoolsManager pools = Root<PoolsManager>("World");
+            pools.battleView = Fill.Child("battleView", pools.transform).transform;
+            pools.effectView = Fill.Child("effectView", pools.transform).transform;
+            GameBackgroundManager bg = Root<GameBackgroundManager>("GameBackgroundManager");
+            bg.followCamera = cam;
+            bg.backgroundLayer = Fill.Child("backgroundLayer", bg.transform).transform;
+
+            Canvas canvas = Canvas("Canvas", uiCam);
+            pools.fxLayer = Fill.Child("fxLayer", canvas.transform).transform;
+            GameScene scene = Fill.Add<GameScene>(canvas.gameObject);
+            scene.battleView = pools.battleView;
+            scene.alliesSlotPrefab = AlliesSlotPrefab();
+
+            pools.prefabCollection = Prefabs();
+            Fill.Shared[typeof(PrefabCollection)] = pools.prefabCollection;
+            MenuScene menu = Fill.Add<MenuScene>(Canvas("MenuScene", uiCam).gameObject);
+            foreach (FieldInfo f in typeof(MenuScene).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+                if (typeof(BasePanel).IsAssignableFrom(f.FieldType))
+                {
+                    BasePanel panel = (BasePanel)Fill.Make(f.FieldType, f.FieldType.Name, null, true, 4);
+                    panel.gameObject.SetActive(false);
+                    f.SetValue(menu, panel);
+                }
+            TutorialScene tutorial = Fill.Add<TutorialScene>(Canvas("TutorialScene", uiCam).gameObject);
+            StageTransitionFXController stageFx = Fill.Add<StageTransitionFXController>(Canvas("StageTransitionFX", uiCam).gameObject);
+            stageFx.canvas = stageFx.GetComponent<Canvas>();
+            stageFx.animator = Fill.Add<Animator>(stageFx.gameObject);
+            stageFx.fxListener = Fill.Add<StageFXListener>(stageFx.gameObject);
+            stageFx.fxListener.stageFxCtr = stageFx;
+            StageEvents(stageFx.animator);
+
+            GameManager manager = Root<GameManager>("GameManager");
+            manager.cameraFollower = follower;
+            manager.poolsManager = pools;
+            manager.stageFxController = stageFx;
+            manager.gameBgManager = bg;
+            scene.gameManager = manager;
+            scene.menuScene = menu;
+            scene.tutorialScene = tutorial;
+            GiftsManager gifts = Root<GiftsManager>("GiftsManager");
+            LeanTweenPath path = Fill.Make<LeanTweenPath>("mTweenPath", gifts.transform);
+            path.pts = Many(4, i => Fill.Child("node" + i, path.transform).transform).ToArray();
+            for (int i = 0; i < 4; i++) path.pts[i].localPosition = new Vector3(14f - i * 28f / 3f, i % 3 == 0 ? 0f : 2f);
+            Fill.Set(gifts, "mTweenPath", path);
+            CanvasFX canvasFx = Fill.Add<CanvasFX>(Canvas("CanvasFX", uiCam).gameObject);
+
+            Activate(cam, uiCam, renderer, pools, bg, manager, menu, tutorial, stageFx, gifts, canvasFx, scene);
+        }
+
+        static Canvas Canvas(string name, Camera cam)
+        {
+            Canvas canvas = Root<Canvas>(name);
+            canvas.worldCamera = cam;
+            return canvas;
+        }
+
+        // The Animator controller of the stage transition: the states that the game's bools and Play lead to, and the
+        // events their clips raise (StageFXListener.onNewWorldStart when the screen is closed, onNewWorldAnimEnd when open).
+        static void StageEvents(Animator animator)
+        {
+            animator.defaultState = "idle";
+            animator.AddTransition("idle", "closeScene", "closeSceneOnReset", true);
+            animator.AddTransition("idle", "closeScene", "endWorld", true);
+            animator.AddTransition("closeScene", "newWorldTransition", null, true, 1f);
+            animator.AddTransition("newWorldTransition", "idle", null, true, 1f);
+            animator.AddStateEvent("closeScene", 1f, "onNewWorldStart");
+            animator.AddStateEvent("newWorldTransition", 1f, "onNewWorldAnimEnd");
+        }
+
+        // The hero slot of the HUD: its pointer handlers are wired in the prefab (Unity's EventTrigger), here by PointerCalls.
+        static AlliesSlot AlliesSlotPrefab()
+        {
+            AlliesSlot slot = Fill.Make<AlliesSlot>("AlliesSlot", null, true, 3);
+            PointerCalls.On(slot.upgradeButton.gameObject, slot, "onUpgradePointerDown", "onUpgradePointerUp", null);
+            PointerCalls.On(slot.skillButton.gameObject, slot, "onSkillPointerDown", "onSkillPointerUp", "onSkillPointerExit");
+            return slot;
+        }
+
+        static readonly int[] RangedHeroes = { 2, 4, 6 };
+
+        static Type GameType(string name) { return typeof(GameManager).Assembly.GetType("IdleDefense." + name); }
+
+        // A character prefab: GameCharacterInfo with its Spine view, its attack controller and its skill controller.
+        static GameCharacterInfo Character(string name, Type attack, Type skill)
+        {
+            GameObject go = Fill.Prefab(name);
+            GameCharacterInfo info = Fill.Add<GameCharacterInfo>(go);
+            GameObject view = Fill.Child("characterView", go.transform);
+            info.characterView = Fill.Add<MeshRenderer>(view);
+            Fill.Add<SkeletonAnimation>(view);
+            info.collisionRect = info.touchRect = info.visibleRect = new Rect(-0.5f, 0f, 1f, 1.6f);
+            info.goldPosition = info.stunPosition = info.poisonPosition = info.burnPosition = new Vector3(0f, 1.6f);
+            if (attack != null)
+            {
+                Component a = Fill.Add(go, attack);
+                if (a is ProjectileBulletAttackController p)
+                    p.bulletPrefabs = new[] { Fill.Make<ProjectileBulletController>("bullet", null, true) };
+            }
+            if (skill != null)
+            {
+                Component s = Fill.Add(go, skill);
+                if (s is A1SkillController a1) a1.a1Rabbit = Character("A1Rabbit", null, null);
+                if (s is A13SkillController a13) a13.a13TinkerBell = Character("A13TinkerBell", null, null);
+            }
+            Fill.Components(go, 3);
+            return info;
+        }
+
+        static List<T> Many<T>(int count, Func<int, T> make)
+        {
+            List<T> list = new List<T>();
+            for (int i = 0; i < count; i++) list.Add(make(i));
+            return list;
+        }
+
+        static PrefabCollection Prefabs()
+        {
+            PrefabCollection c = ScriptableObject.CreateInstance<PrefabCollection>();
+            c.allies = Many(15, id => Character("A" + id,
+                GameType("A" + id + "AttackController") ?? (Array.IndexOf(RangedHeroes, id) >= 0 ? typeof(ProjectileBulletAttackController) : typeof(BaseAttackController)),
+                GameType("A" + id + "SkillController") ?? typeof(BaseSkillController)));
+            c.enemies = Many(25, id => Character("E" + id, typeof(BaseAttackController), id % 5 == 0 ? typeof(BaseSkillController) : null));
+            c.eBoss = new List<GameCharacterInfo> { Character("EB1", typeof(EB1AttackController), typeof(BaseSkillController)) };
+            c.dummyPig = Character("DummyPig", null, null);
+            c.alliesAvatarUI = Many(15, id => Fill.Make<Transform>("Avatar" + id, null, true));
+            c.effectTexts = Many(5, i => Fill.Make<Text>(new[] { "dmgText", "critText", "goldText", "healText", "missText" }[i], null, true));
+            c.oneTimeFx = Many(1, i => Fill.Make<Transform>("oneTimeFx", null, true));
+            c.commonFx = Many(3, i => Fill.Make<Transform>(new[] { "burnFx", "poisonFx", "stunFx" }[i], null, true));
+            c.buffFxPs = Many(3, i => Fill.Make<ParticleSystem>(new[] { "healFx", "buffFx", "atkFx" }[i], null, true));
+            c.upradeAlliesEffect = Fill.Make<ParticleSystem>("upradeAlliesEffect", null, true).transform;
+            c.bountyGold = Fill.Make<A11Gold>("bountyGold", null, true);
+            c.a11PickUpGold = Fill.Make<A11Gold>("a11PickUpGold", null, true);
+            c.fxSpeedUp = Fill.Make<MeshRenderer>("fxSpeedUp", null, true).transform;
+            c.fxBossComing = Fill.Make<SkeletonAnimation>("fxBossComing", null, true);
+            TowerController tower = Fill.Add<TowerController>(Character("Tower", null, null).gameObject);
+            tower.GetComponent<GameCharacterInfo>().collisionRect = tower.GetComponent<GameCharacterInfo>().touchRect = new Rect(-1.5f, 0f, 3f, 5f);
+            Fill.Components(tower.gameObject, 2);
+            c.towerPrefab = tower;
+            c.backgrounds = Many(4, i => Background("Background" + i));
+            c.bossbackgrounds = Many(1, i => Background("BossBackground" + i));
+            return c;
+        }
+
+        static BackgroundController Background(string name)
+        {
+            BackgroundController bg = Fill.Make<BackgroundController>(name, null, true);
+            bg.staticBackground = true;
+            return bg;
+        }
+    }
+}

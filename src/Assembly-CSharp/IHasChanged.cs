@@ -1,0 +1,6 @@
+namespace IdleDefense {
+	// Told when its content changed.
+	public interface IHasChanged {
+		void HasChanged ();
+	}
+}

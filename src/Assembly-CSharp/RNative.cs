@@ -1,0 +1,21 @@
+using System;
+using UnityEngine;
+
+namespace ralderix {
+	// The phone's own calls; off the phone, a toast is printed.
+	public static class RNative {
+
+		public static long getMillisSinceBoot () {
+			return Environment.TickCount64;
+		}
+
+		// the build's version code; this is the first build
+		public static int getVersionCode () {
+			return 1;
+		}
+
+		public static void showToast (string pMessage) {
+			Debug.Log ("Toast: " + pMessage);
+		}
+	}
+}

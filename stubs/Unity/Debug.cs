@@ -1,0 +1,41 @@
+// Stand-in for Unity's UnityEngine.Debug (printed to the console with its level, raised to Application.logMessageReceived), LogType, Gizmos.
+using System;
+
+namespace UnityEngine
+{
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    public class Logger
+    {
+        public bool logEnabled { get; set; } = true;
+    }
+
+    public static class Debug
+    {
+        public static Logger unityLogger { get; } = new Logger();
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+        public static void Log(object message) => Write(LogType.Log, message);
+        public static void LogWarning(object message) => Write(LogType.Warning, message);
+        public static void LogError(object message) => Write(LogType.Error, message);
+        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
+        public static void LogException(Exception exception) =>
+            Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
+
+        static void Write(LogType type, object message, string stackTrace = null)
+        {
+            if (!unityLogger.logEnabled) return;
+            string text = message?.ToString() ?? "Null";
+            Console.WriteLine($"[{type}] {text}");
+            if (type == LogType.Exception) Console.WriteLine(stackTrace);
+            Application.RaiseLog(text, stackTrace, type);
+        }
+    }
+
+    // Scene-view drawing: nothing is drawn here.
+    public static class Gizmos
+    {
+        public static Color color { get; set; }
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+        public static void DrawCube(Vector3 center, Vector3 size) { }
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Tests
+{
+    public class StartTests
+    {
+        // The host program as a player runs it: its own process and save folder, the commands on stdin.
+        public static string play(string pCommands)
+        {
+            string dir = Path.GetDirectoryName(typeof(Host.Program).Assembly.Location);
+            ProcessStartInfo info = new ProcessStartInfo("dotnet", "exec \"" + Path.Combine(dir, "Host.dll") + "\"")
+            {
+                RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
+            };
+            info.Environment["IDLEDEFENSE_DATA"] = Path.Combine(Path.GetTempPath(), "idle-start-" + Guid.NewGuid());
+            using (Process process = Process.Start(info))
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                process.StandardInput.Write(pCommands);
+                process.StandardInput.Close();
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return output + error.Result;
+            }
+        }
+
+        [Fact]
+        public void TheGameBootsThroughTheLoadingSceneIntoABattleThatRunsByItself()
+        {
+            string output = play("wait 5\nshow messagePopup\nclick mBtnClose\nwait 12\nshow\nwait 40\nshow\n");
+            string[] steps = output.Split("\n> ");
+
+            Assert.Contains("Beta", steps[2]);
+            Assert.DoesNotContain("no active button", steps[3]);
+            var battle = Regex.Matches(output, @"battle: wave (\d+), gold (\d+), allies (\d+), enemies (\d+)")
+                .Select(m => m.Groups.Values.Skip(1).Select(g => long.Parse(g.Value)).ToArray()).ToArray();
+            Assert.Equal(2, battle.Length);
+            Assert.True(battle[0][2] > 0 && battle[0][3] > 0, steps[4]);
+            Assert.True(battle[1][0] > battle[0][0] && battle[1][1] > battle[0][1], steps[6]);
+            Assert.DoesNotContain("Exception", output);
+        }
+    }
+}
