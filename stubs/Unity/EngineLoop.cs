@@ -128,9 +128,9 @@ namespace UnityEngine
             {
                 case GameObject go:
                     if (go.activeInHierarchy) Deactivate(go);
-                    go.transform.parentT?.children.Remove(go.transform);
-                    go.transform.parentT = null;
                     DestroyTree(go);
+                    go.transform.parentT?.children.RemoveAll(t => ReferenceEquals(t, go.transform));
+                    go.transform.parentT = null;
                     break;
                 case Transform:
                     Debug.LogError("Can't destroy Transform component. Destroy the GameObject instead.");
