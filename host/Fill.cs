@@ -35,6 +35,8 @@ namespace Host
             Component c = go.GetComponent(t);
             if (c != null) return c;
             c = go.AddComponent(t);
+            if (c is SpriteRenderer r) r.sprite = new Sprite { name = go.name };
+            if (c is UnityEngine.UI.Image i) i.sprite = new Sprite { name = go.name };
             if ((t == typeof(ParticleSystem) || t.Name == "SkeletonAnimation") && go.GetComponent<Renderer>() == null)
                 go.AddComponent<MeshRenderer>();
             return c;
@@ -75,10 +77,12 @@ namespace Host
                 Fields(so, parent, depth);
                 return so;
             }
+            if (t == typeof(Sprite)) return new Sprite { name = name };  // missing art: a blank placeholder
             if (t != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(t) || Concrete(t) == null)) return null;
             GameObject go = prefab ? Prefab(name) : Child(name, parent);
             if (t == typeof(GameObject)) return go;
             Component c = Add(go, Concrete(t));
+            if (t == typeof(RectTransform)) Add(go, typeof(UnityEngine.UI.Image));  // a UI element: drawn (bars, frames)
             Components(go, depth);
             return c;
         }

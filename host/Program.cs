@@ -4,11 +4,15 @@
 //   click NAME | press NAME | release NAME | key KEY | tap NAME | wait SECONDS | show [NAME] | quit
 // At the end of its input it quits as a player closing the app would (OnApplicationQuit, then OnDestroy: the game saves).
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
+using System.Threading;
 using IdleDefense;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -59,10 +63,27 @@ namespace Host
             }
         }
 
-        // Game time passes, one fixed step a frame.
+        // Game time passes, one fixed step a frame. Frames run faster than real time, so an HTTP answer (WWW), which comes in
+        // real time, is waited for before the next frame: the local server answers within a frame, as it would in Unity.
         public static void Run(float seconds)
         {
-            for (float t = 0; t < seconds && !EngineLoop.QuitRequested; t += Step) EngineLoop.RunFrame(Step);
+            for (float t = 0; t < seconds && !EngineLoop.QuitRequested; t += Step)
+            {
+                Stopwatch waited = Stopwatch.StartNew();
+                while (Fetching() && waited.ElapsedMilliseconds < 30000) Thread.Sleep(1);
+                if (Environment.GetEnvironmentVariable("HOSTDEBUG") != null) UnityEngine.Debug.unityLogger.logEnabled = true; EngineLoop.RunFrame(Step);
+            }
+        }
+
+        // Whether a coroutine waits on a WWW still in flight (the stand-in's coroutines, read by reflection).
+        static bool Fetching()
+        {
+            const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+            IEnumerable routines = (IEnumerable)typeof(EngineLoop).GetField("routines", flags).GetValue(null);
+            FieldInfo stack = typeof(Coroutine).GetField("stack", flags);
+            foreach (object c in routines)
+                if (((IEnumerable)stack.GetValue(c)).Cast<object>().FirstOrDefault() is WWW w && !w.isDone) return true;
+            return false;
         }
 
         // The active objects, in hierarchy order.
@@ -145,7 +166,7 @@ namespace Host
                 if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
                     s.Append(Path(t)).Append(": ").AppendLine(text.text.Replace("\n", " / "));
                 Image image = t.GetComponent<Image>();
-                if (image != null && image.fillAmount < 1f)
+                if (image != null && (image.fillAmount < 1f || t.name.Contains("Progress")))
                     s.Append(Path(t)).Append(": fill ").AppendLine(image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
             }
             GameData data = GameData.getInstance();
@@ -153,6 +174,12 @@ namespace Host
                 s.AppendLine("battle: wave " + data.getGamePlayGroup().getCurrentWave() + ", gold " + data.getCurrencyGroup().getCurrentGold()
                     + ", allies " + GameManager.instance.poolsManager.getAliveTroops().Count
                     + ", enemies " + GameManager.instance.poolsManager.getAliveEnemies().Count);
+            if (Environment.GetEnvironmentVariable("HOSTDEBUG") != null && GameManager.instance != null && GameManager.instance.poolsManager.getAliveEnemies() != null)
+            {
+                s.AppendLine("DBG timeScale " + Time.timeScale + " time " + Time.time + " state " + Fill.Value(GameManager.instance, "mCurrentGameState"));
+                foreach (var c in GameManager.instance.poolsManager.getAliveTroops().Concat(GameManager.instance.poolsManager.getAliveEnemies()))
+                    s.AppendLine("DBG " + c.name + " at " + c.transform.position + " state " + c.getCharacterState().getCurrentState() + " hp " + c.getHealthController().getHp() + " anim " + c.getGameCharacterInfo().characterView.GetComponent<Spine.Unity.SkeletonAnimation>().AnimationName);
+            }
             return s.ToString();
         }
     }

@@ -33,7 +33,7 @@ namespace UnityEngine
                 var fields = new System.Collections.Generic.List<MemberInfo>();
                 for (var t = type; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
                     fields.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.Attributes.HasFlag(FieldAttributes.NotSerialized) && !f.IsInitOnly));
+                        .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly));
                 return fields;
             }
 

@@ -106,7 +106,7 @@ namespace UnityEngine
             for (var k = type; k != null && !baseTypes.Contains(k); k = k.BaseType)
                 foreach (var f in k.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (!f.IsInitOnly && (k.Assembly == typeof(Object).Assembly
-                        || (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.Attributes.HasFlag(FieldAttributes.NotSerialized) && !typeof(Delegate).IsAssignableFrom(f.FieldType)))
+                        || (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !typeof(Delegate).IsAssignableFrom(f.FieldType)))
                         list.Add(f);
             return fieldCache[type] = list.ToArray();
         }
@@ -151,7 +151,7 @@ namespace UnityEngine
                 result = copy;
                 return true;
             }
-            if (t.Attributes.HasFlag(TypeAttributes.Serializable) && t.Assembly != typeof(object).Assembly)
+            if (t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly)
             {
                 result = New(t);
                 CopyFields(v, result, map, depth + 1);
