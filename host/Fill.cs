@@ -1,8 +1,8 @@
 // Unity's scene and prefab files hold every serialized reference of the game's components; none is in the commit.
 // A reference that no job needs to point somewhere particular is filled here generically, as the issue allows:
 // a fresh object of the field's type, named after the field, a child of its owner, or a template (a prefab)
-// when the code instantiates it. Unity's defaults for the rest: "" for a string, an empty array, a new
-// serializable object.
+// when the code instantiates it; a list of objects gets one; missing art is a blank Sprite. Unity's defaults for
+// the rest: "" for a string, an empty array, a new serializable object.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -17,7 +17,10 @@ namespace Host
         public static readonly HashSet<string> Prefabs = new HashSet<string> {
             "introCinematic", "skillRangeView", "skillAura", "waterSplash", "mCourier", "equipCharacterView",
             "characterCard", "currencyHubParent", "artifactView", "artifactRowList", "mAttributesStaticPanel",
-            "mResetDetail", "mRootForNonCanvasObj", "mRelatedUIObj", "firstStar", "fireBallPrefab" };
+            "mResetDetail", "mRootForNonCanvasObj", "mRelatedUIObj", "firstStar", "skillFxLeft", "skillFxRight" };
+        // GameObject prefabs whose copies the code asks for a component of the game's: that component.
+        public static readonly Dictionary<string, string> Carries = new Dictionary<string, string> {
+            { "mItemPrefab", "IdleDefense.ItemOnWheel" }, { "mCourierEggPrefab", "IdleDefense.CourierEgg" } };
         // Assets that every reference of their type points at (the one PrefabCollection).
         public static readonly Dictionary<Type, Object> Shared = new Dictionary<Type, Object>();
         const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -37,6 +40,13 @@ namespace Host
             c = go.AddComponent(t);
             if (c is SpriteRenderer r) r.sprite = new Sprite { name = go.name };
             if (c is UnityEngine.UI.Image i) i.sprite = new Sprite { name = go.name };
+            if (c is UnityEngine.UI.Button)  // its graphic and its label
+            {
+                Add(go, typeof(UnityEngine.UI.Image));
+                GameObject label = Child("Text", go.transform);
+                Add(label, typeof(UnityEngine.UI.Text));
+                Add(label, typeof(UnityEngine.UI.Outline));
+            }
             if ((t == typeof(ParticleSystem) || t.Name == "SkeletonAnimation") && go.GetComponent<Renderer>() == null)
                 go.AddComponent<MeshRenderer>();
             return c;
@@ -111,6 +121,22 @@ namespace Host
                         if ((v as Object) != null) continue;
                         if (Shared.TryGetValue(ft, out Object shared)) f.SetValue(o, shared);
                         else if (depth > 0) f.SetValue(o, Make(ft, f.Name, owner, IsPrefab(f.Name), depth - 1));
+                        if (depth > 0 && ft == typeof(GameObject) && Carries.TryGetValue(f.Name, out string carried))
+                        {
+                            Add((GameObject)f.GetValue(o), f.DeclaringType.Assembly.GetType(carried));
+                            Components((GameObject)f.GetValue(o), depth - 1);
+                        }
+                    }
+                    else if (depth > 0 && Element(ft) is Type et && (typeof(Component).IsAssignableFrom(et) || et == typeof(Sprite) || et == typeof(string))
+                        && (v == null || ((System.Collections.IList)v).Count == 0))
+                    {
+                        // a list set in the scene: one element (a child inactive until the code takes it up)
+                        object e = et == typeof(string) ? "" : Make(et, f.Name + "[0]", owner, IsPrefab(f.Name), depth - 1);
+                        if (e == null) continue;
+                        if (e is Component ec && !IsPrefab(f.Name)) ec.gameObject.SetActive(false);
+                        System.Collections.IList list = ft.IsArray ? Array.CreateInstance(et, 1) : (System.Collections.IList)Activator.CreateInstance(ft);
+                        if (ft.IsArray) list[0] = e; else list.Add(e);
+                        f.SetValue(o, list);
                     }
                     else if (v == null)
                     {
@@ -125,6 +151,12 @@ namespace Host
                     }
                     else if (depth > 0 && IsGame(ft) && ft.IsClass && !typeof(Delegate).IsAssignableFrom(ft)) Fields(v, owner, depth - 1);
                 }
+        }
+
+        static Type Element(Type t)
+        {
+            if (t.IsArray) return t.GetElementType();
+            return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
         }
 
         static bool Serialized(Type t)

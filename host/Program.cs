@@ -1,7 +1,7 @@
 // The start of the game outside Unity (issue 8): it plays Unity's part on the stand-ins of stubs/. It starts the game
 // server's stand-in and points the game's hosts at it, builds scene 0 and registers "GamePrototype", runs the frame
 // loop at a fixed step and reads a player's commands from stdin, one a line:
-//   click NAME | press NAME | release NAME | key KEY | tap NAME | wait SECONDS | show [NAME] | quit
+//   click NAME | press NAME | release NAME | key KEY | tap [NAME] | wait SECONDS | show [NAME] | quit
 // At the end of its input it quits as a player closing the app would (OnApplicationQuit, then OnDestroy: the game saves).
 using System;
 using System.Collections;
@@ -48,19 +48,26 @@ namespace Host
                 if (words.Length == 0) continue;
                 string arg = words.Length > 1 ? words[1].Trim() : null;
                 output.WriteLine("> " + line.Trim());
-                switch (words[0])
-                {
-                    case "wait": Run(float.Parse(arg, CultureInfo.InvariantCulture)); break;
-                    case "click": Click(arg, output); break;
-                    case "press": Pointer(arg, true, output); break;
-                    case "release": Pointer(arg, false, output); break;
-                    case "key": EngineLoop.FeedKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); Run(Step); break;
-                    case "tap": Tap(arg, output); break;
-                    case "show": output.Write(Show(arg)); break;
-                    case "quit": return;
-                    default: output.WriteLine("unknown command: " + words[0]); break;
-                }
+                try { if (!Command(words[0], arg, output)) return; }
+                catch (Exception e) { output.WriteLine(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace); }
             }
+        }
+
+        static bool Command(string command, string arg, TextWriter output)
+        {
+            switch (command)
+            {
+                case "wait": Run(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+                case "click": Click(arg, output); break;
+                case "press": Pointer(arg, true, output); break;
+                case "release": Pointer(arg, false, output); break;
+                case "key": EngineLoop.FeedKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); Run(Step); break;
+                case "tap": Tap(arg, output); break;
+                case "show": output.Write(Show(arg)); break;
+                case "quit": return false;
+                default: output.WriteLine("unknown command: " + command); break;
+            }
+            return true;
         }
 
         // Game time passes, one fixed step a frame. Frames run faster than real time, so an HTTP answer (WWW), which comes in
@@ -111,7 +118,7 @@ namespace Host
         {
             int k = -1, open = name.LastIndexOf('[');
             if (open > 0 && name.EndsWith("]")) { k = int.Parse(name.Substring(open + 1, name.Length - open - 2)); name = name.Substring(0, open); }
-            Transform[] found = Live().Where(t => (t.name == name || Path(t).EndsWith("/" + name)) && (with == null || t.GetComponent(with) != null)).ToArray();
+            Transform[] found = Live().Where(t => (t.name == name || Path(t) == name || Path(t).EndsWith("/" + name)) && (with == null || t.GetComponent(with) != null)).ToArray();
             Transform t0 = k < 0 ? found.LastOrDefault() : k < found.Length ? found[k] : null;
             return t0 != null ? t0.gameObject : null;
         }
@@ -143,11 +150,12 @@ namespace Host
             Run(Step);
         }
 
+        // A touch on the object of that name (where the main camera sees it), or on the middle of the screen.
         static void Tap(string name, TextWriter output)
         {
-            GameObject go = Find(name);
-            if (go == null) { output.WriteLine("no active object " + name); return; }
-            Vector3 screen = Camera.main.WorldToScreenPoint(go.transform.position);
+            GameObject go = name != null ? Find(name) : null;
+            if (name != null && go == null) { output.WriteLine("no active object " + name); return; }
+            Vector3 screen = go != null ? Camera.main.WorldToScreenPoint(go.transform.position) : new Vector3(Screen.width / 2, Screen.height / 2);
             EngineLoop.FeedMouseDown(screen);
             Run(Step);
             EngineLoop.FeedMouseUp(screen);
@@ -174,12 +182,6 @@ namespace Host
                 s.AppendLine("battle: wave " + data.getGamePlayGroup().getCurrentWave() + ", gold " + data.getCurrencyGroup().getCurrentGold()
                     + ", allies " + GameManager.instance.poolsManager.getAliveTroops().Count
                     + ", enemies " + GameManager.instance.poolsManager.getAliveEnemies().Count);
-            if (Environment.GetEnvironmentVariable("HOSTDEBUG") != null && GameManager.instance != null && GameManager.instance.poolsManager.getAliveEnemies() != null)
-            {
-                s.AppendLine("DBG timeScale " + Time.timeScale + " time " + Time.time + " state " + Fill.Value(GameManager.instance, "mCurrentGameState"));
-                foreach (var c in GameManager.instance.poolsManager.getAliveTroops().Concat(GameManager.instance.poolsManager.getAliveEnemies()))
-                    s.AppendLine("DBG " + c.name + " at " + c.transform.position + " state " + c.getCharacterState().getCurrentState() + " hp " + c.getHealthController().getHp() + " anim " + c.getGameCharacterInfo().characterView.GetComponent<Spine.Unity.SkeletonAnimation>().AnimationName);
-            }
             return s.ToString();
         }
     }

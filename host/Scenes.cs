@@ -13,8 +13,6 @@ namespace Host
 {
     public static class Scenes
     {
-        static Camera mMainCamera;
-
         static GameObject Root(string name)
         {
             GameObject go = Fill.Child(name, null);
@@ -61,7 +59,6 @@ namespace Host
         public static void BuildGame()
         {
             Camera cam = NewCamera("Main Camera", true);
-            mMainCamera = cam;
             CameraFollower follower = Fill.Add<CameraFollower>(cam.gameObject);
             follower.viewCamera = cam;
             Camera uiCam = NewCamera("UICamera", false);
@@ -80,19 +77,34 @@ namespace Host
             pools.fxLayer = Fill.Child("fxLayer", canvas.transform).transform;
             GameScene scene = Fill.Add<GameScene>(canvas.gameObject);
             scene.battleView = pools.battleView;
+            scene.alliesTowerHpHub = Fill.Child("alliesTowerHpHub", canvas.transform).transform;
+            scene.alliesTowerHpProgress = Fill.Make<Image>("alliesTowerHpProgress", scene.alliesTowerHpHub);
+            scene.enemiesTowerHpHub = Fill.Child("enemiesTowerHpHub", canvas.transform).transform;
+            scene.enemyTowerHpProgress = Fill.Make<Image>("enemyTowerHpProgress", scene.enemiesTowerHpHub);
+            scene.bigBossHpHub = Fill.Child("bigBossHpHub", canvas.transform).transform;
+            scene.bigBossHpProgress = Fill.Make<Image>("bigBossHpProgress", scene.bigBossHpHub);
+            scene.bigBossTimeProgress = Fill.Make<Image>("bigBossTimeProgress", scene.bigBossHpHub);
             scene.alliesSlotPrefab = AlliesSlotPrefab();
 
             pools.prefabCollection = Prefabs();
             Fill.Shared[typeof(PrefabCollection)] = pools.prefabCollection;
             MenuScene menu = Fill.Add<MenuScene>(Canvas("MenuScene", uiCam).gameObject);
-            foreach (FieldInfo f in typeof(MenuScene).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-                if (typeof(BasePanel).IsAssignableFrom(f.FieldType))
-                {
-                    BasePanel panel = (BasePanel)Fill.Make(f.FieldType, f.FieldType.Name, null, true, 4);
-                    panel.gameObject.SetActive(false);
-                    f.SetValue(menu, panel);
-                }
+            foreach (FieldInfo f in typeof(MenuScene).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))  // its 21 panel prefabs
+                if (typeof(Component).IsAssignableFrom(f.FieldType))
+                    f.SetValue(menu, Fill.Make(f.FieldType, f.FieldType.Name, null, true, 4));
+            Transform equipSlots = ((EquipCharacterScene)Fill.Value(menu, "mEquipCharacterScene")).equipCharacterView.equipSlotsRoot;
+            for (int i = 0; i < 5; i++) Fill.Child("slot" + i, equipSlots);  // the 5 team places
+            foreach (string tab in new[] { "mBtnDailyQuest", "mBtnMilesStone", "mBtnAchievement" })  // a tab: its button's image and label
+            {
+                ObjectivePanel.TabButton t = (ObjectivePanel.TabButton)Fill.Value(Fill.Value(menu, "mObjectivePanel"), tab);
+                t.background = t.button.GetComponent<Image>();
+            }
             TutorialScene tutorial = Fill.Add<TutorialScene>(Canvas("TutorialScene", uiCam).gameObject);
+            tutorial.blockInputLayer = Fill.Make<Image>("blockInputLayer", tutorial.transform);  // the tutorial's layer (setSceneVisible)
+            tutorial.focusFX = Fill.Make<FocusFX>("focusFX", tutorial.blockInputLayer.transform);
+            tutorial.tutArrow = Fill.Make<RectTransform>("tutArrow", tutorial.blockInputLayer.transform);
+            tutorial.messageBoard = Fill.Make<RectTransform>("messageBoard", tutorial.blockInputLayer.transform);
+            tutorial.message = Fill.Make<Text>("message", tutorial.messageBoard);
             StageTransitionFXController stageFx = Fill.Add<StageTransitionFXController>(Canvas("StageTransitionFX", uiCam).gameObject);
             stageFx.canvas = stageFx.GetComponent<Canvas>();
             stageFx.animator = Fill.Add<Animator>(stageFx.gameObject);
@@ -147,7 +159,8 @@ namespace Host
             return slot;
         }
 
-        static readonly int[] RangedHeroes = { 2, 4, 6 };
+        // the heroes that shoot (Data/Allies: RangedAtk) and have no attack controller of their own
+        static readonly int[] RangedHeroes = { 0, 2, 4, 6, 11 };
 
         static Type GameType(string name) { return typeof(GameManager).Assembly.GetType("IdleDefense." + name); }
 
@@ -161,12 +174,7 @@ namespace Host
             Fill.Add<SkeletonAnimation>(view);
             info.collisionRect = info.touchRect = info.visibleRect = new Rect(-0.5f, 0f, 1f, 1.6f);
             info.goldPosition = info.stunPosition = info.poisonPosition = info.burnPosition = new Vector3(0f, 1.6f);
-            if (attack != null)
-            {
-                Component a = Fill.Add(go, attack);
-                if (a is ProjectileBulletAttackController p)
-                    p.bulletPrefabs = new[] { Fill.Make<ProjectileBulletController>("bullet", null, true) };
-            }
+            if (attack != null) Fill.Add(go, attack);
             if (skill != null)
             {
                 Component s = Fill.Add(go, skill);
@@ -190,7 +198,8 @@ namespace Host
             c.allies = Many(15, id => Character("A" + id,
                 GameType("A" + id + "AttackController") ?? (Array.IndexOf(RangedHeroes, id) >= 0 ? typeof(ProjectileBulletAttackController) : typeof(BaseAttackController)),
                 GameType("A" + id + "SkillController") ?? typeof(BaseSkillController)));
-            c.enemies = Many(25, id => Character("E" + id, typeof(BaseAttackController), id % 5 == 0 ? typeof(BaseSkillController) : null));
+            c.enemies = Many(25, id => Character("E" + id, typeof(BaseAttackController),
+                GameType("E" + id + "SkillController") ?? (id % 5 == 0 ? typeof(BaseSkillController) : null)));
             c.eBoss = new List<GameCharacterInfo> { Character("EB1", typeof(EB1AttackController), typeof(BaseSkillController)) };
             c.dummyPig = Character("DummyPig", null, null);
             c.alliesAvatarUI = Many(15, id => Fill.Make<Transform>("Avatar" + id, null, true));

@@ -18,6 +18,7 @@ namespace Tests
                 RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
             };
             info.Environment["IDLEDEFENSE_DATA"] = Path.Combine(Path.GetTempPath(), "idle-start-" + Guid.NewGuid());
+            info.Environment["IDLEDEFENSE_SEED"] = "1";
             using (Process process = Process.Start(info))
             {
                 var error = process.StandardError.ReadToEndAsync();
@@ -32,16 +33,20 @@ namespace Tests
         [Fact]
         public void TheGameBootsThroughTheLoadingSceneIntoABattleThatRunsByItself()
         {
-            string output = play("wait 5\nshow messagePopup\nclick mBtnClose\nwait 12\nshow\nwait 40\nshow\n");
+            // the beta message, the intro, then the first two tutorials (use the first hero's skill; level a hero up, once the
+            // gold allows it and the game stops for it)
+            string output = play("wait 5\nshow messagePopup\nclick mBtnClose\nwait 30\nshow\n"
+                + "press skillButton[0]\nrelease skillButton[0]\nwait 2\ntap message\nwait 60\n"
+                + "press upgradeButton[0]\nrelease upgradeButton[0]\nwait 30\nshow\n");
             string[] steps = output.Split("\n> ");
 
-            Assert.Contains("Beta", steps[2]);
-            Assert.DoesNotContain("no active button", steps[3]);
+            Assert.Contains("Beta", steps[1]);
+            Assert.DoesNotContain("no active button", steps[2]);
             var battle = Regex.Matches(output, @"battle: wave (\d+), gold (\d+), allies (\d+), enemies (\d+)")
                 .Select(m => m.Groups.Values.Skip(1).Select(g => long.Parse(g.Value)).ToArray()).ToArray();
             Assert.Equal(2, battle.Length);
             Assert.True(battle[0][2] > 0 && battle[0][3] > 0, steps[4]);
-            Assert.True(battle[1][0] > battle[0][0] && battle[1][1] > battle[0][1], steps[6]);
+            Assert.True(battle[1][0] > battle[0][0] && battle[1][1] > battle[0][1], steps[13]);
             Assert.DoesNotContain("Exception", output);
         }
     }
