@@ -16,11 +16,11 @@ namespace Host
         // Fields that the code instantiates (shared/jobs.md §2b) and whose names say neither "prefab" nor "...Fx".
         public static readonly HashSet<string> Prefabs = new HashSet<string> {
             "introCinematic", "skillRangeView", "skillAura", "waterSplash", "mCourier", "equipCharacterView",
-            "characterCard", "currencyHubParent", "artifactView", "artifactRowList", "mAttributesStaticPanel",
+            "characterCard", "artifactView", "artifactRowList", "mAttributesStaticPanel",
             "mResetDetail", "mRootForNonCanvasObj", "mRelatedUIObj", "firstStar", "skillFxLeft", "skillFxRight" };
         // GameObject prefabs whose copies the code asks for a component of the game's: that component.
         public static readonly Dictionary<string, string> Carries = new Dictionary<string, string> {
-            { "mItemPrefab", "IdleDefense.ItemOnWheel" }, { "mCourierEggPrefab", "IdleDefense.CourierEgg" } };
+            { "mItemPrefab", "IdleDefense.ItemOnWheel" }, { "mCourierEggPrefab", "IdleDefense.CourierEgg" }, { "mRelatedUIObj", "UnityEngine.UI.Button" } };
         // Assets that every reference of their type points at (the one PrefabCollection).
         public static readonly Dictionary<Type, Object> Shared = new Dictionary<Type, Object>();
         const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -123,7 +123,7 @@ namespace Host
                         else if (depth > 0) f.SetValue(o, Make(ft, f.Name, owner, IsPrefab(f.Name), depth - 1));
                         if (depth > 0 && ft == typeof(GameObject) && Carries.TryGetValue(f.Name, out string carried))
                         {
-                            Add((GameObject)f.GetValue(o), f.DeclaringType.Assembly.GetType(carried));
+                            Add((GameObject)f.GetValue(o), f.DeclaringType.Assembly.GetType(carried) ?? typeof(GameObject).Assembly.GetType(carried));
                             Components((GameObject)f.GetValue(o), depth - 1);
                         }
                     }

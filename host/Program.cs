@@ -1,7 +1,7 @@
 // The start of the game outside Unity (issue 8): it plays Unity's part on the stand-ins of stubs/. It starts the game
 // server's stand-in and points the game's hosts at it, builds scene 0 and registers "GamePrototype", runs the frame
 // loop at a fixed step and reads a player's commands from stdin, one a line:
-//   click NAME | press NAME | release NAME | key KEY | tap [NAME] | wait SECONDS | show [NAME] | quit
+//   click NAME | press NAME | release NAME | key KEY | tap [NAME] | type NAME TEXT | away | back | wait SECONDS | show [NAME] | quit
 // At the end of its input it quits as a player closing the app would (OnApplicationQuit, then OnDestroy: the game saves).
 using System;
 using System.Collections;
@@ -63,6 +63,9 @@ namespace Host
                 case "release": Pointer(arg, false, output); break;
                 case "key": EngineLoop.FeedKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); Run(Step); break;
                 case "tap": Tap(arg, output); break;
+                case "type": TypeInto(arg, output); break;
+                case "away": EngineLoop.SendApplicationFocus(false); EngineLoop.SendApplicationPause(true); break;  // the Home key, as Android tells it
+                case "back": EngineLoop.SendApplicationPause(false); EngineLoop.SendApplicationFocus(true); Run(Step); break;
                 case "show": output.Write(Show(arg)); break;
                 case "quit": return false;
                 default: output.WriteLine("unknown command: " + command); break;
@@ -70,27 +73,11 @@ namespace Host
             return true;
         }
 
-        // Game time passes, one fixed step a frame. Frames run faster than real time, so an HTTP answer (WWW), which comes in
-        // real time, is waited for before the next frame: the local server answers within a frame, as it would in Unity.
+        // Game time passes, one fixed step a frame.
         public static void Run(float seconds)
         {
             for (float t = 0; t < seconds && !EngineLoop.QuitRequested; t += Step)
-            {
-                Stopwatch waited = Stopwatch.StartNew();
-                while (Fetching() && waited.ElapsedMilliseconds < 30000) Thread.Sleep(1);
-                if (Environment.GetEnvironmentVariable("HOSTDEBUG") != null) UnityEngine.Debug.unityLogger.logEnabled = true; EngineLoop.RunFrame(Step);
-            }
-        }
-
-        // Whether a coroutine waits on a WWW still in flight (the stand-in's coroutines, read by reflection).
-        static bool Fetching()
-        {
-            const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
-            IEnumerable routines = (IEnumerable)typeof(EngineLoop).GetField("routines", flags).GetValue(null);
-            FieldInfo stack = typeof(Coroutine).GetField("stack", flags);
-            foreach (object c in routines)
-                if (((IEnumerable)stack.GetValue(c)).Cast<object>().FirstOrDefault() is WWW w && !w.isDone) return true;
-            return false;
+                EngineLoop.RunFrame(Step);
         }
 
         // The active objects, in hierarchy order.
@@ -123,10 +110,10 @@ namespace Host
             return t0 != null ? t0.gameObject : null;
         }
 
-        // A click on the active Button of that name, delivered as Unity's input module does: down, up, click.
+        // A click on the active Button (else Toggle) of that name, delivered as Unity's input module does: down, up, click.
         static void Click(string name, TextWriter output)
         {
-            GameObject go = Find(name, typeof(Button));
+            GameObject go = Find(name, typeof(Button)) ?? Find(name, typeof(Toggle));
             if (go == null) { output.WriteLine("no active button " + name); return; }
             PointerEventData d = new PointerEventData(EventSystem.current);
             ExecuteEvents.ExecuteHierarchy(go, d, ExecuteEvents.pointerDownHandler);
@@ -162,7 +149,22 @@ namespace Host
             Run(Step);
         }
 
-        // What the screen shows, as text: the active Texts, the fill of the bars, and the battle's state.
+        // Text typed into the active InputField of that name, a character at a time through its onValidateInput, as Unity's does.
+        static void TypeInto(string arg, TextWriter output)
+        {
+            string[] words = arg.Split(new[] { ' ' }, 2);
+            GameObject go = Find(words[0], typeof(InputField));
+            if (go == null) { output.WriteLine("no active input field " + words[0]); return; }
+            InputField field = go.GetComponent<InputField>();
+            foreach (char c in words.Length > 1 ? words[1] : "")
+            {
+                char added = field.onValidateInput != null ? field.onValidateInput(field.text, field.text.Length, c) : c;
+                if (added != '\0') field.text += added;
+            }
+            Run(Step);
+        }
+
+        // What the screen shows, as text: the active Texts, the fill of the bars, the sounds playing, and the battle's state.
         public static string Show(string name)
         {
             StringBuilder s = new StringBuilder();
@@ -173,9 +175,15 @@ namespace Host
                 Text text = t.GetComponent<Text>();
                 if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
                     s.Append(Path(t)).Append(": ").AppendLine(text.text.Replace("\n", " / "));
+                TextMesh mesh = t.GetComponent<TextMesh>();  // the battle's texts (e.g. the power-up countdowns)
+                if (mesh != null && !string.IsNullOrEmpty(mesh.text)) s.Append(Path(t)).Append(": ").AppendLine(mesh.text);
                 Image image = t.GetComponent<Image>();
                 if (image != null && (image.fillAmount < 1f || t.name.Contains("Progress")))
                     s.Append(Path(t)).Append(": fill ").AppendLine(image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
+                AudioSource audio = t.GetComponent<AudioSource>();  // what is heard: the playing sources
+                if (audio != null && audio.isPlaying)
+                    s.Append(Path(t)).Append(": plays ").Append(audio.clip.name).AppendLine(audio.mute ? ", muted"
+                        : ", volume " + audio.volume.ToString("0.00", CultureInfo.InvariantCulture));
             }
             GameData data = GameData.getInstance();
             if (name == null && data != null && GameManager.instance != null && GameManager.instance.poolsManager.getAliveEnemies() != null)

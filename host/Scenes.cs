@@ -91,7 +91,9 @@ namespace Host
             MenuScene menu = Fill.Add<MenuScene>(Canvas("MenuScene", uiCam).gameObject);
             foreach (FieldInfo f in typeof(MenuScene).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))  // its 21 panel prefabs
                 if (typeof(Component).IsAssignableFrom(f.FieldType))
-                    f.SetValue(menu, Fill.Make(f.FieldType, f.FieldType.Name, null, true, 4));
+                    f.SetValue(menu, Fill.Make(f.FieldType, f.FieldType.Name, null, true, 6));
+            foreach (string big in new[] { "mEquipCharacterScene", "mArtifactScene" })  // saved hidden (BigPopUpScene.showScene shows them)
+                ((Component)Fill.Value(menu, big)).gameObject.SetActive(false);
             Transform equipSlots = ((EquipCharacterScene)Fill.Value(menu, "mEquipCharacterScene")).equipCharacterView.equipSlotsRoot;
             for (int i = 0; i < 5; i++) Fill.Child("slot" + i, equipSlots);  // the 5 team places
             foreach (string tab in new[] { "mBtnDailyQuest", "mBtnMilesStone", "mBtnAchievement" })  // a tab: its button's image and label
@@ -99,6 +101,24 @@ namespace Host
                 ObjectivePanel.TabButton t = (ObjectivePanel.TabButton)Fill.Value(Fill.Value(menu, "mObjectivePanel"), tab);
                 t.background = t.button.GetComponent<Image>();
             }
+            Component casino = (Component)Fill.Value(menu, "mCasinoPanel");  // the spin button's image (with its label's outline)
+            Fill.Set(casino, "mImgButton", ((Button)Fill.Value(casino, "mBtnSpin")).GetComponent<Image>());
+            Component row = (Component)Fill.Value(Fill.Value(menu, "mObjectivePanel"), "progressRootObj");  // an objective row: its bar and reward in frames
+            foreach (string[] frame in new[] { new[] { "progressFrame", "mImgProgressValue" }, new[] { "rewardBox", "mTxtRewardCurrency", "mImgRewardCurrency" } })
+                for (int i = 1; i < frame.Length; i++)
+                    ((Component)Fill.Value(row, frame[i])).transform.SetParent((row.transform.Find(frame[0]) ?? Fill.Child(frame[0], row.transform).transform), false);
+            foreach (string popup in new[] { "mPurchaseArtifactPopup", "mRerollArtifactPopup" })  // the artifact reveal's Spine animation
+                Fill.Set(Fill.Value(menu, popup), "mOpenAnimation", "openArtifact");
+            ArtifactView artifacts = ((ArtifactScene)Fill.Value(menu, "mArtifactScene")).artifactView;
+            Fill.Set(artifacts, "mImgResetButton", artifacts.buttonReset.GetComponent<Image>());  // the Go Home button's image
+            ((Component)Fill.Value(artifacts, "mAttributesStaticPanel")).gameObject.SetActive(false);  // shown by its button
+            ArtifactCard card = artifacts.artifactRowList.artifactCardPrefab;
+            card.buttonBuy.transform.SetParent(card.buyNewHub, false);  // the buy face of a card: its button and price
+            card.costText.transform.SetParent(card.buyNewHub, false);
+            Fill.Set(artifacts, "mArtifactRewardPrefab", Fill.Make<ArtifactReward>("artifactReward", (Transform)Fill.Value(artifacts, "mArtifactsRewardGrid")));
+            Component reset = (Component)Fill.Value(artifacts, "mResetDetail");  // both lists' first views are children, reused by obtain
+            Fill.Set(reset, "mNotePrefab", Fill.Make<AdventureInfoNote>("note", (Transform)Fill.Value(reset, "mNotesGrid")));
+            Fill.Add<Outline>(((Text)Fill.Value(Fill.Value(menu, "mRewardPopup"), "mTxtRewardAmount")).gameObject);  // the reward amount's outline
             TutorialScene tutorial = Fill.Add<TutorialScene>(Canvas("TutorialScene", uiCam).gameObject);
             tutorial.blockInputLayer = Fill.Make<Image>("blockInputLayer", tutorial.transform);  // the tutorial's layer (setSceneVisible)
             tutorial.focusFX = Fill.Make<FocusFX>("focusFX", tutorial.blockInputLayer.transform);
@@ -125,9 +145,13 @@ namespace Host
             path.pts = Many(4, i => Fill.Child("node" + i, path.transform).transform).ToArray();
             for (int i = 0; i < 4; i++) path.pts[i].localPosition = new Vector3(14f - i * 28f / 3f, i % 3 == 0 ? 0f : 2f);
             Fill.Set(gifts, "mTweenPath", path);
-            CanvasFX canvasFx = Fill.Add<CanvasFX>(Canvas("CanvasFX", uiCam).gameObject);
+            CourierEgg egg = Fill.Make<CourierEgg>("mCourierEggPrefab", null, true);  // its reward comes on its explosion's event
+            Fill.Set(egg, "mIdleAnim", "idle");
+            Fill.Set(egg, "mExplosionAnim", "explosion");
+            Fill.Set(gifts, "mCourierEggPrefab", egg.gameObject);
+            CanvasFX canvasFx = Fill.Make<CanvasFX>("CanvasFX", Canvas("CanvasFX", uiCam).transform);  // a child: it comes to the front in its canvas
 
-            Activate(cam, uiCam, renderer, pools, bg, manager, menu, tutorial, stageFx, gifts, canvasFx, scene);
+            Activate(cam, uiCam, renderer, pools, bg, manager, menu, tutorial, stageFx, gifts, canvasFx.transform.parent, scene);
         }
 
         static Canvas Canvas(string name, Camera cam)
@@ -174,7 +198,8 @@ namespace Host
             Fill.Add<SkeletonAnimation>(view);
             info.collisionRect = info.touchRect = info.visibleRect = new Rect(-0.5f, 0f, 1f, 1.6f);
             info.goldPosition = info.stunPosition = info.poisonPosition = info.burnPosition = new Vector3(0f, 1.6f);
-            if (attack != null) Fill.Add(go, attack);
+            if (attack != null && Fill.Add(go, attack) is ProjectileBulletAttackController shooter)  // its bullet, and its skill's (obtainBullet(1): A2, A4, A6)
+                shooter.bulletPrefabs = Many(2, i => Fill.Make<ProjectileBulletController>(name + "Bullet" + i, null, true)).ToArray();
             if (skill != null)
             {
                 Component s = Fill.Add(go, skill);
@@ -202,7 +227,7 @@ namespace Host
                 GameType("E" + id + "SkillController") ?? (id % 5 == 0 ? typeof(BaseSkillController) : null)));
             c.eBoss = new List<GameCharacterInfo> { Character("EB1", typeof(EB1AttackController), typeof(BaseSkillController)) };
             c.dummyPig = Character("DummyPig", null, null);
-            c.alliesAvatarUI = Many(15, id => Fill.Make<Transform>("Avatar" + id, null, true));
+            c.alliesAvatarUI = Many(15, id => Fill.Make<SkeletonGraphic>("Avatar" + id, null, true).transform);  // the heroes panel's hero views
             c.effectTexts = Many(5, i => Fill.Make<Text>(new[] { "dmgText", "critText", "goldText", "healText", "missText" }[i], null, true));
             c.oneTimeFx = Many(1, i => Fill.Make<Transform>("oneTimeFx", null, true));
             c.commonFx = Many(3, i => Fill.Make<Transform>(new[] { "burnFx", "poisonFx", "stunFx" }[i], null, true));

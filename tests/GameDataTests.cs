@@ -11,7 +11,7 @@ namespace Tests
     public class GameDataTests
     {
         // the start of GameInit.initGameCore, over the PlayerPrefs file of this test
-        static GameData startGame()
+        internal static GameData startGame()
         {
             RGame.newInstance();
             Lang.load(ParserUtils.getTextContent("Data/lang", true));

@@ -9,15 +9,16 @@ namespace Tests
 {
     public class StartTests
     {
-        // The host program as a player runs it: its own process and save folder, the commands on stdin.
-        public static string play(string pCommands)
+        // The host program as a player runs it: its own process and save folder (a fresh one, or the given one for a restart),
+        // the commands on stdin.
+        public static string play(string pCommands, string pDataDir = null)
         {
             string dir = Path.GetDirectoryName(typeof(Host.Program).Assembly.Location);
             ProcessStartInfo info = new ProcessStartInfo("dotnet", "exec \"" + Path.Combine(dir, "Host.dll") + "\"")
             {
                 RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false
             };
-            info.Environment["IDLEDEFENSE_DATA"] = Path.Combine(Path.GetTempPath(), "idle-start-" + Guid.NewGuid());
+            info.Environment["IDLEDEFENSE_DATA"] = pDataDir ?? Path.Combine(Path.GetTempPath(), "idle-start-" + Guid.NewGuid());
             info.Environment["IDLEDEFENSE_SEED"] = "1";
             using (Process process = Process.Start(info))
             {

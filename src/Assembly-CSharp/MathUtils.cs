@@ -5,7 +5,7 @@ using UnityEngine;
 namespace ralderix {
 	public static class MathUtils {
 
-		static System.Random mRandom = new System.Random ();
+		static System.Random mRandom = new System.Random (UnityEngine.Random.Range (0, int.MaxValue));  // UnityEngine.Random: seeded where a run must repeat
 
 		public static float abs (float pValue) {
 			return Math.Abs (pValue);

@@ -19,7 +19,7 @@ namespace ralderix {
 		}
 
 		public static GameObject createGameObject (string pName, Transform pParent) {
-			GameObject go = new GameObject (pName);
+			GameObject go = pParent is RectTransform ? new GameObject (pName, typeof(RectTransform)) : new GameObject (pName);	// a UI element under a UI parent
 			go.transform.SetParent (pParent, false);
 			return go;
 		}

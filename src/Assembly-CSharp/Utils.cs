@@ -7,7 +7,7 @@ namespace ralderix {
 	// Not static: IdleDefense.Utils extends it, so the game's plain Utils.x calls reach these too.
 	public class Utils {
 
-		static System.Random mRandom = new System.Random ();
+		static System.Random mRandom = new System.Random (UnityEngine.Random.Range (0, int.MaxValue));  // UnityEngine.Random: seeded where a run must repeat
 
 		public static string formatString (string pFormat, params object[] pArgs) {
 			return string.Format (pFormat, pArgs);

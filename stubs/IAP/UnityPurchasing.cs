@@ -94,7 +94,8 @@ namespace UnityEngine.Purchasing
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             StoreController lController = new StoreController(listener);
-            lController.products.mProducts.AddRange(builder.mProducts.Select(d => new Product(d)));
+            // the store's catalog: the products with an id (an item with no store id, e.g. one bought with gems, is none of them)
+            lController.products.mProducts.AddRange(builder.mProducts.Where(d => !string.IsNullOrEmpty(d.id)).Select(d => new Product(d)));
             listener.OnInitialized(lController, lController);
         }
 

@@ -21,9 +21,13 @@ namespace UnityEngine
         public static void LogException(Exception exception) =>
             Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
 
-        static void Write(LogType type, object message, string stackTrace = null)
+        // An exception that the engine caught in a script's callback: reported even with the logger off, as Unity's player does.
+        internal static void Uncaught(Exception exception) =>
+            Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", true);
+
+        static void Write(LogType type, object message, string stackTrace = null, bool always = false)
         {
-            if (!unityLogger.logEnabled) return;
+            if (!always && !unityLogger.logEnabled) return;
             string text = message?.ToString() ?? "Null";
             Console.WriteLine($"[{type}] {text}");
             if (type == LogType.Exception) Console.WriteLine(stackTrace);

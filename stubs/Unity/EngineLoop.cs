@@ -232,7 +232,7 @@ namespace UnityEngine
                 var top = co.stack.Peek();
                 bool more;
                 try { more = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); co.done = true; return; }
+                catch (Exception e) { Debug.Uncaught(e); co.done = true; return; }
                 if (co.done) return;
                 if (!more)
                 {
@@ -273,7 +273,7 @@ namespace UnityEngine
             if (m == null) return;
             object result;
             try { result = m.Invoke(c, args.Length == 0 ? null : args); }
-            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return; }
+            catch (TargetInvocationException e) { Debug.Uncaught(e.InnerException); return; }
             if (result is IEnumerator routine && c is MonoBehaviour mb && m.Name == "Start") mb.StartCoroutine(routine);
         }
 

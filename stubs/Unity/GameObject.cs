@@ -79,10 +79,11 @@ namespace UnityEngine
         public Component GetComponentInParent(Type type, bool includeInactive = false) => InParents(type, includeInactive).FirstOrDefault();
         public T[] GetComponentsInParent<T>(bool includeInactive = false) => InParents(typeof(T), includeInactive).Cast<T>().ToArray();
 
-        // Depth first, this object first; an inactive object (and what is under it) only with includeInactive.
+        // Depth first, this object first; an object set inactive (and what is under it) only with includeInactive. As in Unity,
+        // the search starts where it is called, also under an inactive parent (a popup fills its buttons before it is shown).
         IEnumerable<Component> InChildren(Type type, bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy) yield break;
+            if (!includeInactive && !activeSelf) yield break;
             foreach (var c in components.ToArray()) if (type.IsInstanceOfType(c)) yield return c;
             foreach (var child in transform.children.ToArray())
                 foreach (var c in child.gameObject.InChildren(type, includeInactive)) yield return c;

@@ -87,7 +87,7 @@ namespace UnityEngine
                         MethodInfo m = t.GetMethod(e.method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
                         if (m == null) continue;
                         try { m.Invoke(b, null); }
-                        catch (TargetInvocationException x) { Debug.LogException(x.InnerException); }
+                        catch (TargetInvocationException x) { Debug.Uncaught(x.InnerException); }
                         break;
                     }
                 if (state != currentState) return;

@@ -63,7 +63,9 @@ namespace UnityEngine.EventSystems
             if (target != null && target.activeInHierarchy)
                 foreach (Component c in target.GetComponents<Component>())
                     if (c is T h && (!(c is Behaviour b) || b.isActiveAndEnabled)) handlers.Add(h);
-            foreach (T h in handlers) functor(h, eventData);
+            foreach (T h in handlers)
+                try { functor(h, eventData); }
+                catch (Exception e) { Debug.Uncaught(e); }  // as Unity's ExecuteEvents: the error is logged, the input goes on
             return handlers.Count > 0;
         }
 

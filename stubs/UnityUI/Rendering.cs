@@ -55,6 +55,7 @@ namespace UnityEngine
         }
     }
 
+    [RequireComponent(typeof(MeshRenderer))]  // as Unity's: it is drawn by its MeshRenderer
     public class TextMesh : Component
     {
         public string text { get; set; }

@@ -27,7 +27,9 @@ namespace UnityEngine
         public bool isDone => request.IsCompleted;
         public string error => isDone ? request.Result.error : null;
         public string text => isDone ? request.Result.text : "";
-        public override bool keepWaiting => !isDone;
+        // frames run faster than real time here: the waiting coroutine's frame waits for the answer (the local server's
+        // answer comes within a frame, as it would in Unity)
+        public override bool keepWaiting => !request.Wait(30000);
 
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
@@ -86,7 +88,7 @@ namespace UnityEngine.Networking
         public CustomYieldInstruction Send()
         {
             request = WWW.Send(url, form).ContinueWith(t => { downloadHandler.body = t.Result.text; return t.Result; });
-            return new WaitUntil(() => isDone);
+            return new WaitUntil(() => request.Wait(30000));
         }
     }
 }

@@ -1,0 +1,123 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Tests
+{
+    // The progress a player makes beyond the battle: hero cards, artifacts, going home, the silo and the offline gold.
+    public class JobsProgressTests
+    {
+        // the beta message, then the loading into the battle
+        const string Boot = "wait 5\nclick mBtnClose\nwait 15\n";
+
+        // A player's save folder, as the game writes it (one blob of "g0.<group>.<value>" keys; numbers kept as "xor,value"):
+        // the intro played and the first two tutorials done, with the given values.
+        static string player(params string[] pValues)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "idle-progress-" + Guid.NewGuid());
+            Directory.CreateDirectory(dir);
+            var blob = pValues.Concat(new[] { "g0.2.6=1", "g0.9.0=0,1", "g0.9.1=1,1", "g0.9.2=1,1" })
+                .Select(v => v.Split('=')).ToDictionary(v => v[0], v => v[1]);
+            File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), JsonSerializer.Serialize(new { gD = JsonSerializer.Serialize(blob) }));
+            return dir;
+        }
+
+        // a saved number: its two parts xor'ed
+        static long saved(string pDir, string pKey)
+        {
+            string blob = JsonDocument.Parse(File.ReadAllText(Path.Combine(pDir, "PlayerPrefs.json"))).RootElement.GetProperty("gD").GetString();
+            long[] parts = JsonDocument.Parse(blob).RootElement.GetProperty(pKey).GetString().Split(',').Select(long.Parse).ToArray();
+            return parts[0] ^ parts[1];
+        }
+
+        static string after(string pOutput, string pCommand, int pNth = 0)
+        {
+            string[] steps = pOutput.Split("\n> ").Where(s => s.StartsWith(pCommand + "\n") || s == pCommand).ToArray();
+            Assert.True(steps.Length > pNth, "no " + pCommand + " in\n" + pOutput);
+            return steps[pNth];
+        }
+
+        [Fact]
+        public void TenCardsOfADailyHeroOfferBoughtWithGemsUnlockTheHeroAndRankItUp()
+        {
+            string output = StartTests.play(Boot + "click btnStorePanel\nwait 1\nclick mBtnOffer[0]\nwait 1\nshow PurchaseCharacterPopup(Clone)\n"
+                + "click mBtnOption2\nwait 8\nshow PurchaseCharacterPopup(Clone)\nshow currencyHub\n", player("g0.6.1=1000"));
+            string offer = after(output, "show PurchaseCharacterPopup(Clone)");
+            Assert.Contains("mTxtProcessValue: 0/5", offer);
+            Assert.Contains("mTxtOption2Price: 475", offer);  // 10 cards, the price rising with each one bought today
+            string bought = after(output, "show PurchaseCharacterPopup(Clone)", 1);
+            Assert.Contains("mTxtBarValue: 2", bought);
+            Assert.Contains("mTxtProcessValue: 5/7", bought);
+            Assert.Contains("mTxtOption1Price: 75", bought);
+            Assert.Contains("mTxtGemAmount: 525", after(output, "show currencyHub"));
+            Assert.Contains("event unlock_hero", output);
+            Assert.DoesNotContain("Exception", output);
+        }
+
+        [Fact]
+        public void AnArtifactIsBoughtAndRerolledWithRunesAndItsBonusCounts()
+        {
+            string output = StartTests.play(Boot + "click btnArtifactsPanel\nwait 1\nclick buttonBuy\nwait 3\nshow PurchaseArtifactPopup(Clone)\n"
+                + "click mBtnSubmit\nwait 3\nshow ArtifactScene(Clone)\nclick artifactCardPrefab_0/button[0]\nclick buttonRemake\nwait 3\n"
+                + "show RerollArtifactPopup(Clone)\nclick mBtnSelect2\nwait 3\nclick artifactCardPrefab_0/button[0]\nshow artifactInfoBoard\n"
+                + "show currencyHubParent\nclick mBtnAttributesStatic\nshow mAttributesStaticPanel(Clone)\n",
+                player("g0.2.4=0,1", "g0.6.2=0,1000"));  // gone home once: the artifacts are open
+            string bought = Regex.Match(after(output, "show PurchaseArtifactPopup(Clone)"), "mTxtName: (.+)").Groups[1].Value;
+            string view = after(output, "show ArtifactScene(Clone)");
+            Assert.Contains("mTxtAttributesTotal: 1/20", view);
+            Assert.Contains("currencyText: 800", view);
+            Assert.Contains("artifactCardPrefab_1/buyNewHub/costText: 250", view);  // the next one costs more
+
+            string reroll = after(output, "show RerollArtifactPopup(Clone)");
+            Assert.Contains("mTxtName1: " + bought, reroll);
+            string rerolled = Regex.Match(reroll, "mTxtName2: (.+)").Groups[1].Value;
+            Assert.Contains("artifactName: " + rerolled, after(output, "show artifactInfoBoard"));
+            long runes = long.Parse(Regex.Match(after(output, "show currencyHubParent"), @"currencyText: (\d+)").Groups[1].Value);
+            Assert.InRange(runes, 700, 799);  // the reroll's price: half the artifact's power
+            Assert.Matches(@"\+[1-9]\d*%", after(output, "show mAttributesStaticPanel(Clone)"));
+            Assert.DoesNotContain("Exception", output);
+        }
+
+        [Fact]
+        public void GoingHomeFromStage40PaysRunesAndStartsAgainFromTheFirstWave()
+        {
+            string dir = player("g0.2.1=0,400", "g0.6.2=0,100");
+            string output = StartTests.play(Boot + "click btnArtifactsPanel\nwait 1\nclick buttonReset\nshow mResetDetail(Clone)\n"
+                + "click mBtnConfirm\nwait 8\nshow\n", dir);
+            string detail = after(output, "show mResetDetail(Clone)");
+            Assert.Contains("Complete 39 stages", detail);
+            Assert.Contains("Collect 251", detail);
+            Assert.Contains("battle: wave 1,", after(output, "show"));
+            Assert.Equal(351, saved(dir, "g0.6.2"));  // the runes
+            Assert.Equal(1, saved(dir, "g0.2.4"));  // the times gone home
+            Assert.Equal(1, saved(dir, "g0.2.1"));  // the wave
+            Assert.DoesNotContain("Exception", output);
+        }
+
+        [Fact]
+        public void TheSiloIsUpgradedOnlyByARealPurchaseSoItsStoreCardCannotBeBoughtHere()
+        {
+            string dir = player("g0.2.1=0,25", "g0.2.3=0,1", "g0.2.5=0," + (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 3600));
+            string output = StartTests.play(Boot + "show mTxtSiloLevel\nclick mBtnUpgradeSilo\nwait 1\nshow mShopItemCardPrefab(Clone)[4]\n"
+                + "click mShopItemCardPrefab(Clone)/mBtnBuy[4]\nwait 2\n", dir);
+            Assert.Contains("mTxtSiloLevel: 2", after(output, "show mTxtSiloLevel"));
+            Assert.Contains("mTxtItemLevel: 2", after(output, "show mShopItemCardPrefab(Clone)[4]"));
+            Assert.Equal(1, saved(dir, "g0.2.3"));
+            Assert.DoesNotContain("Exception", output);
+        }
+
+        [Fact]
+        public void GoldEarnedWhileAwayIsShownAtTheStartAndCollected()
+        {
+            string output = StartTests.play(Boot + "show OfflineGoldPopup(Clone)\nclick mBtnConfirm\nwait 6\nshow\n",
+                player("g0.2.1=0,25", "g0.2.5=0," + (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 3600)));  // an hour away
+            Assert.Contains("mTxtGoldValue: 2.0K", after(output, "show OfflineGoldPopup(Clone)"));
+            long gold = long.Parse(Regex.Match(after(output, "show"), @"battle: wave \d+, gold (\d+)").Groups[1].Value);
+            Assert.InRange(gold, 2000, 2100);  // with the bounties of the battle since
+            Assert.DoesNotContain("Exception", output);
+        }
+    }
+}
