@@ -1,0 +1,107 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Host;
+using IdleDefense;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class JobsBattleTests : IDisposable
+    {
+        public void Dispose() { EngineLoop.Quit(); Time.timeScale = 1f; }
+
+        // the beta message, the intro, the first two tutorials (the first hero's skill; a level bought with the first gold)
+        const string Tutorials = "wait 5\nclick mBtnClose\nwait 30\npress skillButton[0]\nrelease skillButton[0]\nwait 2\ntap message\nwait 60\n"
+            + "show\npress upgradeButton[0]\nrelease upgradeButton[0]\nshow\nwait 5\n";
+
+        // A new player's battle in this process, past the first two tutorials; the app closed at the end of the test.
+        static void startBattle()
+        {
+            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "idle-battle-" + Guid.NewGuid());
+            EngineLoop.RegisterScene("GamePrototype", Scenes.BuildGame);
+            Scenes.BuildBoot();
+            run(Tutorials);
+        }
+
+        static string run(string pCommands)
+        {
+            StringWriter output = new StringWriter();
+            Program.Play(new StringReader(pCommands), output);
+            return output.ToString();
+        }
+
+        static AlliesSlot slot(int pIndex) { return GameManager.instance.getGameScene().mUpgradeAlliesButtons[pIndex]; }
+
+        [Fact]
+        public void AHerosSkillFromItsHudButtonShootsTheSkillsOwnBulletAndStartsTheCooldown()
+        {
+            startBattle();
+            // the Hunter (hero 6, ranked 1) takes the first team place; its active skill fires the second bullet of its prefab
+            GameData.getInstance().getAlliesGroup().getCharacterById(6).setCurrentRank(1);
+            GameData.getInstance().getGamePlayGroup().getEquippedAllies().setValueAt(0, 6);
+            GameManager.instance.refreshEquip(false);
+            Image cooldown = slot(0).skillProgress;
+            for (int i = 0; i < 60 && cooldown.fillAmount >= 1f; i++) run("press skillButton[0]\nrelease skillButton[0]\nwait 0.5\n");
+
+            Assert.Equal(6, slot(0).getCharacterData().getId());
+            Assert.True(cooldown.fillAmount < 1f, "the skill was not cast: " + run("show\n"));
+            Transform battle = GameManager.instance.poolsManager.battleView;
+            Assert.Contains(Enumerable.Range(0, battle.childCount), i => battle.GetChild(i).name.StartsWith("A6Bullet1"));
+        }
+
+        [Fact]
+        public void HoldingAHerosUpgradeButtonBuysALevelWithGold()
+        {
+            // the first hero slot's texts and the gold, before and after the button is held down and let go
+            string[] shows = StartTests.play(Tutorials).Split("\n> ").Where(s => s.StartsWith("show")).ToArray();
+            Func<int, string, long> read = (pShow, pText) => long.Parse(Regex.Match(shows[pShow], pText + @": (\d+)").Groups[1].Value);
+
+            Assert.Equal(new long[] { 1, 2 }, new[] { read(0, "levelText"), read(1, "levelText") });
+            Assert.Equal(read(0, "mTxGoldtAmount") - read(0, "cost"), read(1, "mTxGoldtAmount"));
+            Assert.True(read(1, "hp") > read(0, "hp") && read(1, "dmgPerSeconds") > read(0, "dmgPerSeconds") && read(1, "cost") > read(0, "cost"), shows[1]);
+        }
+
+        [Fact]
+        public void ABossKilledDropsAnItemThatAHeroWearsAndItsBonusShows()
+        {
+            // the first boss (wave 10) falls and, with this seed, drops a scroll for the Archer; the tutorial leads to it
+            string output = StartTests.play(Tutorials + "wait 150\nwait 150\nshow\nclick btnCharactersPanel\nwait 2\ntap\nwait 2\n"
+                + "click slot_1/Card_Archer/button\nwait 2\ntap\nwait 2\nclick accessorySlot/button\nshow itemInfoBoard\nclick buttonClose\nwait 30\nshow\n");
+            string[] shows = output.Split("\n> ").Where(s => s.StartsWith("show")).ToArray();
+            Func<int, string> archersCost = pShow => Regex.Matches(shows[pShow], @"AlliesSlot\(Clone\)/cost: (\d+)")[1].Groups[1].Value;
+
+            Assert.Contains("message: Your hero found an item!", shows[2]);
+            Assert.Equal(new[] { "10", "9" }, new[] { archersCost(0), archersCost(2) });  // Level up cost -1%
+            Assert.Contains("accessorySlot/itemInfoBoard/header2: Scroll", shows[3]);
+            Assert.Contains("Level up cost -1%", shows[3]);
+            Assert.Contains("pass_tutorial tutorial_id=3", output);
+            Func<int, long> gold = pShow => long.Parse(Regex.Match(shows[pShow], @"battle: wave \d+, gold (\d+)").Groups[1].Value);
+            Assert.True(gold(4) > gold(2), "the battle goes on after the tutorial: " + shows[4]);
+            Assert.DoesNotContain("Exception", output);
+        }
+
+        [Fact]
+        public void TheUpgradeButtonsFollowTheGoldAndTheToggleSwitchesTheSlotsToTheSkillLayout()
+        {
+            startBattle();
+            AlliesSlot first = slot(0);
+            CurrencyGroup gold = GameData.getInstance().getCurrencyGroup();
+            gold.payGold(new ralderix.NetBigInteger(gold.getCurrentGold()));
+            bool before = first.isCanUpgrade();
+            gold.addGold(ralderix.NetBigInteger.create(1000));
+            bool rich = first.isCanUpgrade();
+            run("click buttonToggleSpellAllies\n");
+            bool skillLayout = !first.upgradeHub.gameObject.activeSelf && first.notification.activeSelf;
+            run("click buttonToggleSpellAllies\n");
+
+            Assert.False(before);
+            Assert.True(rich);
+            Assert.True(skillLayout);
+            Assert.True(first.upgradeHub.gameObject.activeSelf && !first.notification.activeSelf);
+        }
+    }
+}
