@@ -29,15 +29,6 @@ namespace Tests
             return gameData;
         }
 
-        // a new start of the program: PlayerPrefs reads its file again
-        static void restart()
-        {
-            string path = Application.persistentDataPath;
-            Application.persistentDataPath = path + "-elsewhere";
-            PlayerPrefs.HasKey("");
-            Application.persistentDataPath = path;
-        }
-
         static void newPlayer()
         {
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "idle-gamedata-" + Guid.NewGuid());
@@ -75,7 +66,7 @@ namespace Tests
             gameData.getGamePlayGroup().setCurrentWave(23);
             gameData.saveGame();
 
-            restart();
+            SaveTests.PlayerPrefsReload();
             gameData = startGame();
             Assert.Equal("500", gameData.getCurrencyGroup().getCurrentGold());
             Assert.Equal(5, gameData.getAlliesGroup().getCharacterById(0).getLevel());

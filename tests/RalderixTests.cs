@@ -38,7 +38,7 @@ namespace Tests
             group.save();
 
             Thread.Sleep(1500);
-            PlayerPrefsReload();
+            SaveTests.PlayerPrefsReload();
             build(manager, out hour, out second);
             long finishedWith = 1;
             second.setTaskFinishListener((pTask, pRemainSeconds) => finishedWith = pRemainSeconds);
@@ -59,15 +59,6 @@ namespace Tests
             pSecond = group.addData(new TimerTask(1, pManager));
             group.load();
             return group;
-        }
-
-        // a new start of the program: PlayerPrefs reads its file again
-        static void PlayerPrefsReload()
-        {
-            string path = Application.persistentDataPath;
-            Application.persistentDataPath = path + "-elsewhere";
-            PlayerPrefs.HasKey("");
-            Application.persistentDataPath = path;
         }
 
         class GoldChangeEvent : GameEvent { }

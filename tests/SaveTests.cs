@@ -54,7 +54,7 @@ namespace Tests
         }
 
         // a new start of the program: PlayerPrefs reads its file again
-        static void PlayerPrefsReload()
+        internal static void PlayerPrefsReload()
         {
             string path = Application.persistentDataPath;
             Application.persistentDataPath = path + "-elsewhere";
