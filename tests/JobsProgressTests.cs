@@ -33,26 +33,19 @@ namespace Tests
             return parts[0] ^ parts[1];
         }
 
-        static string after(string pOutput, string pCommand, int pNth = 0)
-        {
-            string[] steps = pOutput.Split("\n> ").Where(s => s.StartsWith(pCommand + "\n") || s == pCommand).ToArray();
-            Assert.True(steps.Length > pNth, "no " + pCommand + " in\n" + pOutput);
-            return steps[pNth];
-        }
-
         [Fact]
         public void TenCardsOfADailyHeroOfferBoughtWithGemsUnlockTheHeroAndRankItUp()
         {
             string output = StartTests.play(Boot + "click btnStorePanel\nwait 1\nclick mBtnOffer[0]\nwait 1\nshow PurchaseCharacterPopup(Clone)\n"
                 + "click mBtnOption2\nwait 8\nshow PurchaseCharacterPopup(Clone)\nshow currencyHub\n", player("g0.6.1=1000"));
-            string offer = after(output, "show PurchaseCharacterPopup(Clone)");
+            string offer = StartTests.after(output, "show PurchaseCharacterPopup(Clone)");
             Assert.Contains("mTxtProcessValue: 0/5", offer);
             Assert.Contains("mTxtOption2Price: 475", offer);  // 10 cards, the price rising with each one bought today
-            string bought = after(output, "show PurchaseCharacterPopup(Clone)", 1);
+            string bought = StartTests.after(output, "show PurchaseCharacterPopup(Clone)", 1);
             Assert.Contains("mTxtBarValue: 2", bought);
             Assert.Contains("mTxtProcessValue: 5/7", bought);
             Assert.Contains("mTxtOption1Price: 75", bought);
-            Assert.Contains("mTxtGemAmount: 525", after(output, "show currencyHub"));
+            Assert.Contains("mTxtGemAmount: 525", StartTests.after(output, "show currencyHub"));
             Assert.Contains("event unlock_hero", output);
             Assert.DoesNotContain("Exception", output);
         }
@@ -65,19 +58,19 @@ namespace Tests
                 + "show RerollArtifactPopup(Clone)\nclick mBtnSelect2\nwait 3\nclick artifactCardPrefab_0/button[0]\nshow artifactInfoBoard\n"
                 + "show currencyHubParent\nclick mBtnAttributesStatic\nshow mAttributesStaticPanel(Clone)\n",
                 player("g0.2.4=0,1", "g0.6.2=0,1000"));  // gone home once: the artifacts are open
-            string bought = Regex.Match(after(output, "show PurchaseArtifactPopup(Clone)"), "mTxtName: (.+)").Groups[1].Value;
-            string view = after(output, "show ArtifactScene(Clone)");
+            string bought = Regex.Match(StartTests.after(output, "show PurchaseArtifactPopup(Clone)"), "mTxtName: (.+)").Groups[1].Value;
+            string view = StartTests.after(output, "show ArtifactScene(Clone)");
             Assert.Contains("mTxtAttributesTotal: 1/20", view);
             Assert.Contains("currencyText: 800", view);
             Assert.Contains("artifactCardPrefab_1/buyNewHub/costText: 250", view);  // the next one costs more
 
-            string reroll = after(output, "show RerollArtifactPopup(Clone)");
+            string reroll = StartTests.after(output, "show RerollArtifactPopup(Clone)");
             Assert.Contains("mTxtName1: " + bought, reroll);
             string rerolled = Regex.Match(reroll, "mTxtName2: (.+)").Groups[1].Value;
-            Assert.Contains("artifactName: " + rerolled, after(output, "show artifactInfoBoard"));
-            long runes = long.Parse(Regex.Match(after(output, "show currencyHubParent"), @"currencyText: (\d+)").Groups[1].Value);
+            Assert.Contains("artifactName: " + rerolled, StartTests.after(output, "show artifactInfoBoard"));
+            long runes = long.Parse(Regex.Match(StartTests.after(output, "show currencyHubParent"), @"currencyText: (\d+)").Groups[1].Value);
             Assert.InRange(runes, 700, 799);  // the reroll's price: half the artifact's power
-            Assert.Matches(@"\+[1-9]\d*%", after(output, "show mAttributesStaticPanel(Clone)"));
+            Assert.Matches(@"\+[1-9]\d*%", StartTests.after(output, "show mAttributesStaticPanel(Clone)"));
             Assert.DoesNotContain("Exception", output);
         }
 
@@ -87,10 +80,10 @@ namespace Tests
             string dir = player("g0.2.1=0,400", "g0.6.2=0,100");
             string output = StartTests.play(Boot + "click btnArtifactsPanel\nwait 1\nclick buttonReset\nshow mResetDetail(Clone)\n"
                 + "click mBtnConfirm\nwait 8\nshow\n", dir);
-            string detail = after(output, "show mResetDetail(Clone)");
+            string detail = StartTests.after(output, "show mResetDetail(Clone)");
             Assert.Contains("Complete 39 stages", detail);
             Assert.Contains("Collect 251", detail);
-            Assert.Contains("battle: wave 1,", after(output, "show"));
+            Assert.Contains("battle: wave 1,", StartTests.after(output, "show"));
             Assert.Equal(351, saved(dir, "g0.6.2"));  // the runes
             Assert.Equal(1, saved(dir, "g0.2.4"));  // the times gone home
             Assert.Equal(1, saved(dir, "g0.2.1"));  // the wave
@@ -103,8 +96,8 @@ namespace Tests
             string dir = player("g0.2.1=0,25", "g0.2.3=0,1", "g0.2.5=0," + (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 3600));
             string output = StartTests.play(Boot + "show mTxtSiloLevel\nclick mBtnUpgradeSilo\nwait 1\nshow mShopItemCardPrefab(Clone)[4]\n"
                 + "click mShopItemCardPrefab(Clone)/mBtnBuy[4]\nwait 2\n", dir);
-            Assert.Contains("mTxtSiloLevel: 2", after(output, "show mTxtSiloLevel"));
-            Assert.Contains("mTxtItemLevel: 2", after(output, "show mShopItemCardPrefab(Clone)[4]"));
+            Assert.Contains("mTxtSiloLevel: 2", StartTests.after(output, "show mTxtSiloLevel"));
+            Assert.Contains("mTxtItemLevel: 2", StartTests.after(output, "show mShopItemCardPrefab(Clone)[4]"));
             Assert.Equal(1, saved(dir, "g0.2.3"));
             Assert.DoesNotContain("Exception", output);
         }
@@ -114,8 +107,8 @@ namespace Tests
         {
             string output = StartTests.play(Boot + "show OfflineGoldPopup(Clone)\nclick mBtnConfirm\nwait 6\nshow\n",
                 player("g0.2.1=0,25", "g0.2.5=0," + (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 3600)));  // an hour away
-            Assert.Contains("mTxtGoldValue: 2.0K", after(output, "show OfflineGoldPopup(Clone)"));
-            long gold = long.Parse(Regex.Match(after(output, "show"), @"battle: wave \d+, gold (\d+)").Groups[1].Value);
+            Assert.Contains("mTxtGoldValue: 2.0K", StartTests.after(output, "show OfflineGoldPopup(Clone)"));
+            long gold = long.Parse(Regex.Match(StartTests.after(output, "show"), @"battle: wave \d+, gold (\d+)").Groups[1].Value);
             Assert.InRange(gold, 2000, 2100);  // with the bounties of the battle since
             Assert.DoesNotContain("Exception", output);
         }

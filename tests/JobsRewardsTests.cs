@@ -40,26 +40,18 @@ namespace Tests
 
         static long gold(string pShown) { return long.Parse(Regex.Match(pShown, @"mTxGoldtAmount: (\d+)").Groups[1].Value); }
 
-        // what each command printed, by the command
-        static string after(string pOutput, string pCommand, int pNth = 0)
-        {
-            string[] steps = pOutput.Split("\n> ").Where(s => s.StartsWith(pCommand + "\n") || s == pCommand).ToArray();
-            Assert.True(steps.Length > pNth, "no " + pCommand + " in\n" + pOutput);
-            return steps[pNth];
-        }
-
         [Fact]
         public void TheItemTutorialStopsTheBattleUntilSkippedAndNeverComesBack()
         {
             string dir = Path.Combine(Path.GetTempPath(), "idle-rewards-" + Guid.NewGuid());
             string output = StartTests.play(Tutorials + "wait 300\nshow TutorialScene\nshow currencyHub\nwait 5\nshow currencyHub\nclick btnSkipTutorial\nwait 20\n"
                 + "show TutorialScene\n", dir);
-            Assert.Contains("message: Your hero found an item!", after(output, "show TutorialScene"));
-            Assert.Equal(after(output, "show currencyHub").Split('\n')[1], after(output, "show currencyHub", 1).Split('\n')[1]);  // no gold: time stands
-            Assert.DoesNotContain("message:", after(output, "show TutorialScene", 1));
+            Assert.Contains("message: Your hero found an item!", StartTests.after(output, "show TutorialScene"));
+            Assert.Equal(StartTests.after(output, "show currencyHub").Split('\n')[1], StartTests.after(output, "show currencyHub", 1).Split('\n')[1]);  // no gold: time stands
+            Assert.DoesNotContain("message:", StartTests.after(output, "show TutorialScene", 1));
 
             output = StartTests.play(Restart + "wait 30\nshow TutorialScene\n", dir);
-            Assert.DoesNotContain("message:", after(output, "show TutorialScene"));
+            Assert.DoesNotContain("message:", StartTests.after(output, "show TutorialScene"));
             Assert.DoesNotContain("Exception", output);
         }
 
@@ -70,9 +62,9 @@ namespace Tests
             string output = StartTests.play(Start + "click btnCasino\nwait 1\nshow CasinoPanel(Clone)\nclick mBtnSpin\nwait 8\nshow CasinoPanel(Clone)\n"
                 + "click mBtnSpin\nwait 8\nshow currencyHub\n", dir);
             Assert.DoesNotContain("no active button", output);
-            Assert.Contains("mTxtSpin: FREE NOW", after(output, "show CasinoPanel(Clone)"));
-            Assert.Matches("mTxtFreeSpinCountdown: Free in: 07:59:5\\d", after(output, "show CasinoPanel(Clone)", 1));
-            Assert.Contains("mTxtGemAmount: 40", after(output, "show currencyHub"));
+            Assert.Contains("mTxtSpin: FREE NOW", StartTests.after(output, "show CasinoPanel(Clone)"));
+            Assert.Matches("mTxtFreeSpinCountdown: Free in: 07:59:5\\d", StartTests.after(output, "show CasinoPanel(Clone)", 1));
+            Assert.Contains("mTxtGemAmount: 40", StartTests.after(output, "show currencyHub"));
             // the wheel's two stops (seed 1): a speed-up power-up, then a wooden chest, both kept in stock
             GameData data = saved(dir);
             Assert.Equal(1, data.getPowerUpGroup().getPowerUpById(4).getQuantityInStock());
@@ -85,8 +77,8 @@ namespace Tests
         {
             string output = StartTests.play(Tutorials + "wait 60\ntap mCourier(Clone)\nwait 1\nshow CourierPopup(Clone)\nclick mBtnConfirm\nwait 2\nshow\n");
             // no ad is ready: an egg without a video (seed 1: a 15 minutes speed-up, used as the egg breaks)
-            Assert.Contains("CourierPopup(Clone)/mTxtMessage: Watch a short video and earn this FREE gift", after(output, "show CourierPopup(Clone)"));
-            Assert.Matches("mTxtCoutdown: 00:14:5\\d", after(output, "show"));
+            Assert.Contains("CourierPopup(Clone)/mTxtMessage: Watch a short video and earn this FREE gift", StartTests.after(output, "show CourierPopup(Clone)"));
+            Assert.Matches("mTxtCoutdown: 00:14:5\\d", StartTests.after(output, "show"));
             Assert.DoesNotContain("Exception", output);
         }
 
@@ -104,13 +96,13 @@ namespace Tests
                 + "press upgradeButton[0]\nrelease upgradeButton[0]\nclick btnObjectivePanel\nwait 1\nshow progressRootObj\n"
                 + "click mBtnClaim[0]\nwait 2\nshow ObjectivePanel(Clone)\nshow currencyHub\nclick mBtnClaim[0]\nwait 2\nshow currencyHub\n", dir);
             // the milestone's popup, whose gems drop as it closes
-            Assert.Contains("MilestonePopup(Clone)/mTxtStageNumber: 5", after(output, "show MilestonePopup(Clone)"));
-            Assert.Contains("mTxtGemAmount: 10", after(output, "show currencyHub"));
-            Assert.Contains("progressRootObj/mTxtProgress: 10/10", after(output, "show progressRootObj"));
-            Assert.Contains("mTxtGemAmount: 20", after(output, "show currencyHub", 1));
-            Assert.Contains("progressRootObj(Clone)/mTxtProgress: 1/5", after(output, "show ObjectivePanel(Clone)"));  // "Complete 5 daily quests"
+            Assert.Contains("MilestonePopup(Clone)/mTxtStageNumber: 5", StartTests.after(output, "show MilestonePopup(Clone)"));
+            Assert.Contains("mTxtGemAmount: 10", StartTests.after(output, "show currencyHub"));
+            Assert.Contains("progressRootObj/mTxtProgress: 10/10", StartTests.after(output, "show progressRootObj"));
+            Assert.Contains("mTxtGemAmount: 20", StartTests.after(output, "show currencyHub", 1));
+            Assert.Contains("progressRootObj(Clone)/mTxtProgress: 1/5", StartTests.after(output, "show ObjectivePanel(Clone)"));  // "Complete 5 daily quests"
             // claimed once; the next row's quest is not done: no gems for it
-            Assert.Contains("mTxtGemAmount: 20", after(output, "show currencyHub", 2));
+            Assert.Contains("mTxtGemAmount: 20", StartTests.after(output, "show currencyHub", 2));
             Assert.DoesNotContain("Exception", output);
         }
 
@@ -119,16 +111,16 @@ namespace Tests
         {
             string dir = player(data => data.getGamePlayGroup().prestige());
             string output = StartTests.play(Start + "show DailyRewardPanel(Clone)\nshow currencyHub\nclick mBtnClaimAnyWhere\nshow currencyHub\nclick mBtnClose\nwait 1\nshow\n", dir);
-            Assert.Contains("DailyRewardPanel(Clone)/txtDay: DAY1", after(output, "show DailyRewardPanel(Clone)"));
-            Assert.Contains("DailyRewardPanel(Clone)/txtAmount: x15", after(output, "show DailyRewardPanel(Clone)"));
+            Assert.Contains("DailyRewardPanel(Clone)/txtDay: DAY1", StartTests.after(output, "show DailyRewardPanel(Clone)"));
+            Assert.Contains("DailyRewardPanel(Clone)/txtAmount: x15", StartTests.after(output, "show DailyRewardPanel(Clone)"));
             // day 1: a quarter of an hour of offline gold, at once
-            long gold0 = gold(after(output, "show currencyHub")), gold1 = gold(after(output, "show currencyHub", 1));
+            long gold0 = gold(StartTests.after(output, "show currencyHub")), gold1 = gold(StartTests.after(output, "show currencyHub", 1));
             Assert.True(gold1 - gold0 > 100, gold0 + " -> " + gold1);
-            Assert.DoesNotContain("DailyRewardPanel", after(output, "show"));
+            Assert.DoesNotContain("DailyRewardPanel", StartTests.after(output, "show"));
 
             // the same day again: nothing more to claim
             output = StartTests.play(Start + "show\n", dir);
-            Assert.DoesNotContain("DailyRewardPanel", after(output, "show"));
+            Assert.DoesNotContain("DailyRewardPanel", StartTests.after(output, "show"));
             Assert.DoesNotContain("Exception", output);
         }
     }

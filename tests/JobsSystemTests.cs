@@ -19,31 +19,23 @@ namespace Tests
 
         static string newPlayer() { return Path.Combine(Path.GetTempPath(), "idle-system-" + Guid.NewGuid()); }
 
-        // what each command printed, by the command
-        static string after(string pOutput, string pCommand, int pNth = 0)
-        {
-            string[] steps = ("\n" + pOutput).Split("\n> ").Where(s => s.StartsWith(pCommand + "\n") || s == pCommand).ToArray();
-            Assert.True(steps.Length > pNth, "no " + pCommand + " in\n" + pOutput);
-            return steps[pNth];
-        }
-
         [Fact]
         public void TheSettingsMuteTheMusicAndStopTheDailyNotificationAndAreKeptAfterARestart()
         {
             string dir = newPlayer();
             string output = StartTests.play(Tutorials + "show GameInit\nclick btnSettingPanel\nshow GameInit\nclick mBtnCredit\nclick mBtnBack\n"
                 + "click mBtnBack\nclick mBtnFeedback\nclick mToggleMusic/mButton\nclick mToggleNotification/mButton\nshow GameInit\naway\n", dir);
-            Assert.Contains("GameInit/Music_0: plays background_music, volume 1.00", after(output, "show GameInit"));
-            Assert.Contains("GameInit/Music_0: plays background_music, volume 0.50", after(output, "show GameInit", 1));  // a panel is open
-            Assert.Contains("GameInit/Music_0: plays background_music, muted", after(output, "show GameInit", 2));
+            Assert.Contains("GameInit/Music_0: plays background_music, volume 1.00", StartTests.after(output, "show GameInit"));
+            Assert.Contains("GameInit/Music_0: plays background_music, volume 0.50", StartTests.after(output, "show GameInit", 1));  // a panel is open
+            Assert.Contains("GameInit/Music_0: plays background_music, muted", StartTests.after(output, "show GameInit", 2));
             Assert.DoesNotContain("[LocalNotification] #", output);
-            Assert.DoesNotContain("no active button", after(output, "click mBtnBack"));  // from the credits back to the options,
-            Assert.Contains("no active button mBtnBack", after(output, "click mBtnBack", 1));  // which have no way back
-            Assert.Contains("OpenURL: mailto:support@game-server.example?", after(output, "click mBtnFeedback"));
+            Assert.DoesNotContain("no active button", StartTests.after(output, "click mBtnBack"));  // from the credits back to the options,
+            Assert.Contains("no active button mBtnBack", StartTests.after(output, "click mBtnBack", 1));  // which have no way back
+            Assert.Contains("OpenURL: mailto:support@game-server.example?", StartTests.after(output, "click mBtnFeedback"));
 
             output = StartTests.play(Restart + "show GameInit\nclick btnSettingPanel\nclick mToggleMusic/mButton\nkey Escape\nwait 20\nshow GameInit\n", dir);
-            Assert.DoesNotContain("background_music", after(output, "show GameInit"));
-            Assert.Contains("GameInit/Music_0: plays background_music, volume 1.00", after(output, "show GameInit", 1));
+            Assert.DoesNotContain("background_music", StartTests.after(output, "show GameInit"));
+            Assert.Contains("GameInit/Music_0: plays background_music, volume 1.00", StartTests.after(output, "show GameInit", 1));
             Assert.DoesNotContain("Exception", output);
         }
 
@@ -51,7 +43,7 @@ namespace Tests
         public void ABossBringsItsOwnMusicAndTheBattleMusicComesBackAfterIt()
         {
             string output = StartTests.play(Tutorials + string.Concat(Enumerable.Repeat("wait 10\nshow GameInit\n", 25)));
-            string[] heard = Enumerable.Range(0, 25).Select(i => after(output, "show GameInit", i)).ToArray();
+            string[] heard = Enumerable.Range(0, 25).Select(i => StartTests.after(output, "show GameInit", i)).ToArray();
             int boss = Array.FindIndex(heard, h => h.Contains("Music_1: plays boss_music, volume 1.00"));
             Assert.True(boss > 0, output);
             Assert.Contains("Music_0: plays background_music, muted", heard[boss]);
@@ -65,11 +57,11 @@ namespace Tests
             string output = StartTests.play(Tutorials + string.Format(code, "NOPE") + "show mTxtCodeMessage\n"
                 + string.Format(code, "SEMIHEROES") + "show RewardPopup(Clone)\nshow currencyHub\nkey Escape\n"
                 + string.Format(code, "SEMIHEROES") + "show mTxtCodeMessage\nshow currencyHub\n");
-            Assert.Contains("mTxtCodeMessage: Code is not available", after(output, "show mTxtCodeMessage"));
-            Assert.Contains("RewardPopup(Clone)/mTxtRewardAmount: 50", after(output, "show RewardPopup(Clone)"));
-            Assert.Contains("mTxtGemAmount: 50", after(output, "show currencyHub"));
-            Assert.Contains("mTxtCodeMessage: Code is not available", after(output, "show mTxtCodeMessage", 1));
-            Assert.Contains("mTxtGemAmount: 50", after(output, "show currencyHub", 1));
+            Assert.Contains("mTxtCodeMessage: Code is not available", StartTests.after(output, "show mTxtCodeMessage"));
+            Assert.Contains("RewardPopup(Clone)/mTxtRewardAmount: 50", StartTests.after(output, "show RewardPopup(Clone)"));
+            Assert.Contains("mTxtGemAmount: 50", StartTests.after(output, "show currencyHub"));
+            Assert.Contains("mTxtCodeMessage: Code is not available", StartTests.after(output, "show mTxtCodeMessage", 1));
+            Assert.Contains("mTxtGemAmount: 50", StartTests.after(output, "show currencyHub", 1));
         }
 
         [Fact]
@@ -81,7 +73,7 @@ namespace Tests
             int wave = int.Parse(Regex.Match(output, @"battle: wave (\d+)").Groups[1].Value);
 
             output = StartTests.play(Restart + "show\n", dir);
-            string shown = after(output, "show");
+            string shown = StartTests.after(output, "show");
             Assert.Contains("AlliesSlot(Clone)/levelText: 2", shown);  // the level bought in the tutorial
             Assert.Contains("mTxtGemAmount: 50", shown);
             Assert.DoesNotContain("TutorialScene", shown);  // the tutorials done stay done
@@ -92,10 +84,10 @@ namespace Tests
         public void LeavingTheGameSchedulesTheDailyRewardNotificationInTheGamesLanguageAndComingBackClearsIt()
         {
             string output = StartTests.play(Tutorials + "away\nback\n");
-            Match sent = Regex.Match(after(output, "away"), @"\[LocalNotification\] #1 in (\d+) ms: Semi Heroes - Your daily reward is waiting!");
+            Match sent = Regex.Match(StartTests.after(output, "away"), @"\[LocalNotification\] #1 in (\d+) ms: Semi Heroes - Your daily reward is waiting!");
             Assert.True(sent.Success, output);
             Assert.InRange(long.Parse(sent.Groups[1].Value), 86000000L, 86400000L);  // the rest of the day begun at the first start
-            Assert.Contains("[LocalNotification] cleared", after(output, "back"));
+            Assert.Contains("[LocalNotification] cleared", StartTests.after(output, "back"));
         }
 
         [Fact]
@@ -104,12 +96,12 @@ namespace Tests
             string duringTutorial = Tutorials.Insert(Tutorials.IndexOf("press"), "key Escape\nwait 1\nshow QuitGamePopup(Clone)\n");
             string output = StartTests.play(duringTutorial + "click btnSettingPanel\nkey Escape\nwait 1\nshow SettingPanel(Clone)\nkey Escape\nwait 1\n"
                 + "show QuitGamePopup(Clone)\nshow\nwait 10\nshow\nkey Escape\nwait 1\nshow QuitGamePopup(Clone)\nkey Escape\nwait 1\nclick mBtnQuit\nshow\n");
-            Assert.Contains("no active object QuitGamePopup(Clone)", after(output, "show QuitGamePopup(Clone)"));  // a tutorial runs: no effect
-            Assert.Contains("no active object SettingPanel(Clone)", after(output, "show SettingPanel(Clone)"));
-            Assert.DoesNotContain("no active object", after(output, "show QuitGamePopup(Clone)", 1));
-            string paused = Regex.Match(after(output, "show"), "battle: .*").Value;
-            Assert.Equal(paused, Regex.Match(after(output, "show", 1), "battle: .*").Value);  // nothing moves behind the popup
-            Assert.Contains("no active object QuitGamePopup(Clone)", after(output, "show QuitGamePopup(Clone)", 2));
+            Assert.Contains("no active object QuitGamePopup(Clone)", StartTests.after(output, "show QuitGamePopup(Clone)"));  // a tutorial runs: no effect
+            Assert.Contains("no active object SettingPanel(Clone)", StartTests.after(output, "show SettingPanel(Clone)"));
+            Assert.DoesNotContain("no active object", StartTests.after(output, "show QuitGamePopup(Clone)", 1));
+            string paused = Regex.Match(StartTests.after(output, "show"), "battle: .*").Value;
+            Assert.Equal(paused, Regex.Match(StartTests.after(output, "show", 1), "battle: .*").Value);  // nothing moves behind the popup
+            Assert.Contains("no active object QuitGamePopup(Clone)", StartTests.after(output, "show QuitGamePopup(Clone)", 2));
             Assert.DoesNotContain("> show\n", output.Substring(output.IndexOf("> click mBtnQuit")));  // the game has quit
         }
 
@@ -117,9 +109,9 @@ namespace Tests
         public void TheBootSignsInAndAnalyticsFollowTheTutorialsAndTheQuit()
         {
             string output = StartTests.play(Tutorials);
-            Assert.Contains("[PlayGames] sign-in: not signed in", after(output, "wait 5"));  // no account here: the game goes on
+            Assert.Contains("[PlayGames] sign-in: not signed in", StartTests.after(output, "wait 5"));  // no account here: the game goes on
             Assert.Contains("[Firebase] event login", output);
-            Assert.Contains("[Firebase] event pass_tutorial tutorial_id=0", after(output, "tap message"));
+            Assert.Contains("[Firebase] event pass_tutorial tutorial_id=0", StartTests.after(output, "tap message"));
             Assert.Contains("[Firebase] event pass_tutorial tutorial_id=1", output);
             Assert.Contains("[Firebase] event quit_game quit_game_data=day: 1, stage: 1", output);
         }
@@ -136,14 +128,14 @@ namespace Tests
 
             string output = StartTests.play(Restart + "wait 170\nshow LikeRequestPopup(Clone)\nwait 15\nshow LikeRequestPopup(Clone)\n"
                 + "click mBtnConfirm\nshow currencyHub\naway\n", dir);
-            Assert.Contains("no active object", after(output, "show LikeRequestPopup(Clone)"));
-            Assert.DoesNotContain("no active object", after(output, "show LikeRequestPopup(Clone)", 1));  // 3 minutes after the start
-            Assert.Contains("OpenURL: https://fanpage.example/game-page/", after(output, "click mBtnConfirm"));
-            Assert.Contains("mTxtGemAmount: 100", after(output, "show currencyHub"));
+            Assert.Contains("no active object", StartTests.after(output, "show LikeRequestPopup(Clone)"));
+            Assert.DoesNotContain("no active object", StartTests.after(output, "show LikeRequestPopup(Clone)", 1));  // 3 minutes after the start
+            Assert.Contains("OpenURL: https://fanpage.example/game-page/", StartTests.after(output, "click mBtnConfirm"));
+            Assert.Contains("mTxtGemAmount: 100", StartTests.after(output, "show currencyHub"));
 
             output = StartTests.play(Restart + "wait 190\nshow LikeRequestPopup(Clone)\nshow currencyHub\n", dir);
-            Assert.Contains("no active object", after(output, "show LikeRequestPopup(Clone)"));
-            Assert.Contains("mTxtGemAmount: 100", after(output, "show currencyHub"));
+            Assert.Contains("no active object", StartTests.after(output, "show LikeRequestPopup(Clone)"));
+            Assert.Contains("mTxtGemAmount: 100", StartTests.after(output, "show currencyHub"));
         }
 
         // a script that fails in its first frame

@@ -31,6 +31,14 @@ namespace Tests
             }
         }
 
+        // What the host printed for the pNth run of a command (the first command included).
+        internal static string after(string pOutput, string pCommand, int pNth = 0)
+        {
+            string[] steps = ("\n" + pOutput).Split("\n> ").Where(s => s.StartsWith(pCommand + "\n") || s == pCommand).ToArray();
+            Assert.True(steps.Length > pNth, "no " + pCommand + " in\n" + pOutput);
+            return steps[pNth];
+        }
+
         [Fact]
         public void TheGameBootsThroughTheLoadingSceneIntoABattleThatRunsByItself()
         {
