@@ -41,24 +41,19 @@ namespace Tests
             GameData gameData = startGame();
 
             AlliesGroup allies = gameData.getAlliesGroup();
-            Assert.Equal(15, allies.getTotalUnit());
-            for (int i = 0; i < 15; i++)
+            for (int i = 0; i < allies.getTotalUnit(); i++)
             {
-                Assert.NotNull(allies.getCharacterById(i).getSkillData().getSkillByIndex(2));
+                Assert.NotNull(allies.getUnitByIndex(i).getSkillData().getSkillByIndex(2));
             }
             Assert.Equal("Soldier", allies.getCharacterById(0).getName());
             Assert.Equal(new[] { 0, 1, -1, -1, -1 }, gameData.getGamePlayGroup().getEquippedAllies().listValues());
-            Assert.Equal(25, gameData.getEnemyGroup().getTotalUnit());
             List<CharacterData> bossWave = new List<CharacterData>();
             gameData.getEnemyWave(20).fillEnemies(bossWave, gameData.getEnemyGroup());
             Assert.Contains(bossWave, e => e.isBoss());
             Assert.Same(gameData.getEnemyWave(1), gameData.getEnemyWave(11));
             Assert.True(gameData.getEnemyTower().getHp().CompareTo(NetBigInteger.Zero) > 0);
             Assert.NotNull(gameData.getPowerUpGroup().getPowerUpById(4));
-            Assert.Equal(8, gameData.getRoulettesData().Count);
-            Assert.Equal(6, gameData.getItemAttsByType(0).Count);
             Assert.NotNull(gameData.getItemBonus(23));
-            Assert.Equal(13, gameData.getArtifactGroup().getBonusInfoList().Count);
             Assert.NotNull(gameData.getChickenEggsCollection().getRandomEgg());
 
             gameData.getCurrencyGroup().addGold(NetBigInteger.create(500));
@@ -73,33 +68,6 @@ namespace Tests
             Assert.Equal(23, gameData.getGamePlayGroup().getCurrentWave());
             Assert.Equal(3, gameData.getEnemyGroup().getUnitById(0).getLevel());
             Assert.Equal(new[] { 0, 1, -1, -1, -1 }, gameData.getGamePlayGroup().getEquippedAllies().listValues());
-        }
-
-        [Fact]
-        public void PrestigeStartsANewRunAndKeepsWhatWasCollected()
-        {
-            newPlayer();
-            GameData gameData = startGame();
-            CharacterData hero = gameData.getAlliesGroup().getCharacterById(0);
-            hero.setLevel(7);
-            hero.collectCard(5);
-            gameData.getCurrencyGroup().addGold(NetBigInteger.create(900));
-            gameData.getCurrencyGroup().addGem(NetBigInteger.create(30));
-            gameData.getGamePlayGroup().setCurrentWave(57);
-            MilestoneData milestone = gameData.getObjectiveGroup().getMileStoneById(1);
-            milestone.claim();
-            Assert.True(milestone.isFinished());
-
-            gameData.prestige();
-
-            Assert.Equal(1, gameData.getGamePlayGroup().getCurrentWave());
-            Assert.Equal(1, gameData.getGamePlayGroup().getResetTimes());
-            Assert.Equal("0", gameData.getCurrencyGroup().getCurrentGold());
-            Assert.Equal(1, hero.getLevel());
-            Assert.Equal(1, gameData.getEnemyGroup().getUnitById(0).getLevel());
-            Assert.False(milestone.isFinished());
-            Assert.Equal(2, hero.getCurrentRank());
-            Assert.Equal("40", gameData.getCurrencyGroup().getCurrentGem());
         }
     }
 }

@@ -11,11 +11,11 @@ namespace Tests
     public class JobsProgressTests
     {
         // the beta message, then the loading into the battle
-        const string Boot = "wait 5\nclick mBtnClose\nwait 15\n";
+        internal const string Boot = "wait 5\nclick mBtnClose\nwait 15\n";
 
         // A player's save folder, as the game writes it (one blob of "g0.<group>.<value>" keys; numbers kept as "xor,value"):
         // the intro played and the first two tutorials done, with the given values.
-        static string player(params string[] pValues)
+        internal static string player(params string[] pValues)
         {
             string dir = Path.Combine(Path.GetTempPath(), "idle-progress-" + Guid.NewGuid());
             Directory.CreateDirectory(dir);

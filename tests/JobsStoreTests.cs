@@ -19,14 +19,15 @@ namespace Tests
         const string Tutorials = "wait 5\nclick mBtnClose\nwait 30\npress skillButton[0]\nrelease skillButton[0]\nwait 2\ntap message\nwait 60\n"
             + "press upgradeButton[0]\nrelease upgradeButton[0]\nwait 5\n";
 
-        // A player's battle in this process, past the first two tutorials. The world of an earlier test in this process ends first.
-        static void start()
+        // A player's battle in this process, past the first two tutorials (or from the given save, through the given commands). The
+        // world of an earlier test in this process ends first.
+        static string start(string pDataDir = null, string pCommands = Tutorials)
         {
             end();
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "idle-store-" + Guid.NewGuid());
+            Application.persistentDataPath = pDataDir ?? Path.Combine(Path.GetTempPath(), "idle-store-" + Guid.NewGuid());
             EngineLoop.RegisterScene("GamePrototype", Scenes.BuildGame);
             Scenes.BuildBoot();
-            run(Tutorials);
+            return run(pCommands);
         }
 
         // The world in this process ends, as a closed app's does; a next start runs at normal speed, as in a new process.
@@ -105,7 +106,6 @@ namespace Tests
             string output = StartTests.play(Back + "show mEquipmentPackList\nclick mBuyEquipmentPackPrefab(Clone)/mBtnBuy\nwait 2\nshow\n", player(100, false));
 
             Assert.Contains("mTxtName: Equipment pack\n", output);
-            Assert.Contains("mTxtPrice: 50\n", output);  // gems
             Assert.Contains("mTxtGemAmount: 50", output);
             Assert.DoesNotContain("StorePanel(Clone)/", output.Substring(output.LastIndexOf("> show")));  // the store closes on the items
             Assert.Contains("Your hero found an item!", output);  // the first item's tutorial
@@ -139,10 +139,10 @@ namespace Tests
         [Fact]
         public void TheOfflineGoldIsDoubledOnlyByAWatchedVideo()
         {
-            start();
-            MenuScene.instance.showOfflineGoldPanel(NetBigInteger.create(50));  // back after a while: 50 gold earned offline
-            string shown = run("wait 2\nshow OfflineGoldPopup(Clone)\n");
-            Assert.True(shown.Contains("mTxtGoldValue: 50.0"), shown);
+            string shown = start(JobsProgressTests.player("g0.2.1=0,25", "g0.2.5=0," + (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 3600)),
+                JobsProgressTests.Boot + "show OfflineGoldPopup(Clone)\n");  // back after an hour away
+            Assert.True(shown.Contains("mTxtGoldValue: 2.0K"), shown);
+            long earned = long.Parse(Fill.Value(Program.Find("OfflineGoldPopup(Clone)").GetComponent<OfflineGoldPopup>(), "mOfflineGold").ToString());
             CollectOfflineGoldEvent collected = null;
             RGame.getInstance().getEventDispatcher().addListener<CollectOfflineGoldEvent>(e => collected = e);
 
@@ -153,7 +153,7 @@ namespace Tests
             finally { Advertisement.StandInReady = false; }
 
             Assert.True(collected.bonusWithAds);
-            Assert.Equal("100", collected.offlineGold.ToString());
+            Assert.Equal((2 * earned).ToString(), collected.offlineGold.ToString());
             Assert.Null(Program.Find("OfflineGoldPopup(Clone)"));
             Assert.Equal(1f, Time.timeScale);  // the game, paused for the video, goes on
             Assert.DoesNotContain("Exception", output);

@@ -28,14 +28,8 @@ namespace ralderix {
 			if (string.IsNullOrEmpty (pValue)) {
 				return string.Empty;
 			}
-			try {
-				lock (mAes) {
-					return Encoding.UTF8.GetString (mAes.DecryptCbc (Convert.FromBase64String (pValue), mAes.IV));
-				}
-			} catch (FormatException) {
-				return pValue;
-			} catch (CryptographicException) {
-				return pValue;
+			lock (mAes) {
+				return Encoding.UTF8.GetString (mAes.DecryptCbc (Convert.FromBase64String (pValue), mAes.IV));
 			}
 		}
 	}

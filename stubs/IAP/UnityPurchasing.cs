@@ -41,7 +41,6 @@ namespace UnityEngine.Purchasing
         public ProductMetadata metadata { get; } = new ProductMetadata();
         public bool availableToPurchase => true;
         public string receipt { get; internal set; }
-        public bool hasReceipt => !string.IsNullOrEmpty(receipt);
         public string transactionID { get; internal set; }
     }
 

@@ -21,9 +21,6 @@ namespace StandIn
 
         public int Port { get; private set; }
 
-        /// <summary>The test's switch: the receipt check answers verified (default: not verified).</summary>
-        public bool ReceiptVerified { get; set; }
-
         GameServer(string pGiftCodesFile)
         {
             mGiftCodes = JObject.Parse(File.ReadAllText(pGiftCodesFile));
@@ -65,7 +62,7 @@ namespace StandIn
                 if (lPath.EndsWith("/player/autologin")) lAnswer = autologin(lForm);
                 else if (lPath.EndsWith("/player/useGiftCode")) lAnswer = useGiftCode(lForm);
                 else if (lPath.EndsWith("/index/getconfig")) lAnswer = new JObject { ["result"] = "success", ["email_to"] = "support@game-server.example" }.ToString();
-                else if (lPath.EndsWith("/api/iab/gps/verify.php")) lAnswer = verifyReceipt(lForm);
+                else if (lPath.EndsWith("/api/iab/gps/verify.php")) lAnswer = new JObject { ["error"] = 1, ["errorMessage"] = "not verified" }.ToString(Formatting.None);  // no receipt is verified here
                 else if (lPath.TrimEnd('/') == "/testgame") lAnswer = "ok";
                 else { lStatus = 404; lAnswer = "not found"; }
             }
@@ -94,12 +91,6 @@ namespace StandIn
             JObject lAnswer = new JObject { ["result"] = "success" };
             lAnswer.Merge(lReward);
             return new JArray(lAnswer).ToString(Formatting.None);
-        }
-
-        string verifyReceipt(Dictionary<string, string> pForm)
-        {
-            if (!ReceiptVerified) return new JObject { ["error"] = 1, ["errorMessage"] = "not verified" }.ToString(Formatting.None);
-            return new JObject { ["sku"] = pForm.GetValueOrDefault("sku"), ["error"] = -1 }.ToString(Formatting.None);
         }
 
         static string error(string pMessage) => new JArray(new JObject { ["result"] = "error", ["message"] = pMessage }).ToString(Formatting.None);

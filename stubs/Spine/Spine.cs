@@ -99,7 +99,6 @@ namespace Spine
         public float TrackTime { get; set; }
         public float TimeScale { get; set; } = 1;
         public TrackEntry Next { get; internal set; }
-        public bool IsComplete => TrackTime >= Animation.duration;
 
         public event TrackEntryDelegate Start, End, Complete;
         public event TrackEntryEventDelegate Event;

@@ -54,7 +54,6 @@ namespace Spine.Unity
     public class SkeletonAnimation : MonoBehaviour, ISkeletonAnimation
     {
         public SkeletonDataAsset skeletonDataAsset;
-        public string initialSkinName;
         [SerializeField] [SpineAnimation] string _animationName;
         public bool loop;
         public float timeScale = 1;
@@ -85,7 +84,6 @@ namespace Spine.Unity
         {
             if (valid && !overwrite) return;
             mPlayer = new SkeletonPlayer(ref skeletonDataAsset);
-            if (!string.IsNullOrEmpty(initialSkinName)) mPlayer.skeleton.SetSkin(initialSkinName);
             mPlayer.start(_animationName, loop);
         }
 
@@ -101,11 +99,7 @@ namespace Spine.Unity
     public class SkeletonGraphic : MaskableGraphic, ISkeletonAnimation
     {
         public SkeletonDataAsset skeletonDataAsset;
-        public string initialSkinName;
-        [SpineAnimation] public string startingAnimation;
-        public bool startingLoop;
         public float timeScale = 1;
-        public bool unscaledTime;
         SkeletonPlayer mPlayer;
 
         public event UpdateBonesDelegate UpdateLocal;
@@ -119,15 +113,13 @@ namespace Spine.Unity
         {
             if (IsValid && !overwrite) return;
             mPlayer = new SkeletonPlayer(ref skeletonDataAsset);
-            if (!string.IsNullOrEmpty(initialSkinName)) mPlayer.skeleton.SetSkin(initialSkinName);
-            mPlayer.start(startingAnimation, startingLoop);
         }
 
         public virtual void Awake() => Initialize(false);
 
         public virtual void Update()
         {
-            AnimationState.Update((unscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * timeScale);
+            AnimationState.Update(Time.deltaTime * timeScale);
             UpdateLocal?.Invoke(this);
         }
     }

@@ -15,11 +15,7 @@ namespace UnityEngine
         public static Logger unityLogger { get; } = new Logger();
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void Log(object message) => Write(LogType.Log, message);
-        public static void LogWarning(object message) => Write(LogType.Warning, message);
         public static void LogError(object message) => Write(LogType.Error, message);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
-        public static void LogException(Exception exception) =>
-            Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
 
         // An exception that the engine caught in a script's callback: reported even with the logger off, as Unity's player does.
         internal static void Uncaught(Exception exception) =>

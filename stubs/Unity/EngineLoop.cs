@@ -171,7 +171,7 @@ namespace UnityEngine
             }
         }
 
-        // Scenes: LoadScene / LoadSceneAsync switch at the end of the frame (an async one once its activation is allowed).
+        // Scenes: LoadSceneAsync switches at the end of the frame , once its activation is allowed.
 
         internal static AsyncOperation QueueScene(string name)
         {

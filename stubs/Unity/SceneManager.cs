@@ -3,7 +3,6 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        public static void LoadScene(string sceneName) => EngineLoop.QueueScene(sceneName);
         public static AsyncOperation LoadSceneAsync(string sceneName) => EngineLoop.QueueScene(sceneName);
     }
 }

@@ -6,8 +6,7 @@
 //   ExecuteEvents.ExecuteHierarchy(go, d, ExecuteEvents.pointerUpHandler);
 //   ExecuteEvents.ExecuteHierarchy(go, d, ExecuteEvents.pointerClickHandler);
 // Only active and enabled handlers get it; there is no hit testing: the host names the object.
-// EventTrigger calls the listeners of its entries for the event: a scene builder wires them in with
-// UnityEditor.Events.UnityEventTools (Events.cs), e.g. AddVoidPersistentListener(entry.callback, slot.onSkillPointerDown).
+// EventTrigger calls the listeners of its entries for the event.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;

@@ -1,9 +1,7 @@
 // Stand-in for Unity's UnityEngine.Events: UnityAction delegates and UnityEvent / UnityEvent<T0>. As in Unity, the
-// listeners a scene wires in (persistent: UnityEditor.Events.UnityEventTools below) are copied by Instantiate and
-// pointed at the copies; those added at run time (AddListener) are not.
+// listeners added at run time (AddListener) are not copied by Instantiate.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine.Events
 {
@@ -13,15 +11,13 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        List<Delegate> persistentCalls = new List<Delegate>();
         readonly List<Delegate> calls = new List<Delegate>(); // readonly: not copied by Instantiate
 
-        internal void AddPersistent(Delegate call) => persistentCalls.Add(call);
         protected void Add(Delegate call) => calls.Add(call);
         protected void Remove(Delegate call) => calls.RemoveAll(c => c.Equals(call));
         public void RemoveAllListeners() => calls.Clear();
-        // the listeners, persistent ones first (a UnityEvent<T0> may also have no-argument ones: UnityAction)
-        protected Delegate[] Calls() => persistentCalls.Concat(calls).ToArray();
+        // the listeners (a UnityEvent<T0> may also have no-argument ones: UnityAction)
+        protected Delegate[] Calls() => calls.ToArray();
     }
 
     [Serializable]
@@ -45,17 +41,5 @@ namespace UnityEngine.Events
             foreach (Delegate call in Calls())
                 if (call is UnityAction<T0> action) action(arg0); else ((UnityAction)call)();
         }
-    }
-}
-
-namespace UnityEditor.Events
-{
-    using UnityEngine.Events;
-
-    // How a scene builder wires a listener in as Unity's editor does (call: a method of a component).
-    public static class UnityEventTools
-    {
-        public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => unityEvent.AddPersistent(call);
-        public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call) => unityEvent.AddPersistent(call);
     }
 }

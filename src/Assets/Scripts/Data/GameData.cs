@@ -47,6 +47,7 @@ namespace IdleDefense{
 		private ShopItemsGroup mShopItemsGroup;
 		private DailyOfferData mDailyOfferData;
 		private TimerTask mFreeSpinTimer;
+		private GameDataManifest mGameDataManifest;
 
 		private SkillGroup mSkillGroup;
 		private ChickenEggCollection mChickenEggCollection;
@@ -163,6 +164,13 @@ namespace IdleDefense{
 		public CharacterData getAlliesTower() { return mAlliesTower; }
 		public CharacterData getEnemyTower() { return mEnemyTower; }
 		public List<RouletteStaticData> getRoulettesData() { return mRoulettes; }
+
+		public GameDataManifest getGameDataManifest() {
+			if (mGameDataManifest == null) {
+				mGameDataManifest = new GameDataManifest ();
+			}
+			return mGameDataManifest;
+		}
 		public Dictionary<int, List<ItemAtt>> getItemAtts() { return mItemAtts; }
 
 		public void checkDailyOfferData(bool pResetOffers) {

@@ -108,7 +108,7 @@ namespace IdleDefense
             this.rewardAmount = pFromData.rewardAmount;
             this.iconName = pFromData.iconName;
             this.iapPackage = pFromData.androidPackage;
-            this.mDisplayPrice = this.currencyType == 1 ? this.mPrice.ToString() : this.mPrice + "$";  // 1: gems
+            this.mDisplayPrice = this.mPrice + "$";
         }
         public static ShopItemData create(ShopItemDataParse pFromData)
         {
