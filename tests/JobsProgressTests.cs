@@ -36,7 +36,9 @@ namespace Tests
         [Fact]
         public void TenCardsOfADailyHeroOfferBoughtWithGemsUnlockTheHeroAndRankItUp()
         {
-            string output = StartTests.play(Boot + "click btnStorePanel\nwait 1\nclick mBtnOffer[0]\nwait 1\nshow PurchaseCharacterPopup(Clone)\n"
+            // one hero to unlock, so fewer than three offers: each opening of the store offers anew (seed 1: hero 2 the third time)
+            string output = StartTests.play(Boot + "click btnStorePanel\nkey Escape\nclick btnStorePanel\nkey Escape\n"
+                + "click btnStorePanel\nwait 1\nclick mBtnOffer[0]\nwait 1\nshow PurchaseCharacterPopup(Clone)\n"
                 + "click mBtnOption2\nwait 8\nshow PurchaseCharacterPopup(Clone)\nshow currencyHub\n", player("g0.6.1=1000"));
             string offer = StartTests.after(output, "show PurchaseCharacterPopup(Clone)");
             Assert.Contains("mTxtProcessValue: 0/5", offer);
@@ -46,7 +48,7 @@ namespace Tests
             Assert.Contains("mTxtProcessValue: 5/7", bought);
             Assert.Contains("mTxtOption1Price: 75", bought);
             Assert.Contains("mTxtGemAmount: 525", StartTests.after(output, "show currencyHub"));
-            Assert.Contains("event unlock_hero", output);
+            Assert.Contains("event unlock_hero hero_name=Warrior", output);
             Assert.DoesNotContain("Exception", output);
         }
 
