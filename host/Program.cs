@@ -1,7 +1,7 @@
 // The start of the game outside Unity (issue 8): it plays Unity's part on the stand-ins of stubs/. It starts the game
 // server's stand-in and points the game's hosts at it, builds scene 0 and registers "GamePrototype", runs the frame
 // loop at a fixed step and reads a player's commands from stdin, one a line:
-//   click NAME | press NAME | release NAME | key KEY | tap [NAME] | type NAME TEXT | away | back | wait SECONDS | show [NAME] | quit
+//   click NAME | press NAME | release NAME | key KEY | tap [NAME] | drag FROM TO | type NAME TEXT | away | back | wait SECONDS | show [NAME] | quit
 // At the end of its input it quits as a player closing the app would (OnApplicationQuit, then OnDestroy: the game saves).
 using System;
 using System.Collections;
@@ -63,6 +63,7 @@ namespace Host
                 case "release": Pointer(arg, false, output); break;
                 case "key": EngineLoop.FeedKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); Run(Step); break;
                 case "tap": Tap(arg, output); break;
+                case "drag": Drag(arg, output); break;
                 case "type": TypeInto(arg, output); break;
                 case "away": EngineLoop.SendApplicationFocus(false); EngineLoop.SendApplicationPause(true); break;  // the Home key, as Android tells it
                 case "back": EngineLoop.SendApplicationPause(false); EngineLoop.SendApplicationFocus(true); Run(Step); break;
@@ -110,13 +111,24 @@ namespace Host
             return t0 != null ? t0.gameObject : null;
         }
 
-        // A click on the active Button (else Toggle) of that name, delivered as Unity's input module does: down, up, click.
+        // Where a player touches the object: its place on the screen, as its canvas's camera (else the main camera) sees it.
+        static Vector3 OnScreen(GameObject go)
+        {
+            Canvas canvas = go.GetComponentInParent<Canvas>();
+            return (canvas != null && canvas.worldCamera != null ? canvas.worldCamera : Camera.main).WorldToScreenPoint(go.transform.position);
+        }
+
+        // A click on the active Button (else Toggle) of that name, delivered as Unity's input module does: down, up, click. It is a
+        // touch for Unity's Input too: mouse button 0 goes down in its first frame and up in its last.
         static void Click(string name, TextWriter output)
         {
             GameObject go = Find(name, typeof(Button)) ?? Find(name, typeof(Toggle));
             if (go == null) { output.WriteLine("no active button " + name); return; }
-            PointerEventData d = new PointerEventData(EventSystem.current);
+            PointerEventData d = new PointerEventData(EventSystem.current) { position = OnScreen(go) };
+            EngineLoop.FeedMouseDown(d.position);
             ExecuteEvents.ExecuteHierarchy(go, d, ExecuteEvents.pointerDownHandler);
+            Run(Step);
+            EngineLoop.FeedMouseUp(d.position);
             ExecuteEvents.ExecuteHierarchy(go, d, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.ExecuteHierarchy(go, d, ExecuteEvents.pointerClickHandler);
             Run(Step);
@@ -142,11 +154,57 @@ namespace Host
         {
             GameObject go = name != null ? Find(name) : null;
             if (name != null && go == null) { output.WriteLine("no active object " + name); return; }
-            Vector3 screen = go != null ? Camera.main.WorldToScreenPoint(go.transform.position) : new Vector3(Screen.width / 2, Screen.height / 2);
+            Vector3 screen = go != null ? OnScreen(go) : new Vector3(Screen.width / 2, Screen.height / 2);
             EngineLoop.FeedMouseDown(screen);
             Run(Step);
             EngineLoop.FeedMouseUp(screen);
             Run(Step);
+        }
+
+        // A touch that drags the object FROM onto the object TO (e.g. a hero card onto a team slot), delivered as Unity's input
+        // module does: pointer down on FROM; as the pointer moves, begin drag and drag on FROM's drag handler, exit from FROM's
+        // parents and enter into TO's; on release, pointer up on FROM, drop on TO, end drag, and exit (a touch leaves the screen).
+        static void Drag(string arg, TextWriter output)
+        {
+            int cut = arg == null ? -1 : arg.LastIndexOf(' ');  // FROM may hold spaces (Card_Black knight)
+            if (cut < 0) { output.WriteLine("drag FROM TO"); return; }
+            string[] names = { arg.Substring(0, cut).Trim(), arg.Substring(cut + 1) };
+            GameObject from = Find(names[0], typeof(IBeginDragHandler)) ?? Find(names[0]), to = Find(names[1]);
+            if (from == null || to == null) { output.WriteLine("no active object " + (from == null ? names[0] : names[1])); return; }
+            Vector2 start = OnScreen(from), end = OnScreen(to);
+            PointerEventData d = new PointerEventData(EventSystem.current) { position = start };
+            EngineLoop.FeedMouseDown(start);
+            ExecuteEvents.ExecuteHierarchy(from, d, ExecuteEvents.pointerDownHandler);
+            Run(Step);
+            d.position = end;
+            d.delta = end - start;
+            GameObject dragged = ExecuteEvents.ExecuteHierarchy(from, d, ExecuteEvents.beginDragHandler);
+            ExecuteEvents.Execute(dragged, d, ExecuteEvents.dragHandler);
+            Hover(from.transform, to.transform, d);
+            Run(Step);
+            EngineLoop.FeedMouseUp(end);
+            ExecuteEvents.ExecuteHierarchy(from, d, ExecuteEvents.pointerUpHandler);
+            if (dragged != null) ExecuteEvents.ExecuteHierarchy(to, d, ExecuteEvents.dropHandler);
+            ExecuteEvents.Execute(dragged, d, ExecuteEvents.endDragHandler);
+            Hover(to.transform, null, d);
+            Run(Step);
+            if (dragged == null) output.WriteLine("nothing to drag on " + names[0]);
+        }
+
+        // The pointer moves from over one object to over another (or off the screen): exit from the first and its parents, enter
+        // into the other and its parents, short of the parents they share.
+        static void Hover(Transform from, Transform to, PointerEventData d)
+        {
+            List<Transform> left = Up(from), entered = Up(to);
+            foreach (Transform t in left.Except(entered)) ExecuteEvents.Execute(t.gameObject, d, ExecuteEvents.pointerExitHandler);
+            foreach (Transform t in entered.Except(left)) ExecuteEvents.Execute(t.gameObject, d, ExecuteEvents.pointerEnterHandler);
+        }
+
+        static List<Transform> Up(Transform t)
+        {
+            List<Transform> up = new List<Transform>();
+            for (; t != null; t = t.parent) up.Add(t);
+            return up;
         }
 
         // Text typed into the active InputField of that name, a character at a time through its onValidateInput, as Unity's does.
