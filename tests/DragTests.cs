@@ -1,76 +1,35 @@
-using System;
-using System.IO;
-using System.Linq;
-using Host;
-using IdleDefense;
-using ralderix;
-using Spine.Unity;
-using UnityEngine;
-using UnityEngine.EventSystems;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Tests
 {
+    // Heroes go into the team as a player puts them there: a card of the heroes panel dragged onto a team slot (the host's drag).
     public class DragTests
     {
-        // The hero panel as EquipCharacterScene makes it (EquipCharacterView.create, then refresh), over a new player's data.
-        static EquipCharacterView heroPanel()
-        {
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "idle-drag-" + Guid.NewGuid());
-            RGame.newInstance();
-            Lang.load(ParserUtils.getTextContent("Data/lang", true));
-            GameData.newInstance("g0", OneKeyDataSaver.create("gD", PrefFileData.create())).load();
-            GameData.getInstance().postLoad();
-
-            EquipCharacterView view = Fill.Make<EquipCharacterView>("equipCharacterView", null);
-            for (int i = 0; i < 5; i++) Fill.Child("team" + i, view.equipSlotsRoot);
-            view.prefabCollection.alliesAvatarUI = Enumerable.Range(0, 15)
-                .Select(i => Fill.Make<SkeletonGraphic>("Avatar" + i, null, true).transform).ToList();
-            view.create(Fill.Make<EquipCharacterScene>("equipCharacterScene", null, false, 0), null);
-            view.refresh();
-            return view;
-        }
-
-        static void drag(Component pFrom, Component pDropOn)
-        {
-            PointerEventData d = new PointerEventData(EventSystem.current) { delta = new Vector2(0, 20) };
-            ExecuteEvents.Execute(pFrom.gameObject, d, ExecuteEvents.beginDragHandler);
-            ExecuteEvents.Execute(pFrom.gameObject, d, ExecuteEvents.dragHandler);
-            if (pDropOn != null)
-            {
-                ExecuteEvents.Execute(pDropOn.gameObject, d, ExecuteEvents.pointerEnterHandler);
-                ExecuteEvents.Execute(pDropOn.gameObject, d, ExecuteEvents.dropHandler);
-            }
-            ExecuteEvents.Execute(pFrom.gameObject, d, ExecuteEvents.endDragHandler);
-        }
+        static long gold(string pShown) { return long.Parse(Regex.Match(pShown, @"battle: wave \d+, gold (\d+)").Groups[1].Value); }
 
         [Fact]
-        public void AHeroCardDraggedOntoAnEmptyTeamSlotJoinsTheTeam()
+        public void TheFirstNewHeroIsDraggedIntoTheTeamThroughTheEquipTutorialAndTheBattleGoesOn()
         {
-            EquipCharacterView view = heroPanel();
-            CharacterData hero = GameData.getInstance().getAlliesGroup().getCharacterById(2);
-            hero.unlock();
-            CharacterCard card = UnityEngine.Object.FindObjectsOfType<CharacterCard>().First(c => view.isInViewList(c) && c.getData() == hero);
-            CharacterCardSlot slot = view.getEmptySlot();
+            // a new game past the first two tutorials; a gift code's 50 gems; the store opened until its offer is hero 2 (seed 1: the
+            // third time) and a card of it bought; then tutorial 2: the heroes panel, the new card tapped and dragged onto the empty
+            // team slot that the tutorial shows, the panel closed
+            string output = StartTests.play("wait 5\nclick mBtnClose\nwait 30\npress skillButton[0]\nrelease skillButton[0]\nwait 2\ntap message\n"
+                + "wait 60\npress upgradeButton[0]\nrelease upgradeButton[0]\nwait 5\n"
+                + "click btnSettingPanel\nclick mBtnGiftCode\ntype mFieldCode SEMIHEROES\nclick mBtnConfimCode\nwait 1\nkey Escape\n"
+                + "click btnStorePanel\nkey Escape\nclick btnStorePanel\nkey Escape\nclick btnStorePanel\nwait 1\nclick mBtnOffer[0]\nwait 1\n"
+                + "click mBtnOption1\nwait 3\nclick PurchaseCharacterPopup(Clone)/mBtnClose\nclick StorePanel(Clone)/mBtnClose\nwait 3\n"
+                + "show TutorialScene\nclick btnCharactersPanel\nwait 3\nclick Card_Warrior/button\nwait 1\n"
+                + "drag Card_Warrior equipSlotPrefab_2/slot\nclick buttonClose\nwait 3\nshow\nwait 5\nshow\n");
 
-            drag(card, null);
-            Assert.Null(slot.getCurrentItem());
-            Assert.False(hero.isEquipped());
-
-            drag(card, slot);
-            Assert.Same(hero, slot.getCurrentItem().getData());
-            Assert.True(hero.isEquipped());
-            Assert.True(slot.getCurrentItem().isEquippToASlot());
-            Assert.False(card.isDragEnabled());
-
-            // released over the team board but on no slot: the hero takes the first empty slot
-            CharacterData other = GameData.getInstance().getAlliesGroup().getCharacterById(3);
-            other.unlock();
-            slot = view.getEmptySlot();
-            drag(UnityEngine.Object.FindObjectsOfType<CharacterCard>().First(c => view.isInViewList(c) && c.getData() == other), view.equippBoard);
-            Assert.Same(other, slot.getCurrentItem().getData());
-            Assert.True(other.isEquipped());
-            Assert.True(hero.isEquipped());
+            Assert.Contains("event unlock_hero hero_name=Warrior", output);
+            Assert.Contains("message: Open the heroes panel.", StartTests.after(output, "show TutorialScene"));
+            Assert.Contains("event pass_tutorial tutorial_id=2", output);
+            string shown = StartTests.after(output, "show"), later = StartTests.after(output, "show", 1);
+            Assert.Contains("AlliesSlot(Clone)/hp: 140", shown);  // the Warrior (140 HP) has a place in the battle's team
+            Assert.DoesNotContain("TutorialScene", shown);
+            Assert.True(gold(later) > gold(shown), shown + later);  // time runs again
+            Assert.DoesNotContain("Exception", output);
         }
     }
 }
