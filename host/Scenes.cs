@@ -103,18 +103,17 @@ namespace Host
             }
             Component casino = (Component)Fill.Value(menu, "mCasinoPanel");  // the spin button's image (with its label's outline)
             Fill.Set(casino, "mImgButton", ((Button)Fill.Value(casino, "mBtnSpin")).GetComponent<Image>());
-            Component row = (Component)Fill.Value(Fill.Value(menu, "mObjectivePanel"), "progressRootObj");  // an objective row: its bar and reward in frames
-            foreach (string[] frame in new[] { new[] { "progressFrame", "mImgProgressValue" }, new[] { "rewardBox", "mTxtRewardCurrency", "mImgRewardCurrency" } })
-                for (int i = 1; i < frame.Length; i++)
-                    ((Component)Fill.Value(row, frame[i])).transform.SetParent((row.transform.Find(frame[0]) ?? Fill.Child(frame[0], row.transform).transform), false);
+            foreach (string[] hold in Holds)  // the objects that the code shows and hides, around what they hold
+            {
+                Component owner = (Component)At(menu, hold[0]);
+                Transform container = Part(owner, hold[1]);
+                for (int i = 2; i < hold.Length; i++) Part(owner, hold[i]).SetParent(container, false);
+            }
             foreach (string popup in new[] { "mPurchaseArtifactPopup", "mRerollArtifactPopup" })  // the artifact reveal's Spine animation
                 Fill.Set(Fill.Value(menu, popup), "mOpenAnimation", "openArtifact");
             ArtifactView artifacts = ((ArtifactScene)Fill.Value(menu, "mArtifactScene")).artifactView;
             Fill.Set(artifacts, "mImgResetButton", artifacts.buttonReset.GetComponent<Image>());  // the Go Home button's image
             ((Component)Fill.Value(artifacts, "mAttributesStaticPanel")).gameObject.SetActive(false);  // shown by its button
-            ArtifactCard card = artifacts.artifactRowList.artifactCardPrefab;
-            card.buttonBuy.transform.SetParent(card.buyNewHub, false);  // the buy face of a card: its button and price
-            card.costText.transform.SetParent(card.buyNewHub, false);
             Fill.Set(artifacts, "mArtifactRewardPrefab", Fill.Make<ArtifactReward>("artifactReward", (Transform)Fill.Value(artifacts, "mArtifactsRewardGrid")));
             Component reset = (Component)Fill.Value(artifacts, "mResetDetail");  // both lists' first views are children, reused by obtain
             Fill.Set(reset, "mNotePrefab", Fill.Make<AdventureInfoNote>("note", (Transform)Fill.Value(reset, "mNotesGrid")));
@@ -152,6 +151,48 @@ namespace Host
             CanvasFX canvasFx = Fill.Make<CanvasFX>("CanvasFX", Canvas("CanvasFX", uiCam).transform);  // a child: it comes to the front in its canvas
 
             Activate(cam, uiCam, renderer, pools, bg, manager, menu, tutorial, stageFx, gifts, canvasFx.transform.parent, scene);
+        }
+
+        // What the panels' code shows and hides together: an owner (a field path from MenuScene), the object shown and hidden
+        // (a field path of the owner, or a frame made in it where the code only names a parent), and what is built inside it.
+        static readonly string[][] Holds = {
+            new[] { "mCourierPopup", "mWatchAdsOption", "mBtnWatchAds", "mBtnIgnoreAds" },
+            new[] { "mCourierPopup", "mSimpleOption", "mBtnConfirm" },
+            new[] { "mChestRewardPopup", "mHeroInfoBox", "mTxtRewardName", "mTxtBarValue", "mImgProcessBorder", "mImgProcessValue", "mTxtProcessValue" },
+            new[] { "mPurchaseArtifactPopup", "mArtifactInfoBox", "mImgArtifactIcon", "mBtnSubmit", "mTxtName", "mTxtDescription" },
+            new[] { "mPurchaseCharacterPopup", "mBtnOption1", "mTxtOption1", "mTxtOption1Price" },
+            new[] { "mPurchaseCharacterPopup", "mBtnOption2", "mTxtOption2", "mTxtOption2Price" },
+            new[] { "mRerollArtifactPopup", "mItem1", "mImgIcon1", "mTxtName1", "mTxtDescription1", "mBtnSelect1" },
+            new[] { "mRerollArtifactPopup", "mItem2", "mImgIcon2", "mTxtName2", "mTxtDescription2", "mBtnSelect2" },
+            new[] { "mCasinoPanel", "mPriceBox", "mTxtSpin", "mTxtPrice", "mImgCurrencyIcon" },
+            new[] { "mObjectivePanel.progressRootObj", "mProcessBar", "mImgProgressValue", "mTxtProgress" },
+            new[] { "mObjectivePanel.progressRootObj", "rewardBox", "mTxtRewardCurrency", "mImgRewardCurrency" },
+            new[] { "mStorePanel.mShopItemCardPrefab", "mItemLevel", "mTxtItemLevel" },
+            new[] { "mStorePanel.mShopItemCardPrefab", "mCanBuy", "mBtnBuy", "mTxtPrice" },
+            new[] { "mStorePanel.mShopItemCardPrefab", "mCanNotBuy", "mTxtWhy" },
+            new[] { "mSettingPanel", "mOptionsPanel.content", "mToggleMusic", "mToggleSound", "mToggleNotification", "mToggleSocial", "mBtnLanguage",
+                "mBtnAchievement", "mBtnLeaderboard", "mBtnFacebook", "mBtnCommunity", "mBtnGiftCode", "mBtnCredit", "mBtnFeedback" },
+            new[] { "mSettingPanel", "mGiftCodePanel.content", "mBtnConfimCode", "mFieldCode", "mTxtCodeMessage" },
+            new[] { "mDailyRewardPanel", "mClaimCardShow", "mClaimCard.txtDay", "mClaimCard.txtAmount", "mClaimCard.imgRewardIcon", "mClaimCard.btnClaim" },
+            new[] { "mEquipCharacterScene.equipCharacterView", "itemHub", "currentCharacterView.weaponSlot", "currentCharacterView.armorSlot",
+                "currentCharacterView.accessorySlot" },
+            new[] { "mEquipCharacterScene.equipCharacterView.currentCharacterView", "levelHub", "levelText" },
+            new[] { "mEquipCharacterScene.equipCharacterView.characterCard", "levelHub", "levelText" },
+            new[] { "mArtifactScene.artifactView.artifactRowList.artifactCardPrefab", "buyNewHub", "buttonBuy", "costText" } };
+
+        static object At(object o, string path)
+        {
+            foreach (string f in path.Split('.')) o = Fill.Value(o, f);
+            return o;
+        }
+
+        // The object at that field path of owner, or owner's frame of that name.
+        static Transform Part(Component owner, string path)
+        {
+            object o;
+            try { o = At(owner, path); }
+            catch (MissingFieldException) { return owner.transform.Find(path) ?? Fill.Child(path, owner.transform).transform; }
+            return o is GameObject go ? go.transform : ((Component)o).transform;
         }
 
         static Canvas Canvas(string name, Camera cam)

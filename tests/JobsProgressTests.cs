@@ -95,7 +95,7 @@ namespace Tests
         {
             string dir = player("g0.2.1=0,25", "g0.2.3=0,1", "g0.2.5=0," + (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 3600));
             string output = StartTests.play(Boot + "show mTxtSiloLevel\nclick mBtnUpgradeSilo\nwait 1\nshow mShopItemCardPrefab(Clone)[4]\n"
-                + "click mShopItemCardPrefab(Clone)/mBtnBuy[4]\nwait 2\n", dir);
+                + "click mShopItemCardPrefab(Clone)/mCanBuy/mBtnBuy[4]\nwait 2\n", dir);
             Assert.Contains("mTxtSiloLevel: 2", StartTests.after(output, "show mTxtSiloLevel"));
             Assert.Contains("mTxtItemLevel: 2", StartTests.after(output, "show mShopItemCardPrefab(Clone)[4]"));
             Assert.Equal(1, saved(dir, "g0.2.3"));

@@ -98,9 +98,9 @@ namespace Tests
             // the milestone's popup, whose gems drop as it closes
             Assert.Contains("MilestonePopup(Clone)/mTxtStageNumber: 5", StartTests.after(output, "show MilestonePopup(Clone)"));
             Assert.Contains("mTxtGemAmount: 10", StartTests.after(output, "show currencyHub"));
-            Assert.Contains("progressRootObj/mTxtProgress: 10/10", StartTests.after(output, "show progressRootObj"));
+            Assert.Contains("progressRootObj/mProcessBar/mTxtProgress: 10/10", StartTests.after(output, "show progressRootObj"));
             Assert.Contains("mTxtGemAmount: 20", StartTests.after(output, "show currencyHub", 1));
-            Assert.Contains("progressRootObj(Clone)/mTxtProgress: 1/5", StartTests.after(output, "show ObjectivePanel(Clone)"));  // "Complete 5 daily quests"
+            Assert.Contains("progressRootObj(Clone)/mProcessBar/mTxtProgress: 1/5", StartTests.after(output, "show ObjectivePanel(Clone)"));  // "Complete 5 daily quests"
             // claimed once; the next row's quest is not done: no gems for it
             Assert.Contains("mTxtGemAmount: 20", StartTests.after(output, "show currencyHub", 2));
             Assert.DoesNotContain("Exception", output);
@@ -111,8 +111,8 @@ namespace Tests
         {
             string dir = player(data => data.getGamePlayGroup().prestige());
             string output = StartTests.play(Start + "show DailyRewardPanel(Clone)\nshow currencyHub\nclick mBtnClaimAnyWhere\nshow currencyHub\nclick mBtnClose\nwait 1\nshow\n", dir);
-            Assert.Contains("DailyRewardPanel(Clone)/txtDay: DAY1", StartTests.after(output, "show DailyRewardPanel(Clone)"));
-            Assert.Contains("DailyRewardPanel(Clone)/txtAmount: x15", StartTests.after(output, "show DailyRewardPanel(Clone)"));
+            Assert.Contains("DailyRewardPanel(Clone)/mClaimCardShow/txtDay: DAY1", StartTests.after(output, "show DailyRewardPanel(Clone)"));
+            Assert.Contains("DailyRewardPanel(Clone)/mClaimCardShow/txtAmount: x15", StartTests.after(output, "show DailyRewardPanel(Clone)"));
             // day 1: a quarter of an hour of offline gold, at once
             long gold0 = gold(StartTests.after(output, "show currencyHub")), gold1 = gold(StartTests.after(output, "show currencyHub", 1));
             Assert.True(gold1 - gold0 > 100, gold0 + " -> " + gold1);

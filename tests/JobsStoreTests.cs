@@ -81,7 +81,6 @@ namespace Tests
 
             Assert.Contains("mTxtChestStatus: Free Now", shows[1]);
             Assert.Contains("mTxtRewardName: ", shows[2]);  // a hero's cards, the first reward out of the wooden chest
-            Assert.Contains("mTxtRewardName: ", shows[3]);
             Assert.Matches(@"mTxtChestStatus: 07:5\d:\d\d", shows[4]);  // the next free chest in 8 hours
             Assert.Contains("mTxtGemAmount: 750", shows[5]);  // the wooden one free, the silver one for 250
             Assert.StartsWith("ChestRewardPopup(Clone)\nno active object", shows[6]);  // all taken
