@@ -85,6 +85,8 @@ namespace Host
             scene.bigBossHpProgress = Fill.Make<Image>("bigBossHpProgress", scene.bigBossHpHub);
             scene.bigBossTimeProgress = Fill.Make<Image>("bigBossTimeProgress", scene.bigBossHpHub);
             scene.alliesSlotPrefab = AlliesSlotPrefab();
+            scene.notification = Fill.Child("notification", canvas.transform);  // the heroes button's dot: the code shows it when something is new
+            scene.notification.SetActive(false);
 
             pools.prefabCollection = Prefabs();
             Fill.Shared[typeof(PrefabCollection)] = pools.prefabCollection;
