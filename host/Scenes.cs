@@ -3,6 +3,7 @@
 // generically by Fill otherwise), then activated in the order the game needs.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using IdleDefense;
 using Spine.Unity;
@@ -26,7 +27,6 @@ namespace Host
         {
             Camera cam = Root<Camera>(name);
             cam.orthographic = true;
-            cam.orthographicSize = 7.2f;
             if (main) cam.gameObject.tag = "MainCamera";
             return cam;
         }
@@ -111,6 +111,14 @@ namespace Host
                 Transform container = Part(owner, hold[1]);
                 for (int i = 2; i < hold.Length; i++) Part(owner, hold[i]).SetParent(container, false);
             }
+            Fill.Make<ShowDailyGift>("dailyGift", (Transform)At(menu, "mStorePanel.mContent"));  // the store's Daily Gift card
+            CreditSubPanel credits = Fill.Add<CreditSubPanel>(((Component)At(menu, "mSettingPanel.mCreditPanel.content")).gameObject);
+            Fill.Components(credits.gameObject, 2);  // the credits roll a panel's height up, then again from below
+            ((RectTransform)Fill.Value(credits, "mTop")).anchoredPosition = new Vector2(0f, 960f);
+            ((RectTransform)Fill.Value(credits, "mBot")).anchoredPosition = new Vector2(0f, -960f);
+            Transform quit = ((Component)Fill.Value(menu, "mQuitGamePopup")).transform;  // its title and question, in the game's language
+            Fill.Add<LanguageLabel>(Fill.Make<Text>("title", quit).gameObject).localizationId = Lang.UI_Pop_up_quit_title;
+            Fill.Add<LanguageLabel>(Fill.Make<Text>("question", quit).gameObject).localizationId = Lang.UI_Pop_up_quit_content;
             foreach (string popup in new[] { "mPurchaseArtifactPopup", "mRerollArtifactPopup" })  // the artifact reveal's Spine animation
                 Fill.Set(Fill.Value(menu, popup), "mOpenAnimation", "openArtifact");
             ArtifactView artifacts = ((ArtifactScene)Fill.Value(menu, "mArtifactScene")).artifactView;
@@ -152,7 +160,12 @@ namespace Host
             Fill.Set(gifts, "mCourierEggPrefab", egg.gameObject);
             CanvasFX canvasFx = Fill.Make<CanvasFX>("CanvasFX", Canvas("CanvasFX", uiCam).transform);  // a child: it comes to the front in its canvas
 
-            Activate(cam, uiCam, renderer, pools, bg, manager, menu, tutorial, stageFx, gifts, canvasFx.transform.parent, scene);
+            GameResolutionManager resolution = Root<GameResolutionManager>("GameResolutionManager");  // sizes the camera and the canvases to the screen
+            resolution.gameCamera = cam;
+            resolution.canvasList = new[] { canvas.gameObject, menu.gameObject, tutorial.gameObject, stageFx.gameObject, canvasFx.transform.parent.gameObject }
+                .Select(Fill.Add<CanvasScaler>).ToList();
+
+            Activate(resolution, cam, uiCam, renderer, pools, bg, manager, menu, tutorial, stageFx, gifts, canvasFx.transform.parent, scene);
         }
 
         // What the panels' code shows and hides together: an owner (a field path from MenuScene), the object shown and hidden
