@@ -3,6 +3,7 @@
 // generically by Fill otherwise), then activated in the order the game needs.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using IdleDefense;
 using Spine.Unity;
@@ -26,7 +27,6 @@ namespace Host
         {
             Camera cam = Root<Camera>(name);
             cam.orthographic = true;
-            cam.orthographicSize = 7.2f;
             if (main) cam.gameObject.tag = "MainCamera";
             return cam;
         }
@@ -85,6 +85,8 @@ namespace Host
             scene.bigBossHpProgress = Fill.Make<Image>("bigBossHpProgress", scene.bigBossHpHub);
             scene.bigBossTimeProgress = Fill.Make<Image>("bigBossTimeProgress", scene.bigBossHpHub);
             scene.alliesSlotPrefab = AlliesSlotPrefab();
+            scene.notification = Fill.Child("notification", canvas.transform);  // the heroes button's dot: the code shows it when something is new
+            scene.notification.SetActive(false);
 
             pools.prefabCollection = Prefabs();
             Fill.Shared[typeof(PrefabCollection)] = pools.prefabCollection;
@@ -103,18 +105,25 @@ namespace Host
             }
             Component casino = (Component)Fill.Value(menu, "mCasinoPanel");  // the spin button's image (with its label's outline)
             Fill.Set(casino, "mImgButton", ((Button)Fill.Value(casino, "mBtnSpin")).GetComponent<Image>());
-            Component row = (Component)Fill.Value(Fill.Value(menu, "mObjectivePanel"), "progressRootObj");  // an objective row: its bar and reward in frames
-            foreach (string[] frame in new[] { new[] { "progressFrame", "mImgProgressValue" }, new[] { "rewardBox", "mTxtRewardCurrency", "mImgRewardCurrency" } })
-                for (int i = 1; i < frame.Length; i++)
-                    ((Component)Fill.Value(row, frame[i])).transform.SetParent((row.transform.Find(frame[0]) ?? Fill.Child(frame[0], row.transform).transform), false);
+            foreach (string[] hold in Holds)  // the objects that the code shows and hides, around what they hold
+            {
+                Component owner = (Component)At(menu, hold[0]);
+                Transform container = Part(owner, hold[1]);
+                for (int i = 2; i < hold.Length; i++) Part(owner, hold[i]).SetParent(container, false);
+            }
+            Fill.Make<ShowDailyGift>("dailyGift", (Transform)At(menu, "mStorePanel.mContent"));  // the store's Daily Gift card
+            CreditSubPanel credits = Fill.Add<CreditSubPanel>(((Component)At(menu, "mSettingPanel.mCreditPanel.content")).gameObject);
+            Fill.Components(credits.gameObject, 2);  // the credits roll a panel's height up, then again from below
+            ((RectTransform)Fill.Value(credits, "mTop")).anchoredPosition = new Vector2(0f, 960f);
+            ((RectTransform)Fill.Value(credits, "mBot")).anchoredPosition = new Vector2(0f, -960f);
+            Transform quit = ((Component)Fill.Value(menu, "mQuitGamePopup")).transform;  // its title and question, in the game's language
+            Fill.Add<LanguageLabel>(Fill.Make<Text>("title", quit).gameObject).localizationId = Lang.UI_Pop_up_quit_title;
+            Fill.Add<LanguageLabel>(Fill.Make<Text>("question", quit).gameObject).localizationId = Lang.UI_Pop_up_quit_content;
             foreach (string popup in new[] { "mPurchaseArtifactPopup", "mRerollArtifactPopup" })  // the artifact reveal's Spine animation
                 Fill.Set(Fill.Value(menu, popup), "mOpenAnimation", "openArtifact");
             ArtifactView artifacts = ((ArtifactScene)Fill.Value(menu, "mArtifactScene")).artifactView;
             Fill.Set(artifacts, "mImgResetButton", artifacts.buttonReset.GetComponent<Image>());  // the Go Home button's image
             ((Component)Fill.Value(artifacts, "mAttributesStaticPanel")).gameObject.SetActive(false);  // shown by its button
-            ArtifactCard card = artifacts.artifactRowList.artifactCardPrefab;
-            card.buttonBuy.transform.SetParent(card.buyNewHub, false);  // the buy face of a card: its button and price
-            card.costText.transform.SetParent(card.buyNewHub, false);
             Fill.Set(artifacts, "mArtifactRewardPrefab", Fill.Make<ArtifactReward>("artifactReward", (Transform)Fill.Value(artifacts, "mArtifactsRewardGrid")));
             Component reset = (Component)Fill.Value(artifacts, "mResetDetail");  // both lists' first views are children, reused by obtain
             Fill.Set(reset, "mNotePrefab", Fill.Make<AdventureInfoNote>("note", (Transform)Fill.Value(reset, "mNotesGrid")));
@@ -151,7 +160,54 @@ namespace Host
             Fill.Set(gifts, "mCourierEggPrefab", egg.gameObject);
             CanvasFX canvasFx = Fill.Make<CanvasFX>("CanvasFX", Canvas("CanvasFX", uiCam).transform);  // a child: it comes to the front in its canvas
 
-            Activate(cam, uiCam, renderer, pools, bg, manager, menu, tutorial, stageFx, gifts, canvasFx.transform.parent, scene);
+            GameResolutionManager resolution = Root<GameResolutionManager>("GameResolutionManager");  // sizes the camera and the canvases to the screen
+            resolution.gameCamera = cam;
+            resolution.canvasList = new[] { canvas.gameObject, menu.gameObject, tutorial.gameObject, stageFx.gameObject, canvasFx.transform.parent.gameObject }
+                .Select(Fill.Add<CanvasScaler>).ToList();
+
+            Activate(resolution, cam, uiCam, renderer, pools, bg, manager, menu, tutorial, stageFx, gifts, canvasFx.transform.parent, scene);
+        }
+
+        // What the panels' code shows and hides together: an owner (a field path from MenuScene), the object shown and hidden
+        // (a field path of the owner, or a frame made in it where the code only names a parent), and what is built inside it.
+        static readonly string[][] Holds = {
+            new[] { "mCourierPopup", "mWatchAdsOption", "mBtnWatchAds", "mBtnIgnoreAds" },
+            new[] { "mCourierPopup", "mSimpleOption", "mBtnConfirm" },
+            new[] { "mChestRewardPopup", "mHeroInfoBox", "mTxtRewardName", "mTxtBarValue", "mImgProcessBorder", "mImgProcessValue", "mTxtProcessValue" },
+            new[] { "mPurchaseArtifactPopup", "mArtifactInfoBox", "mImgArtifactIcon", "mBtnSubmit", "mTxtName", "mTxtDescription" },
+            new[] { "mPurchaseCharacterPopup", "mBtnOption1", "mTxtOption1", "mTxtOption1Price" },
+            new[] { "mPurchaseCharacterPopup", "mBtnOption2", "mTxtOption2", "mTxtOption2Price" },
+            new[] { "mRerollArtifactPopup", "mItem1", "mImgIcon1", "mTxtName1", "mTxtDescription1", "mBtnSelect1" },
+            new[] { "mRerollArtifactPopup", "mItem2", "mImgIcon2", "mTxtName2", "mTxtDescription2", "mBtnSelect2" },
+            new[] { "mCasinoPanel", "mPriceBox", "mTxtSpin", "mTxtPrice", "mImgCurrencyIcon" },
+            new[] { "mObjectivePanel.progressRootObj", "mProcessBar", "mImgProgressValue", "mTxtProgress" },
+            new[] { "mObjectivePanel.progressRootObj", "rewardBox", "mTxtRewardCurrency", "mImgRewardCurrency" },
+            new[] { "mStorePanel.mShopItemCardPrefab", "mItemLevel", "mTxtItemLevel" },
+            new[] { "mStorePanel.mShopItemCardPrefab", "mCanBuy", "mBtnBuy", "mTxtPrice" },
+            new[] { "mStorePanel.mShopItemCardPrefab", "mCanNotBuy", "mTxtWhy" },
+            new[] { "mSettingPanel", "mOptionsPanel.content", "mToggleMusic", "mToggleSound", "mToggleNotification", "mToggleSocial", "mBtnLanguage",
+                "mBtnAchievement", "mBtnLeaderboard", "mBtnFacebook", "mBtnCommunity", "mBtnGiftCode", "mBtnCredit", "mBtnFeedback" },
+            new[] { "mSettingPanel", "mGiftCodePanel.content", "mBtnConfimCode", "mFieldCode", "mTxtCodeMessage" },
+            new[] { "mDailyRewardPanel", "mClaimCardShow", "mClaimCard.txtDay", "mClaimCard.txtAmount", "mClaimCard.imgRewardIcon", "mClaimCard.btnClaim" },
+            new[] { "mEquipCharacterScene.equipCharacterView", "itemHub", "currentCharacterView.weaponSlot", "currentCharacterView.armorSlot",
+                "currentCharacterView.accessorySlot" },
+            new[] { "mEquipCharacterScene.equipCharacterView.currentCharacterView", "levelHub", "levelText" },
+            new[] { "mEquipCharacterScene.equipCharacterView.characterCard", "levelHub", "levelText" },
+            new[] { "mArtifactScene.artifactView.artifactRowList.artifactCardPrefab", "buyNewHub", "buttonBuy", "costText" } };
+
+        static object At(object o, string path)
+        {
+            foreach (string f in path.Split('.')) o = Fill.Value(o, f);
+            return o;
+        }
+
+        // The object at that field path of owner, or owner's frame of that name.
+        static Transform Part(Component owner, string path)
+        {
+            object o;
+            try { o = At(owner, path); }
+            catch (MissingFieldException) { return owner.transform.Find(path) ?? Fill.Child(path, owner.transform).transform; }
+            return o is GameObject go ? go.transform : ((Component)o).transform;
         }
 
         static Canvas Canvas(string name, Camera cam)
