@@ -91,13 +91,14 @@ namespace Tests
         }
 
         [Fact]
-        public void TheSiloIsUpgradedOnlyByARealPurchaseSoItsStoreCardCannotBeBoughtHere()
+        public void TheSiloIsUpgradedOnlyByAVerifiedPurchaseSoItsStoreCardIsRefusedHere()
         {
             string dir = player("g0.2.1=0,25", "g0.2.3=0,1", "g0.2.5=0," + (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 3600));
             string output = StartTests.play(Boot + "show mTxtSiloLevel\nclick mBtnUpgradeSilo\nwait 1\nshow mShopItemCardPrefab(Clone)[4]\n"
                 + "click mShopItemCardPrefab(Clone)/mBtnBuy[4]\nwait 2\n", dir);
             Assert.Contains("mTxtSiloLevel: 2", StartTests.after(output, "show mTxtSiloLevel"));
             Assert.Contains("mTxtItemLevel: 2", StartTests.after(output, "show mShopItemCardPrefab(Clone)[4]"));
+            Assert.Contains("[Toast] Not initialized", StartTests.after(output, "click mShopItemCardPrefab(Clone)/mBtnBuy[4]"));  // no billing here
             Assert.Equal(1, saved(dir, "g0.2.3"));
             Assert.DoesNotContain("Exception", output);
         }

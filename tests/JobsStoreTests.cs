@@ -113,27 +113,33 @@ namespace Tests
         }
 
         [Fact]
-        public void AnInAppPurchaseThatTheStoreDoesNotPayOrThatIsNotVerifiedGivesNothing()
+        public void AGemPackClickedInTheStoreGivesNothingWithoutBillingOrWithAnUnverifiedReceipt()
         {
-            start();
-            long gemsBefore = gems();
-            string failed = null;
-            GamePaymentListener listener = new GamePaymentListener { onBuySuccessed = p => failed = "paid " + p, onBuyFailed = m => failed = m };
+            // a phone with no billing service: the card keeps the data's price, the click is refused
+            const string Buy = "click mShopItemCardPrefab(Clone)/mBtnBuy[0]";
+            string output = StartTests.play(Back + "show mShopItemCardPrefab(Clone)[0]\n" + Buy + "\nwait 1\nshow currencyHub\n", player(100, false));
+            Assert.Contains("mTxtPrice: 0.99$", StartTests.after(output, "show mShopItemCardPrefab(Clone)[0]"));
+            Assert.Contains("[Toast] Not initialized", StartTests.after(output, Buy));
+            Assert.Contains("mTxtGemAmount: 100", StartTests.after(output, "show currencyHub"));
 
-            GamePayment.getInstance().purchase("gem_pack_1", listener);  // the store stand-in answers unpaid
-            string unpaid = failed;
-            UnityPurchasing.StandInPaid = true;  // paid, with a receipt that no key of the game's signed
+            // the test's own store pays, with a receipt that no key of the game's signed
+            TextWriter console = Console.Out;
+            StringWriter heard = new StringWriter();
+            UnityPurchasing.StandInPaid = true;
             try
             {
-                failed = null;
-                GamePayment.getInstance().purchase("gem_pack_1", listener);
-                run("wait 1\n");
+                start();
+                long gemsBefore = gems();
+                Console.SetOut(heard);
+                run("click btnStorePanel\nwait 1\n" + Buy + "\nwait 1\n");
+                Assert.Equal(gemsBefore, gems());
             }
-            finally { UnityPurchasing.StandInPaid = false; }
-
-            Assert.Equal("PurchasingUnavailable", unpaid);
-            Assert.Equal("Verification server error.", failed);
-            Assert.Equal(gemsBefore, gems());
+            finally
+            {
+                Console.SetOut(console);
+                UnityPurchasing.StandInPaid = false;
+            }
+            Assert.Contains("[Toast] Verification server error.", heard.ToString());
         }
 
         [Fact]

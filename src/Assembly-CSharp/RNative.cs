@@ -1,8 +1,8 @@
 using System;
-using UnityEngine;
 
 namespace ralderix {
-	// The phone's own calls; off the phone, a toast is printed.
+	// The phone's own calls; off the phone, a toast is printed on the console (as the local-notification stand-in prints its
+	// notices), whatever the game's log switch.
 	public static class RNative {
 
 		public static long getMillisSinceBoot () {
@@ -15,7 +15,7 @@ namespace ralderix {
 		}
 
 		public static void showToast (string pMessage) {
-			Debug.Log ("Toast: " + pMessage);
+			Console.WriteLine ("[Toast] " + pMessage);
 		}
 	}
 }

@@ -1,6 +1,7 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing): a billing service, not rebuilt. The store answers unpaid:
-// InitiatePurchase ends in OnPurchaseFailed, unless a test sets UnityPurchasing.StandInPaid; then it answers with a
-// Google Play receipt that this stand-in cannot sign, so CrossPlatformValidator and the game's server check still decide.
+// Stand-in for Unity IAP (UnityEngine.Purchasing): a billing service, not rebuilt. The store answers as a phone with no
+// billing service: Initialize ends in OnInitializeFailed(PurchasingUnavailable), unless a test sets UnityPurchasing.StandInPaid;
+// then it initializes and answers a purchase with a Google Play receipt that this stand-in cannot sign, so
+// CrossPlatformValidator and the game's server check still decide.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -93,6 +94,12 @@ namespace UnityEngine.Purchasing
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
+            if (!StandInPaid)
+            {
+                Console.WriteLine("[UnityIAP] initialize: PurchasingUnavailable");
+                listener.OnInitializeFailed(InitializationFailureReason.PurchasingUnavailable);
+                return;
+            }
             StoreController lController = new StoreController(listener);
             // the store's catalog: the products with an id (an item with no store id, e.g. one bought with gems, is none of them)
             lController.products.mProducts.AddRange(builder.mProducts.Where(d => !string.IsNullOrEmpty(d.id)).Select(d => new Product(d)));
