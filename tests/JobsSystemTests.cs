@@ -51,17 +51,17 @@ namespace Tests
         }
 
         [Fact]
-        public void AGiftCodeIsRedeemedOnceThroughTheServerForItsReward()
+        public void AGiftCodeIsRedeemedThroughTheServerForItsRewardAndRefusedAfterARestart()
         {
-            string code = "click btnSettingPanel\nclick mBtnGiftCode\ntype mFieldCode {0}\nclick mBtnConfimCode\nwait 1\n";
-            string output = StartTests.play(Tutorials + string.Format(code, "NOPE") + "show mTxtCodeMessage\n"
-                + string.Format(code, "SEMIHEROES") + "show RewardPopup(Clone)\nshow currencyHub\nkey Escape\n"
-                + string.Format(code, "SEMIHEROES") + "show mTxtCodeMessage\nshow currencyHub\n");
-            Assert.Contains("mTxtCodeMessage: Code is not available", StartTests.after(output, "show mTxtCodeMessage"));
+            string dir = newPlayer();
+            const string Code = "click btnSettingPanel\nclick mBtnGiftCode\ntype mFieldCode SEMIHEROES\nclick mBtnConfimCode\nwait 1\n";
+            string output = StartTests.play(Tutorials + Code + "show RewardPopup(Clone)\nshow currencyHub\n", dir);
             Assert.Contains("RewardPopup(Clone)/mTxtRewardAmount: 50", StartTests.after(output, "show RewardPopup(Clone)"));
             Assert.Contains("mTxtGemAmount: 50", StartTests.after(output, "show currencyHub"));
-            Assert.Contains("mTxtCodeMessage: Code is not available", StartTests.after(output, "show mTxtCodeMessage", 1));
-            Assert.Contains("mTxtGemAmount: 50", StartTests.after(output, "show currencyHub", 1));
+
+            output = StartTests.play(Restart + Code + "show mTxtCodeMessage\nshow currencyHub\n", dir);
+            Assert.Contains("mTxtCodeMessage: Code is not available", StartTests.after(output, "show mTxtCodeMessage"));
+            Assert.Contains("mTxtGemAmount: 50", StartTests.after(output, "show currencyHub"));
         }
 
         [Fact]

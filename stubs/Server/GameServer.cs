@@ -1,5 +1,6 @@
 // Stand-in for the game's own server (game-server.example, gameserver.example, iap-verify.example): a plain HTTP server
-// on 127.0.0.1 that answers the forms the game posts. Players live in memory; gift codes come from giftcodes.json.
+// on 127.0.0.1 that answers the forms the game posts. Gift codes come from giftcodes.json; the players and the codes they used
+// are kept in GameServer.json in the data folder (Application.persistentDataPath), so that the next start knows them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,9 +16,10 @@ namespace StandIn
     public sealed class GameServer
     {
         readonly HttpListener mListener = new HttpListener();
-        readonly Dictionary<string, int> mPlayers = new Dictionary<string, int>();
-        readonly HashSet<string> mUsedCodes = new HashSet<string>();
+        Dictionary<string, int> mPlayers = new Dictionary<string, int>();
+        HashSet<string> mUsedCodes = new HashSet<string>();
         readonly JObject mGiftCodes;
+        readonly string mFile = Path.Combine(UnityEngine.Application.persistentDataPath, "GameServer.json");
 
         public int Port { get; private set; }
 
@@ -27,6 +29,16 @@ namespace StandIn
         GameServer(string pGiftCodesFile)
         {
             mGiftCodes = JObject.Parse(File.ReadAllText(pGiftCodesFile));
+            if (!File.Exists(mFile)) return;
+            JObject lSaved = JObject.Parse(File.ReadAllText(mFile));
+            mPlayers = lSaved["players"].ToObject<Dictionary<string, int>>();
+            mUsedCodes = lSaved["usedCodes"].ToObject<HashSet<string>>();
+        }
+
+        void save()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(mFile));
+            File.WriteAllText(mFile, JsonConvert.SerializeObject(new { players = mPlayers, usedCodes = mUsedCodes }, Formatting.Indented));
         }
 
         public static GameServer Start()
@@ -81,7 +93,11 @@ namespace StandIn
         {
             string lDevice = pForm.GetValueOrDefault("devideId");
             if (string.IsNullOrEmpty(lDevice)) return error("no device id");
-            if (!mPlayers.TryGetValue(lDevice, out int lId)) mPlayers[lDevice] = lId = mPlayers.Count + 1;
+            if (!mPlayers.TryGetValue(lDevice, out int lId))
+            {
+                mPlayers[lDevice] = lId = mPlayers.Count + 1;
+                save();
+            }
             return new JArray(new JObject { ["result"] = "success", ["id_player"] = lId }).ToString(Formatting.None);
         }
 
@@ -91,6 +107,7 @@ namespace StandIn
             string lPlayer = pForm.GetValueOrDefault("playerId");
             if (!int.TryParse(lPlayer, out int lPlayerId) || !mPlayers.ContainsValue(lPlayerId)) return error("unknown player");
             if (!(mGiftCodes[lCode] is JObject lReward) || !mUsedCodes.Add(lPlayerId + "/" + lCode)) return error("code is not available");
+            save();
             JObject lAnswer = new JObject { ["result"] = "success" };
             lAnswer.Merge(lReward);
             return new JArray(lAnswer).ToString(Formatting.None);
