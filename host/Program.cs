@@ -164,7 +164,8 @@ namespace Host
             Run(Step);
         }
 
-        // What the screen shows, as text: the active Texts, the fill of the bars, the sounds playing, and the battle's state.
+        // What the screen shows, as text: the active Texts, the fill of the bars, the sounds playing, the sound effects played
+        // since the last show, and the battle's state.
         public static string Show(string name)
         {
             StringBuilder s = new StringBuilder();
@@ -184,7 +185,11 @@ namespace Host
                 if (audio != null && audio.isPlaying)
                     s.Append(Path(t)).Append(": plays ").Append(audio.clip.name).AppendLine(audio.mute ? ", muted"
                         : ", volume " + audio.volume.ToString("0.00", CultureInfo.InvariantCulture));
+                if (audio != null)
+                    foreach (var played in audio.StandInPlayed.GroupBy(p => p))
+                        s.Append(Path(t)).Append(": played ").Append(played.Key).AppendLine(played.Count() > 1 ? " (" + played.Count() + " times)" : "");
             }
+            foreach (AudioSource audio in UnityEngine.Object.FindObjectsOfType<AudioSource>()) audio.StandInPlayed.Clear();
             GameData data = GameData.getInstance();
             if (name == null && data != null && GameManager.instance != null && GameManager.instance.poolsManager.getAliveEnemies() != null)
                 s.AppendLine("battle: wave " + data.getGamePlayGroup().getCurrentWave() + ", gold " + data.getCurrencyGroup().getCurrentGold()

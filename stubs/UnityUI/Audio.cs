@@ -1,5 +1,9 @@
 // Stand-in for Unity's sound: AudioClip, AudioSource and UnityEngine.Audio.AudioMixer as plain state, nothing is
-// heard. A source plays for its clip's length in unscaled time (for ever when it loops).
+// heard. A source plays for its clip's length in unscaled time (for ever when it loops); PlayOneShot keeps what it played
+// until the host's `show` takes it.
+using System.Collections.Generic;
+using System.Globalization;
+
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -28,7 +32,14 @@ namespace UnityEngine
 
         public void Stop() { playing = false; }
 
-        public void PlayOneShot(AudioClip clip) { }
+        /// <summary>Not a Unity API: what PlayOneShot played (the clip, and the source muted or its volume then), for the host.</summary>
+        public readonly List<string> StandInPlayed = new List<string>();
+
+        public void PlayOneShot(AudioClip clip)
+        {
+            if (clip == null || !isActiveAndEnabled) return;  // Unity reports these and plays nothing
+            StandInPlayed.Add(clip.name + (mute ? ", muted" : ", volume " + volume.ToString("0.00", CultureInfo.InvariantCulture)));
+        }
     }
 }
 
