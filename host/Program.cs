@@ -73,10 +73,11 @@ namespace Host
             return true;
         }
 
-        // Game time passes, one fixed step a frame.
+        // Game time passes, one fixed step a frame: the whole frames of those seconds, counted, not summed.
         public static void Run(float seconds)
         {
-            for (float t = 0; t < seconds && !EngineLoop.QuitRequested; t += Step)
+            long frames = (long)Math.Ceiling(Math.Round(seconds / (double)Step, 6));
+            for (long f = 0; f < frames && !EngineLoop.QuitRequested; f++)
                 EngineLoop.RunFrame(Step);
         }
 
