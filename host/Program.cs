@@ -74,10 +74,11 @@ namespace Host
             return true;
         }
 
-        // Game time passes, one fixed step a frame.
+        // Game time passes, one fixed step a frame: the whole frames of those seconds, counted, not summed.
         public static void Run(float seconds)
         {
-            for (float t = 0; t < seconds && !EngineLoop.QuitRequested; t += Step)
+            long frames = (long)Math.Ceiling(Math.Round(seconds / (double)Step, 6));
+            for (long f = 0; f < frames && !EngineLoop.QuitRequested; f++)
                 EngineLoop.RunFrame(Step);
         }
 
@@ -114,7 +115,7 @@ namespace Host
         // Where a player touches the object: its place on the screen, as its canvas's camera (else the main camera) sees it.
         static Vector3 OnScreen(GameObject go)
         {
-            Canvas canvas = go.GetComponentInParent<Canvas>();
+            Canvas canvas = go.GetComponentsInParent<Canvas>().FirstOrDefault();
             return (canvas != null && canvas.worldCamera != null ? canvas.worldCamera : Camera.main).WorldToScreenPoint(go.transform.position);
         }
 
@@ -222,7 +223,8 @@ namespace Host
             Run(Step);
         }
 
-        // What the screen shows, as text: the active Texts, the fill of the bars, the sounds playing, and the battle's state.
+        // What the screen shows, as text: the active Texts, the fill of the bars, the sounds playing, the sound effects played
+        // since the last show, and the battle's state.
         public static string Show(string name)
         {
             StringBuilder s = new StringBuilder();
@@ -242,7 +244,11 @@ namespace Host
                 if (audio != null && audio.isPlaying)
                     s.Append(Path(t)).Append(": plays ").Append(audio.clip.name).AppendLine(audio.mute ? ", muted"
                         : ", volume " + audio.volume.ToString("0.00", CultureInfo.InvariantCulture));
+                if (audio != null)
+                    foreach (var played in audio.StandInPlayed.GroupBy(p => p))
+                        s.Append(Path(t)).Append(": played ").Append(played.Key).AppendLine(played.Count() > 1 ? " (" + played.Count() + " times)" : "");
             }
+            foreach (AudioSource audio in UnityEngine.Object.FindObjectsOfType<AudioSource>()) audio.StandInPlayed.Clear();
             GameData data = GameData.getInstance();
             if (name == null && data != null && GameManager.instance != null && GameManager.instance.poolsManager.getAliveEnemies() != null)
                 s.AppendLine("battle: wave " + data.getGamePlayGroup().getCurrentWave() + ", gold " + data.getCurrencyGroup().getCurrentGold()
