@@ -18,13 +18,14 @@ namespace Tests
         const string Tutorials = "wait 5\nclick mBtnClose\nwait 30\npress skillButton[0]\nrelease skillButton[0]\nwait 2\ntap message\nwait 60\n"
             + "show\npress upgradeButton[0]\nrelease upgradeButton[0]\nshow\nwait 5\n";
 
-        // A new player's battle in this process, past the first two tutorials; the app closed at the end of the test.
-        static void startBattle()
+        // A player's battle in this process, from a save with the given values, past the first two tutorials and those of the items
+        // (3 and 4, which stop the game when a boss drops an item); the app closed at the end of the test.
+        static void startBattle(params string[] pValues)
         {
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "idle-battle-" + Guid.NewGuid());
+            Application.persistentDataPath = JobsProgressTests.player(pValues.Concat(new[] { "g0.9.0=0,1,3,4", "g0.9.1=1,1,1,1", "g0.9.2=1,1,1,1" }).ToArray());
             EngineLoop.RegisterScene("GamePrototype", Scenes.BuildGame);
             Scenes.BuildBoot();
-            run(Tutorials);
+            run(JobsProgressTests.Boot);
         }
 
         static string run(string pCommands)
@@ -45,12 +46,14 @@ namespace Tests
             GameData.getInstance().getGamePlayGroup().getEquippedAllies().setValueAt(0, 6);
             GameManager.instance.refreshEquip(false);
             Image cooldown = slot(0).skillProgress;
-            for (int i = 0; i < 60 && cooldown.fillAmount >= 1f; i++) run("press skillButton[0]\nrelease skillButton[0]\nwait 0.5\n");
+            Transform battle = GameManager.instance.poolsManager.battleView;
+            Func<bool> shot = () => Enumerable.Range(0, battle.childCount).Any(i => battle.GetChild(i).name.StartsWith("A6Bullet1"));
+            // cast with no enemy in reach, the skill fires the default bullet: the button is pressed again after the cooldown
+            for (int i = 0; i < 240 && !shot(); i++) run("press skillButton[0]\nrelease skillButton[0]\nwait 0.5\n");
 
             Assert.Equal(6, slot(0).getCharacterData().getId());
-            Assert.True(cooldown.fillAmount < 1f, "the skill was not cast: " + run("show\n"));
-            Transform battle = GameManager.instance.poolsManager.battleView;
-            Assert.Contains(Enumerable.Range(0, battle.childCount), i => battle.GetChild(i).name.StartsWith("A6Bullet1"));
+            Assert.True(shot(), "the skill's bullet was not fired: " + run("show\n"));
+            Assert.True(cooldown.fillAmount < 1f);
         }
 
         [Fact]
@@ -68,16 +71,16 @@ namespace Tests
         [Fact]
         public void ABossKilledDropsAnItemThatAHeroWearsAndItsBonusShows()
         {
-            // the first boss (wave 10) falls and, with this seed, drops a scroll for the Archer; the tutorial leads to it
+            // the second boss (wave 20) falls and, with this seed, drops a helmet for the Archer; the tutorial leads to it
             string output = StartTests.play(Tutorials + "wait 150\nwait 150\nshow\nclick btnCharactersPanel\nwait 2\ntap\nwait 2\n"
-                + "click slot_1/Card_Archer/button\nwait 2\ntap\nwait 2\nclick accessorySlot/button\nshow itemInfoBoard\nclick buttonClose\nwait 30\nshow\n");
+                + "click slot_1/Card_Archer/button\nwait 2\ntap\nwait 2\nclick armorSlot/button\nshow armorSlot/itemInfoBoard\nclick buttonClose\nwait 30\nshow\n");
             string[] shows = output.Split("\n> ").Where(s => s.StartsWith("show")).ToArray();
-            Func<int, string> archersCost = pShow => Regex.Matches(shows[pShow], @"AlliesSlot\(Clone\)/cost: (\d+)")[1].Groups[1].Value;
+            Func<int, string> archersHp = pShow => Regex.Matches(shows[pShow], @"AlliesSlot\(Clone\)/hp: (\d+)")[1].Groups[1].Value;
 
             Assert.Contains("message: Your hero found an item!", shows[2]);
-            Assert.Equal(new[] { "10", "9" }, new[] { archersCost(0), archersCost(2) });  // Level up cost -1%
-            Assert.Contains("accessorySlot/itemInfoBoard/header2: Scroll", shows[3]);
-            Assert.Contains("Level up cost -1%", shows[3]);
+            Assert.Equal(new[] { "120", "129" }, new[] { archersHp(0), archersHp(2) });  // HP +8%
+            Assert.Contains("armorSlot/itemInfoBoard/header2: Helmet", shows[3]);
+            Assert.Contains("HP +8%", shows[3]);
             Assert.Contains("pass_tutorial tutorial_id=3", output);
             Func<int, long> gold = pShow => long.Parse(Regex.Match(shows[pShow], @"battle: wave \d+, gold (\d+)").Groups[1].Value);
             Assert.True(gold(4) > gold(2), "the battle goes on after the tutorial: " + shows[4]);

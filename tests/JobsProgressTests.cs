@@ -14,13 +14,13 @@ namespace Tests
         internal const string Boot = "wait 5\nclick mBtnClose\nwait 15\n";
 
         // A player's save folder, as the game writes it (one blob of "g0.<group>.<value>" keys; numbers kept as "xor,value"):
-        // the intro played and the first two tutorials done, with the given values.
+        // the intro played and the first two tutorials done, with the given values (in place of those).
         internal static string player(params string[] pValues)
         {
             string dir = Path.Combine(Path.GetTempPath(), "idle-progress-" + Guid.NewGuid());
             Directory.CreateDirectory(dir);
             var blob = pValues.Concat(new[] { "g0.2.6=1", "g0.9.0=0,1", "g0.9.1=1,1", "g0.9.2=1,1" })
-                .Select(v => v.Split('=')).ToDictionary(v => v[0], v => v[1]);
+                .Select(v => v.Split('=')).GroupBy(v => v[0]).ToDictionary(g => g.Key, g => g.First()[1]);
             File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), JsonSerializer.Serialize(new { gD = JsonSerializer.Serialize(blob) }));
             return dir;
         }

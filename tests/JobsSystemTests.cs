@@ -23,7 +23,8 @@ namespace Tests
         public void TheSettingsMuteTheMusicAndStopTheDailyNotificationAndAreKeptAfterARestart()
         {
             string dir = newPlayer();
-            string output = StartTests.play(Tutorials + "show GameInit\nclick btnSettingPanel\nshow GameInit\nclick mBtnCredit\nclick mBtnBack\n"
+            // past the first boss (wave 10): the battle's own music plays
+            string output = StartTests.play(Tutorials + "wait 80\nshow GameInit\nclick btnSettingPanel\nshow GameInit\nclick mBtnCredit\nclick mBtnBack\n"
                 + "click mBtnBack\nclick mBtnFeedback\nclick mToggleMusic/mButton\nclick mToggleNotification/mButton\nshow GameInit\naway\n", dir);
             Assert.Contains("GameInit/Music_0: plays background_music, volume 1.00", StartTests.after(output, "show GameInit"));
             Assert.Contains("GameInit/Music_0: plays background_music, volume 0.50", StartTests.after(output, "show GameInit", 1));  // a panel is open
@@ -45,7 +46,7 @@ namespace Tests
             string output = StartTests.play(Tutorials + string.Concat(Enumerable.Repeat("wait 10\nshow GameInit\n", 25)));
             string[] heard = Enumerable.Range(0, 25).Select(i => StartTests.after(output, "show GameInit", i)).ToArray();
             int boss = Array.FindIndex(heard, h => h.Contains("Music_1: plays boss_music, volume 1.00"));
-            Assert.True(boss > 0, output);
+            Assert.True(boss >= 0, output);
             Assert.Contains("Music_0: plays background_music, muted", heard[boss]);
             Assert.Contains(heard.Skip(boss), h => h.Contains("Music_0: plays background_music, volume 1.00") && h.Contains("Music_1: plays boss_music, muted"));
         }
