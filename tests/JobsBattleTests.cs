@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -37,6 +38,8 @@ namespace Tests
 
         static AlliesSlot slot(int pIndex) { return GameManager.instance.getGameScene().mUpgradeAlliesButtons[pIndex]; }
 
+        static GameCharacterController hero(int pId) { return GameManager.instance.poolsManager.getAliveTroops().First(a => a.getData().getId() == pId); }
+
         [Fact]
         public void AHerosSkillFromItsHudButtonShootsTheSkillsOwnBulletAndStartsTheCooldown()
         {
@@ -54,6 +57,64 @@ namespace Tests
             Assert.Equal(6, slot(0).getCharacterData().getId());
             Assert.True(shot(), "the skill's bullet was not fired: " + run("show\n"));
             Assert.True(cooldown.fillAmount < 1f);
+        }
+
+        [Fact]
+        public void TheSoldiersHeadShotAndTheArchersComboLandAndTheArcherAttacksAgainAfterItsCombo()
+        {
+            startBattle("g0.7.0.3=0,3");  // the Soldier at rank 3: its Head Shot, a chance on its attacks; the Archer at rank 1
+            var hits = new List<AttackInfo>();  // the hits on the enemies and their tower
+            GameCharacterController.onGetHitDelegate record = pInfo => hits.Add(pInfo);
+            Func<int, int, bool> skillHit = (pHero, pFrom) => hits.Skip(pFrom).Any(h => h.fromSkill && h.killer.getData().getId() == pHero);
+            Func<int, bool> archerIs = pState => GameManager.instance.poolsManager.getAliveTroops().Any(a => a.getData().getId() == 1 && a.getCharacterState().isState(pState));
+            GameCharacterController tower = hero(1).getOpponentTower();
+            Action<string> watch = pCommands =>
+            {
+                foreach (GameCharacterController target in GameManager.instance.poolsManager.getAliveEnemies().Append(tower))
+                {
+                    target.onGetHitEvent -= record;
+                    target.onGetHitEvent += record;
+                }
+                run(pCommands);
+            };
+            float duration = hero(1).getAnimationController().getAnimationSecondDuration("skillPassive1");
+            Image cooldown = slot(1).skillProgress;
+            bool landed = false;
+            // the Archer's skill from its HUD button while it fights (its own chance on an attack casts it too, and starts the cooldown
+            // again), until its combo lands (its target may fall to the Soldier first); after each cast, the Archer is out of its
+            // skill state once the animation has played
+            for (int i = 0; i < 3000 && !landed; i++)
+            {
+                bool press = archerIs(CHARACTER_STATE.ATTACK) && cooldown.fillAmount >= 1f;
+                int before = hits.Count, frames = 1;
+                watch(press ? "press skillButton[1]\nrelease skillButton[1]\n" : "wait 0.1\n");
+                press = press && archerIs(CHARACTER_STATE.SKILL);
+                for (float fill = cooldown.fillAmount; archerIs(CHARACTER_STATE.SKILL) && frames <= 90; frames++)
+                {
+                    watch("wait 0.01\n");  // a frame
+                    if (cooldown.fillAmount > fill) frames = 0;  // cast again, by chance
+                    fill = cooldown.fillAmount;
+                }
+                Assert.True(frames <= Math.Round(duration / Program.Step) + 1, "the Archer stayed in its skill state for " + frames + " frames");
+                landed = press && skillHit(1, before);
+            }
+            Assert.True(duration > 0f && landed, "the combo did not land");
+            for (int i = 0; i < 1200 && !archerIs(CHARACTER_STATE.ATTACK); i++) watch("wait 0.1\n");
+            Assert.True(archerIs(CHARACTER_STATE.ATTACK), "the Archer does not attack again");
+            for (int i = 0; i < 3000 && !skillHit(0, 0); i++) watch("wait 0.1\n");
+            Assert.True(skillHit(0, 0), "the Head Shot did not land");
+        }
+
+        [Fact]
+        public void IronBodyAtRank3RaisesTheTeamsMaximumHpInTheBattleTo120Percent()
+        {
+            startBattle("g0.2.0=8,0,1,-1,-1", "g0.7.8.3=0,3", "g0.7.8.4=1");  // the Warlord (hero 8) ranked 3 beside the Soldier and the Archer
+            foreach (int id in new[] { 8, 0, 1 })
+            {
+                GameCharacterController ally = hero(id);
+                ally.getHealthController().addHpPercentage(ralderix.NetBigInteger.create(100));  // healed up to its maximum
+                Assert.Equal(long.Parse(ally.getData().getHp().ToString()) * 120 / 100, long.Parse(ally.getHealthController().getHp().ToString()));
+            }
         }
 
         [Fact]
