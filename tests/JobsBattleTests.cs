@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -18,13 +19,14 @@ namespace Tests
         const string Tutorials = "wait 5\nclick mBtnClose\nwait 30\npress skillButton[0]\nrelease skillButton[0]\nwait 2\ntap message\nwait 60\n"
             + "show\npress upgradeButton[0]\nrelease upgradeButton[0]\nshow\nwait 5\n";
 
-        // A new player's battle in this process, past the first two tutorials; the app closed at the end of the test.
-        static void startBattle()
+        // A player's battle in this process, from a save with the given values, past the first two tutorials and those of the items
+        // (3 and 4, which stop the game when a boss drops an item); the app closed at the end of the test.
+        static void startBattle(params string[] pValues)
         {
-            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "idle-battle-" + Guid.NewGuid());
+            Application.persistentDataPath = JobsProgressTests.player(pValues.Concat(new[] { "g0.9.0=0,1,3,4", "g0.9.1=1,1,1,1", "g0.9.2=1,1,1,1" }).ToArray());
             EngineLoop.RegisterScene("GamePrototype", Scenes.BuildGame);
             Scenes.BuildBoot();
-            run(Tutorials);
+            run(JobsProgressTests.Boot);
         }
 
         static string run(string pCommands)
@@ -36,6 +38,8 @@ namespace Tests
 
         static AlliesSlot slot(int pIndex) { return GameManager.instance.getGameScene().mUpgradeAlliesButtons[pIndex]; }
 
+        static GameCharacterController hero(int pId) { return GameManager.instance.poolsManager.getAliveTroops().First(a => a.getData().getId() == pId); }
+
         [Fact]
         public void AHerosSkillFromItsHudButtonShootsTheSkillsOwnBulletAndStartsTheCooldown()
         {
@@ -45,12 +49,72 @@ namespace Tests
             GameData.getInstance().getGamePlayGroup().getEquippedAllies().setValueAt(0, 6);
             GameManager.instance.refreshEquip(false);
             Image cooldown = slot(0).skillProgress;
-            for (int i = 0; i < 60 && cooldown.fillAmount >= 1f; i++) run("press skillButton[0]\nrelease skillButton[0]\nwait 0.5\n");
+            Transform battle = GameManager.instance.poolsManager.battleView;
+            Func<bool> shot = () => Enumerable.Range(0, battle.childCount).Any(i => battle.GetChild(i).name.StartsWith("A6Bullet1"));
+            // cast with no enemy in reach, the skill fires the default bullet: the button is pressed again after the cooldown
+            for (int i = 0; i < 240 && !shot(); i++) run("press skillButton[0]\nrelease skillButton[0]\nwait 0.5\n");
 
             Assert.Equal(6, slot(0).getCharacterData().getId());
-            Assert.True(cooldown.fillAmount < 1f, "the skill was not cast: " + run("show\n"));
-            Transform battle = GameManager.instance.poolsManager.battleView;
-            Assert.Contains(Enumerable.Range(0, battle.childCount), i => battle.GetChild(i).name.StartsWith("A6Bullet1"));
+            Assert.True(shot(), "the skill's bullet was not fired: " + run("show\n"));
+            Assert.True(cooldown.fillAmount < 1f);
+        }
+
+        [Fact]
+        public void TheSoldiersHeadShotAndTheArchersComboLandAndTheArcherAttacksAgainAfterItsCombo()
+        {
+            startBattle("g0.7.0.3=0,3");  // the Soldier at rank 3: its Head Shot, a chance on its attacks; the Archer at rank 1
+            var hits = new List<AttackInfo>();  // the hits on the enemies and their tower
+            GameCharacterController.onGetHitDelegate record = pInfo => hits.Add(pInfo);
+            Func<int, int, bool> skillHit = (pHero, pFrom) => hits.Skip(pFrom).Any(h => h.fromSkill && h.killer.getData().getId() == pHero);
+            Func<int, bool> archerIs = pState => GameManager.instance.poolsManager.getAliveTroops().Any(a => a.getData().getId() == 1 && a.getCharacterState().isState(pState));
+            GameCharacterController tower = hero(1).getOpponentTower();
+            Action<string> watch = pCommands =>
+            {
+                foreach (GameCharacterController target in GameManager.instance.poolsManager.getAliveEnemies().Append(tower))
+                {
+                    target.onGetHitEvent -= record;
+                    target.onGetHitEvent += record;
+                }
+                run(pCommands);
+            };
+            float duration = hero(1).getAnimationController().getAnimationSecondDuration("skillPassive1");
+            Image cooldown = slot(1).skillProgress;
+            bool landed = false;
+            // the Archer's skill from its HUD button while it fights (its own chance on an attack casts it too, and starts the cooldown
+            // again), until its combo lands (its target may fall to the Soldier first); after each cast, the Archer is out of its
+            // skill state once the animation has played
+            for (int i = 0; i < 3000 && !landed; i++)
+            {
+                bool press = archerIs(CHARACTER_STATE.ATTACK) && cooldown.fillAmount >= 1f;
+                int before = hits.Count, frames = 1;
+                watch(press ? "press skillButton[1]\nrelease skillButton[1]\n" : "wait 0.1\n");
+                press = press && archerIs(CHARACTER_STATE.SKILL);
+                for (float fill = cooldown.fillAmount; archerIs(CHARACTER_STATE.SKILL) && frames <= 90; frames++)
+                {
+                    watch("wait 0.01\n");  // a frame
+                    if (cooldown.fillAmount > fill) frames = 0;  // cast again, by chance
+                    fill = cooldown.fillAmount;
+                }
+                Assert.True(frames <= Math.Round(duration / Program.Step) + 1, "the Archer stayed in its skill state for " + frames + " frames");
+                landed = press && skillHit(1, before);
+            }
+            Assert.True(duration > 0f && landed, "the combo did not land");
+            for (int i = 0; i < 1200 && !archerIs(CHARACTER_STATE.ATTACK); i++) watch("wait 0.1\n");
+            Assert.True(archerIs(CHARACTER_STATE.ATTACK), "the Archer does not attack again");
+            for (int i = 0; i < 3000 && !skillHit(0, 0); i++) watch("wait 0.1\n");
+            Assert.True(skillHit(0, 0), "the Head Shot did not land");
+        }
+
+        [Fact]
+        public void IronBodyAtRank3RaisesTheTeamsMaximumHpInTheBattleTo120Percent()
+        {
+            startBattle("g0.2.0=8,0,1,-1,-1", "g0.7.8.3=0,3", "g0.7.8.4=1");  // the Warlord (hero 8) ranked 3 beside the Soldier and the Archer
+            foreach (int id in new[] { 8, 0, 1 })
+            {
+                GameCharacterController ally = hero(id);
+                ally.getHealthController().addHpPercentage(ralderix.NetBigInteger.create(100));  // healed up to its maximum
+                Assert.Equal(long.Parse(ally.getData().getHp().ToString()) * 120 / 100, long.Parse(ally.getHealthController().getHp().ToString()));
+            }
         }
 
         [Fact]
@@ -68,16 +132,16 @@ namespace Tests
         [Fact]
         public void ABossKilledDropsAnItemThatAHeroWearsAndItsBonusShows()
         {
-            // the first boss (wave 10) falls and, with this seed, drops a scroll for the Archer; the tutorial leads to it
+            // the second boss (wave 20) falls and, with this seed, drops a helmet for the Archer; the tutorial leads to it
             string output = StartTests.play(Tutorials + "wait 150\nwait 150\nshow\nclick btnCharactersPanel\nwait 2\ntap\nwait 2\n"
-                + "click slot_1/Card_Archer/button\nwait 2\ntap\nwait 2\nclick accessorySlot/button\nshow itemInfoBoard\nclick buttonClose\nwait 30\nshow\n");
+                + "click slot_1/Card_Archer/button\nwait 2\ntap\nwait 2\nclick armorSlot/button\nshow armorSlot/itemInfoBoard\nclick buttonClose\nwait 30\nshow\n");
             string[] shows = output.Split("\n> ").Where(s => s.StartsWith("show")).ToArray();
-            Func<int, string> archersCost = pShow => Regex.Matches(shows[pShow], @"AlliesSlot\(Clone\)/cost: (\d+)")[1].Groups[1].Value;
+            Func<int, string> archersHp = pShow => Regex.Matches(shows[pShow], @"AlliesSlot\(Clone\)/hp: (\d+)")[1].Groups[1].Value;
 
             Assert.Contains("message: Your hero found an item!", shows[2]);
-            Assert.Equal(new[] { "10", "9" }, new[] { archersCost(0), archersCost(2) });  // Level up cost -1%
-            Assert.Contains("accessorySlot/itemInfoBoard/header2: Scroll", shows[3]);
-            Assert.Contains("Level up cost -1%", shows[3]);
+            Assert.Equal(new[] { "120", "129" }, new[] { archersHp(0), archersHp(2) });  // HP +8%
+            Assert.Contains("armorSlot/itemInfoBoard/header2: Helmet", shows[3]);
+            Assert.Contains("HP +8%", shows[3]);
             Assert.Contains("pass_tutorial tutorial_id=3", output);
             Func<int, long> gold = pShow => long.Parse(Regex.Match(shows[pShow], @"battle: wave \d+, gold (\d+)").Groups[1].Value);
             Assert.True(gold(4) > gold(2), "the battle goes on after the tutorial: " + shows[4]);
