@@ -57,13 +57,14 @@ namespace Tests
         {
             string[] claimed = Enumerable.Range(1, 8).Select(id => "g0.5.1." + id + ".0=1").ToArray();  // the milestones up to stage 40
             string store = "click btnStorePanel\nwait 1\nshow mDailyOfferList\n";
+            Func<string, string[]> offers = pOutput => Regex.Matches(StartTests.after(pOutput, "show mDailyOfferList"), @"mTxtCost: (\d+)").Select(m => m.Groups[1].Value).ToArray();  // the daily offers' prices
             string before = StartTests.play(Boot + store, player(claimed.Append("g0.2.1=0,440").ToArray()));  // stage 44
-            Assert.Equal(new[] { "25" }, Regex.Matches(StartTests.after(before, "show mDailyOfferList"), @"mTxtCost: (\d+)").Select(m => m.Groups[1].Value));
+            Assert.Equal(new[] { "25" }, offers(before));
             string output = StartTests.play(Boot + "show MilestonePopup(Clone)\nclick mBtnClose\nwait 1\n" + store, player(claimed.Append("g0.2.1=0,441").ToArray()));
             string popup = StartTests.after(output, "show MilestonePopup(Clone)");
             Assert.Contains("mTxtStageNumber: 45", popup);
             Assert.DoesNotContain("mTxtRewardAmount", popup);  // one hero
-            Assert.Equal(new[] { "25", "100" }, Regex.Matches(StartTests.after(output, "show mDailyOfferList"), @"mTxtCost: (\d+)").Select(m => m.Groups[1].Value));
+            Assert.Equal(new[] { "25", "100" }, offers(output));
             Assert.DoesNotContain("Exception", output);
         }
 
