@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace ralderix {
 	public class FloatData: FunData {
 		float mValue;
@@ -29,11 +31,15 @@ namespace ralderix {
 		}
 
 		protected override string getSaveString () {
-			return getValue ().ToString ();
+			return getValue ().ToString (CultureInfo.InvariantCulture);
 		}
 
 		protected override void loadFromString (string pSaveString) {
-			setValue (float.Parse(pSaveString));
+			float tValue;
+			if (!float.TryParse(pSaveString, NumberStyles.Float, CultureInfo.InvariantCulture, out tValue)) {
+				tValue = float.Parse(pSaveString);
+			}
+			setValue (tValue);
 		}
 
 		public override void resetData() {
