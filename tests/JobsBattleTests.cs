@@ -130,6 +130,24 @@ namespace Tests
         }
 
         [Fact]
+        public void HoldingTheUpgradeButtonPastThreeSecondsBuysAtOnceTheLevelsThatTheGoldPaysFor()
+        {
+            startBattle();
+            CharacterData data = slot(0).getCharacterData();
+            data.setLevel(20);
+            CurrencyGroup currency = GameData.getInstance().getCurrencyGroup();
+            currency.addGold(data.calcUpgradeCost(20).Multiply(ralderix.NetBigInteger.create(10).Pow(12)));
+            ralderix.NetBigInteger before = new ralderix.NetBigInteger(currency.getCurrentGold());
+            run("press upgradeButton[0]\nwait 3.5\nrelease upgradeButton[0]\n");  // a level at a time, then all that is left at once
+
+            ralderix.NetBigInteger paid = before.Subtract(new ralderix.NetBigInteger(currency.getCurrentGold()));
+            ralderix.NetBigInteger levelsCost = ralderix.NetBigInteger.Zero;
+            for (int level = 20; level < data.getLevel(); level++) levelsCost = levelsCost.Add(data.calcUpgradeCost(level));
+            Assert.True(levelsCost.CompareTo(paid) >= 0 && levelsCost.Subtract(paid).CompareTo(data.calcUpgradeCost(20)) < 0,  // but the bounties since
+                "level " + data.getLevel() + " for " + paid + ", its cost " + levelsCost);
+        }
+
+        [Fact]
         public void ABossKilledDropsAnItemThatAHeroWearsAndItsBonusShows()
         {
             // the second boss (wave 20) falls and, with this seed, drops a helmet for the Archer; the tutorial leads to it

@@ -268,8 +268,9 @@ namespace IdleDefense
                     {
                         lLevel++;
                         lCost = lNewCost;
-                        lNewCost = lNewCost.Add(mData.calcUpgradeCost(lLevel));
+                        lNewCost = lNewCost.Add(mData.calcUpgradeCost(lLevel - 1));
                     }
+                    lLevel--;
                 }
 
                 if (lCurrency.payGold(lCost))
