@@ -45,7 +45,7 @@ namespace IdleDefense {
 			rs += "---------------------------------------\n"; 
 			rs += pMessage;
 			rs += "\n\n";
-            return string.Empty;
+            return rs;
 		}
 	}
 }
