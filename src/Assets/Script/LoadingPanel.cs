@@ -122,7 +122,10 @@ namespace IdleDefense {
 			mRequestExit = true;
 		}
 
+		private GameDataCollection mDataCollection;
+
 		void updateProgess (GameDataCollection pDataCollection) {
+			mDataCollection = pDataCollection;
 			mCurWidth = progress.sizeDelta.x;
 			mTargetWidth = (mLoadingIndex + 1) * frame.rect.width / pDataCollection.getDataSize();
 			mProcessFunc = process;
@@ -136,6 +139,11 @@ namespace IdleDefense {
 
 		void process () {
 			load(mLoadingIndex++);
+			if (mRequestExit || mLoadingIndex >= mDataCollection.getDataSize()) {
+				updateProgess ((GameDataInfo)null);
+			} else {
+				updateProgess (mDataCollection);
+			}
 		}
 
 		void exit () {
