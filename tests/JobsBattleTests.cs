@@ -130,6 +130,32 @@ namespace Tests
         }
 
         [Fact]
+        public void TheHuntersPassiveSkillHitsTheBossHarder()
+        {
+            startBattle("g0.2.1=0,10");  // the first boss's wave
+            // the Hunter (hero 6) at rank 5, its third skill: 30% more damage on bosses, takes the first team place
+            GameData.getInstance().getAlliesGroup().getCharacterById(6).setCurrentRank(5);
+            GameData.getInstance().getGamePlayGroup().getEquippedAllies().setValueAt(0, 6);
+            GameManager.instance.refreshEquip(false);
+            var hits = new List<(bool boss, long damage)>();  // the Hunter's plain hits
+            var watched = new HashSet<GameCharacterController>();
+            for (int i = 0; i < 600 && !(hits.Any(h => h.boss) && hits.Any(h => !h.boss)); i++)
+            {
+                foreach (GameCharacterController enemy in GameManager.instance.poolsManager.getAliveEnemies().Where(watched.Add))
+                {
+                    enemy.onGetHitEvent += pInfo =>
+                    {
+                        if (pInfo.killer.getData().getId() == 6 && !pInfo.crit && !pInfo.fromSkill) hits.Add((enemy.getData().isBossOrMiniBoss(), long.Parse(pInfo.damage.ToString())));
+                    };
+                }
+                run("wait 0.1\n");
+            }
+
+            Assert.True(hits.Any(h => h.boss) && hits.Any(h => !h.boss), run("show\n"));
+            Assert.Equal(hits.First(h => !h.boss).damage * 130 / 100, hits.First(h => h.boss).damage);
+        }
+
+        [Fact]
         public void HoldingTheUpgradeButtonPastThreeSecondsBuysAtOnceTheLevelsThatTheGoldPaysFor()
         {
             startBattle();

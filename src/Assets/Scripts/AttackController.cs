@@ -250,7 +250,7 @@ namespace IdleDefense {
                     skillController.onReleaseDamage( mCurrentAttackTactics, crit, ref damage );
                 }
 
-                this.releaseDamage( new AttackInfo ( this.getCharacter(), damageInfo.damage,  damageInfo.crit, false ), mCurrentAttackTactics );
+                this.releaseDamage( new AttackInfo ( this.getCharacter(), damage,  damageInfo.crit, false ), mCurrentAttackTactics );
                 SoundManager.getInstance().onCharacterAttack( getCharacter(), mCurrentAttackTactics.weapon );
                 
             }
