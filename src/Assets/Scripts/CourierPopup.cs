@@ -39,12 +39,14 @@ namespace IdleDefense
         private Button mBtnConfirm;
 
         private bool mSelectedYes;
+        private bool mHandled;
 
         protected override void OnEnable()
         {
             base.OnEnable();
 
             mSelectedYes = false;
+            mHandled = false;
         }
 
         internal void setShow(LogicGeneral.RewardInfoTemp pRewardInfo, bool pHasAds)
@@ -173,7 +175,7 @@ namespace IdleDefense
         {
             base.onDidHide();
 
-            if (mSelectedYes)
+            if (mSelectedYes && !mHandled)
             {
                 if (onWatchingAds != null)
                 {
@@ -182,7 +184,7 @@ namespace IdleDefense
             }
             else
             {
-                if (onIgnoredAds != null)
+                if (!mHandled && onIgnoredAds != null)
                 {
                     onIgnoredAds();
                 }
@@ -233,6 +235,7 @@ namespace IdleDefense
                 onWatchingAds();
             }
 
+            mHandled = true;
             hidePanel();
         }
 
@@ -243,6 +246,7 @@ namespace IdleDefense
                 onConfirmed();
             }
 
+            mHandled = true;
             hidePanel();
         }
 
@@ -253,6 +257,7 @@ namespace IdleDefense
                 onIgnoredAds();
             }
 
+            mHandled = true;
             hidePanel();
         }
     }
