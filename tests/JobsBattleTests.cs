@@ -156,6 +156,20 @@ namespace Tests
         }
 
         [Fact]
+        public void TheLastStageOfAWorldWonOpensTheNextWorldOnce()
+        {
+            startBattle("g0.2.1=0,200");  // the first world's last wave, with a team strong enough
+            foreach (CharacterData c in GameData.getInstance().getAlliesGroup().getAllCharacters()) c.setLevel(300);
+            GameManager.instance.refreshEquip(false);
+            int changes = 0;
+            ralderix.RGame.getInstance().getEventDispatcher().addListener<WorldChangedEvent>(e => changes++);
+            for (int i = 0; i < 60 && GameData.getInstance().getGamePlayGroup().getCurrentWave() == 200; i++) run("wait 1\n");
+
+            Assert.Equal(201, GameData.getInstance().getGamePlayGroup().getCurrentWave());
+            Assert.Equal(1, changes);
+        }
+
+        [Fact]
         public void HoldingTheUpgradeButtonPastThreeSecondsBuysAtOnceTheLevelsThatTheGoldPaysFor()
         {
             startBattle();

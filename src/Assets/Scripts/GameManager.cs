@@ -1209,6 +1209,9 @@ namespace IdleDefense
                 ralderix.UIHelper.setVisible(stageFxController, true);
                 stageFxController.startNewWorldFX();
 
+                setGameState(GameManager.STATE_START_GAME);
+                mSecondsToChangeStage = -1.0f;
+
                 mRGame.getEventDispatcher().raise(new WorldChangedEvent());
             }
             else
