@@ -166,7 +166,7 @@ namespace IdleDefense
                     return i;
                 }
             }
-            return 1;
+            return tMaxStarsConfig;
 		}
 		
 		public int getItemType() {
