@@ -33,6 +33,7 @@ namespace IdleDefense
             {
                 this.mTutIds.addValue(pId);
                 this.mTutReady.addValue(1);
+                this.mTutCompleteStates.addValue(0);
             }
             save();
         }
@@ -47,6 +48,7 @@ namespace IdleDefense
             {
                 this.mTutIds.addValue(pId);
                 this.mTutCompleteStates.addValue(1);
+                this.mTutReady.addValue(0);
             }
             save();
             return this;
