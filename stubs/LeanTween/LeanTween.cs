@@ -181,6 +181,15 @@ public class LeanTween : MonoBehaviour
         foreach (LTDescr lTween in sTweens.Where(t => !t.valueTween && t.target == gameObject).ToArray()) stop(lTween);
     }
 
+    public static void cancel(GameObject gameObject, bool callOnComplete)
+    {
+        foreach (LTDescr lTween in sTweens.Where(t => !t.valueTween && t.target == gameObject).ToArray())
+        {
+            stop(lTween);
+            if (callOnComplete) lTween.onComplete?.Invoke();
+        }
+    }
+
     public static void cancel(GameObject gameObject, int uniqueId)
     {
         foreach (LTDescr lTween in sTweens.Where(t => t.id == uniqueId && !t.valueTween && t.target == gameObject).ToArray()) stop(lTween);

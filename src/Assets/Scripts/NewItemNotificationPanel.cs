@@ -77,7 +77,8 @@ namespace IdleDefense
                 star.SetActive(true);
             }
             
-            LeanTween.cancel(mFlyingIcon.gameObject);
+            LeanTween.cancel(mFlyingIcon.gameObject, true);
+            mFlyingIcon.gameObject.SetActive(true);
             LeanTween.move(mFlyingIcon.gameObject, canvasRealtedObj.transform, 0.25f).setOnComplete(() =>
             {
                 mFlyingIcon.gameObject.SetActive(false);
