@@ -54,7 +54,11 @@ namespace IdleDefense {
             BigPopUpFrame lBigPopUpFrame = UIHelper.instantiate (framePrefabs, transform);
             if (lBigPopUpFrame.btnCloseFrame != null) {
                 lBigPopUpFrame.btnCloseFrame.onClick.AddListener (() => {
-                    hideScene();
+                    if (OnClosePopUp != null) {
+                        OnClosePopUp();
+                    } else {
+                        hideScene();
+                    }
 				});
 			}
 
