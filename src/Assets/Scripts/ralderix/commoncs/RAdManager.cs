@@ -27,6 +27,9 @@ namespace IdleDefense
 		}
 
 		public void showVideoAd(Action<string> pRewardCallback) {
+			if (!isAdReady()) {
+				return;
+			}
 			GameManager.instance.pauseGame (true);
 			mUnityAdManager.setRewardCallback(pRewardCallback, (result) => {
 				GameManager.instance.pauseGame (false);
