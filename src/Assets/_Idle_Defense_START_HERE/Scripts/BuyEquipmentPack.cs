@@ -82,6 +82,7 @@ namespace IdleDefense
                 mTxtQuantity.SetActive(true);
                 mTxtQuantity.text = string.Format("x{0}", stock);
                 mTxtPrice.text = "OPEN";
+                mBtnBuy.enabled = true;
                 mImgCurrencyIcon.gameObject.SetActive(false);
                 mBtnBuy.GetComponent<Image>().sprite = SpritesCollection.instance.getCachedSprites("btnGreenMedium2");
                 mBtnBuy.GetComponentInChildren<Outline>().effectColor = Utils.hexToColor("10581DFF");
