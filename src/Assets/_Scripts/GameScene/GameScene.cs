@@ -176,6 +176,7 @@ namespace IdleDefense
             this.mRGame.getEventDispatcher().removeListener<ResetToBeginEvent>(onResetToBegin);
             this.mRGame.getEventDispatcher().removeListener<StageChangeEvent>(onStageChanged);
             this.mRGame.getEventDispatcher().removeListener<CollectOfflineGoldEvent>(onCollectOfflineGold);
+            this.mGameData.getRewardGroup().onFreeSpinQuantityChanged -= this.onFreeSpinQuantityChanged;
 #if UNITY_ANDROID
             GamePayment.onDestroy();
 #endif
