@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 
 namespace IdleDefense
 {
-    public class BigEquippBoard : MonoBehaviour, IPointerEnterHandler
+    public class BigEquippBoard : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
     {
 
         #region METHODS
