@@ -775,6 +775,10 @@ namespace IdleDefense
                 pItemsWillShow.Dequeue();
             }
             mIsShowingItem = false;
+            if (mItemsWillShow.Count > 0)
+            {
+                StartCoroutine(iEShowSelectItemScene());
+            }
         }
 
         private void onResetToBegin(ResetToBeginEvent e)
