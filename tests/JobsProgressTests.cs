@@ -126,9 +126,9 @@ namespace Tests
         {
             string output = StartTests.play(Boot + "show OfflineGoldPopup(Clone)\nclick mBtnConfirm\nwait 6\nshow\n",
                 player("g0.2.1=0,25", "g0.2.5=0," + (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 3600)));  // an hour away
-            Assert.Contains("mTxtGoldValue: 2.0K", StartTests.after(output, "show OfflineGoldPopup(Clone)"));
+            Assert.Contains("mTxtGoldValue: 1.5K", StartTests.after(output, "show OfflineGoldPopup(Clone)"));
             long gold = long.Parse(Regex.Match(StartTests.after(output, "show"), @"battle: wave \d+, gold (\d+)").Groups[1].Value);
-            Assert.InRange(gold, 2000, 2100);  // with the bounties of the battle since
+            Assert.InRange(gold, 1500, 1600);  // with the bounties of the battle since
             Assert.DoesNotContain("Exception", output);
         }
     }

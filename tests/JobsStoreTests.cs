@@ -146,7 +146,7 @@ namespace Tests
         {
             string shown = start(JobsProgressTests.player("g0.2.1=0,25", "g0.2.5=0," + (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 3600)),
                 JobsProgressTests.Boot + "show OfflineGoldPopup(Clone)\n");  // back after an hour away
-            Assert.True(shown.Contains("mTxtGoldValue: 2.0K"), shown);
+            Assert.True(shown.Contains("mTxtGoldValue: 1.5K"), shown);
             long earned = long.Parse(Fill.Value(Program.Find("OfflineGoldPopup(Clone)").GetComponent<OfflineGoldPopup>(), "mOfflineGold").ToString());
             CollectOfflineGoldEvent collected = null;
             RGame.getInstance().getEventDispatcher().addListener<CollectOfflineGoldEvent>(e => collected = e);

@@ -250,7 +250,7 @@ namespace IdleDefense
 							availableRewards.Add(j);
 						}
 					}
-					int index = UnityEngine.Random.Range(0, availableRewards.Count);
+					int index = availableRewards.Count > 0 ? availableRewards[UnityEngine.Random.Range(0, availableRewards.Count)] : 0;
 					rewardType = rewardTypes[index];
 					amountMin = amountMins[index];
 					amountMax = amountMaxs[index];
@@ -350,16 +350,19 @@ namespace IdleDefense
 			float milestoneBonus = pCharacterData.getMileStoneBonus();
 			int stepPerMilestone = pCharacterData.getStepPerMilestone();
 			NetBigInteger milestoneModifier = NetBigInteger.One;
+			NetBigInteger milestoneDivisor = NetBigInteger.One;
 			if (milestoneBonus != 1f)
 			{
-				milestoneModifier = NetBigInteger.create((int)(milestoneBonus * 10)).Divide(NetBigInteger.create(10)).Pow(pCharacterData.isHero() ? pLevel / stepPerMilestone : calcWorldStep((pLevel - 1) * 10));
+				int milestoneSteps = pCharacterData.isHero() ? pLevel / stepPerMilestone : calcWorldStep((pLevel - 1) * 10);
+				milestoneModifier = NetBigInteger.create((int)(milestoneBonus * 10)).Pow(milestoneSteps);
+				milestoneDivisor = NetBigInteger.create(10).Pow(milestoneSteps);
 			}
 
 			NetBigInteger incrementModifier = NetBigInteger.One;
 			NetBigInteger increment = NetBigInteger.create(pCharacterData.isHero() ? 150 : 130);
 
 			incrementModifier = increment.Pow(pLevel - 1);
-			NetBigInteger totalCost = pBaseValue.Multiply(incrementModifier).Multiply(milestoneModifier).Divide(ralderix.NetBigInteger.OneHundred.Pow(pLevel - 1));
+			NetBigInteger totalCost = pBaseValue.Multiply(incrementModifier).Multiply(milestoneModifier).Divide(ralderix.NetBigInteger.OneHundred.Pow(pLevel - 1).Multiply(milestoneDivisor));
 			if (rankModifier != 1f)
 			{
 				totalCost = calcBonusValue(totalCost, (long)(rankModifier * 100), true);
@@ -907,7 +910,7 @@ namespace IdleDefense
 				}
 			} while (tempTime.CompareTo(ralderix.NetBigInteger.Zero) > 0);
 
-			return multiply(calcBonusValue(result, data.getArtifactGroup().getAlliesArtifactBonus(), BuffData.ZERO, 11), 0.75f * data.getGamePlayGroup().getSiloLevel() > 0 ? 2 : 1);
+			return multiply(calcBonusValue(result, data.getArtifactGroup().getAlliesArtifactBonus(), BuffData.ZERO, 11), 0.75f * (data.getGamePlayGroup().getSiloLevel() > 0 ? 2 : 1));
 		}
 
 		private static void calcEnemiesPower(GameData pGameData, int pCurrentWave, out ralderix.NetBigInteger pWaveAtk, out ralderix.NetBigInteger pWaveHp, out ralderix.NetBigInteger pWavePower, out ralderix.NetBigInteger pWaveGold)
@@ -994,7 +997,7 @@ namespace IdleDefense
 				0,
 				atkBonus.isMelee() ? 15 : 17);
 			long chance = pCharacter.getCritChance();
-			long criPercent = (long)((LogicGeneral.calcBonusValue(1f, artifactBonus, itemBonus, 3) - 100) * 1.5f);
+			long criPercent = (long)((LogicGeneral.calcBonusValue(100f, artifactBonus, itemBonus, 3) - 100) * 1.5f);
 			NetBigInteger chanceBonus = NetBigInteger.create(1 + chance * (criPercent - 100) / 10000);
 			NetBigInteger dpsPerSec = divide(atkBeforeCri.Multiply(chanceBonus), attackRate);
 			return dpsPerSec;
@@ -1475,10 +1478,11 @@ namespace IdleDefense
 					{
 						characterForReward = getRandomCharacter(true, true, -1, pStatus);
 					}
-					if (characterForReward != null)
-					{
-						break;
-					}
+					break;
+				}
+				if (characterForReward == null)
+				{
+					continue;
 				}
 				ItemData currentItem = characterForReward.getEquippedItemAtSlot(itemType);
 				if (currentItem == null)
