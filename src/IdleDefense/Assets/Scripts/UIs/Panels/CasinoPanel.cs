@@ -403,6 +403,7 @@ namespace IdleDefense
 				mImgCurrencyIcon.SetActive(false);
 				mImgButton.sprite = SpritesCollection.instance.getCachedSprites("btnGreenMedium2");
 				mBtnSpin.GetComponentInChildren<Outline>().effectColor = Utils.hexToColor("10581DFF");
+				mBtnSpin.enabled = !mIsSpinning;
 				return true;
 			} else {
 				mTxtSpinQuantity.SetActive(false);
