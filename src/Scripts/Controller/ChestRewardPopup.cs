@@ -384,7 +384,12 @@ namespace IdleDefense
 
                 int quantility = reward.getRewardQuantity();
                 mRewardCard.show(itemAtt.getIcon(), quantility);
-                LogicGeneral.addItemsToCharacter(new List<ItemAtt>() {itemAtt});
+                var items = new List<ItemAtt>();
+                for (int i = 0; i < quantility; i++)
+                {
+                    items.Add(itemAtt);
+                }
+                LogicGeneral.addItemsToCharacter(items);
             }
 
             yield return null;
