@@ -93,6 +93,7 @@ namespace IdleDefense
                 return pPowerPoint;
             }
             long lPower = (long)(pPowerPoint / mValuePerStep * mStep);
+            long lRest = pPowerPoint % mValuePerStep;
             if (lPower > 0L)
             {
                 if (hasMaxValue())
@@ -101,13 +102,13 @@ namespace IdleDefense
                     if (lValue > 0L)
                     {
                         mCurrentAlloc = mMaximum;
-                        return (long)(lValue * mValuePerStep / mStep);
+                        return (long)(lValue * mValuePerStep / mStep) + lRest;
                     }
                     mCurrentAlloc += lPower;
-                    return 0L;
+                    return lRest;
                 }
                 mCurrentAlloc += lPower;
-                return 0L;
+                return lRest;
             }
             return pPowerPoint;
         }
