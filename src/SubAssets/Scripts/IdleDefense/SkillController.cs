@@ -200,11 +200,11 @@ namespace IdleDefense
 			{
 				mSkillAura.appear(pSkillData);
 				mSkillAura.disappearDelay(pCastSkillSeconds <= 0 ? pSkillData.getDuration() : pCastSkillSeconds);
-				mCastingSkillSecondRemain = pCastSkillSeconds;
-				if (mCastingSkillSecondRemain <= 0)
-				{
-					onSkillCastFinished();
-				}
+			}
+			mCastingSkillSecondRemain = pCastSkillSeconds;
+			if (mCastingSkillSecondRemain <= 0)
+			{
+				onSkillCastFinished();
 			}
 		}
 
@@ -213,8 +213,17 @@ namespace IdleDefense
 			mAnimationController = pAnimationController;
 
 			EventDispatcher eventDispatcher = RGame.getInstance().getEventDispatcher();
+			eventDispatcher.removeListener<GameCharacterDeath>(onAnCharacterDeath);
+			eventDispatcher.removeListener<GameCharacterSpawn>(onAnCharacterSpawn);
 			eventDispatcher.addListener<GameCharacterDeath>(onAnCharacterDeath);
 			eventDispatcher.addListener<GameCharacterSpawn>(onAnCharacterSpawn);
+		}
+
+		protected virtual void OnDestroy()
+		{
+			EventDispatcher eventDispatcher = RGame.getInstance().getEventDispatcher();
+			eventDispatcher.removeListener<GameCharacterDeath>(onAnCharacterDeath);
+			eventDispatcher.removeListener<GameCharacterSpawn>(onAnCharacterSpawn);
 		}
 
 		private void onAnCharacterDeath(GameCharacterDeath pEvent)
