@@ -50,6 +50,11 @@ namespace Tests
             Assert.Contains("mTxtGemAmount: 525", StartTests.after(output, "show currencyHub"));
             Assert.Contains("event unlock_hero hero_name=Warrior", output);
             Assert.DoesNotContain("Exception", output);
+
+            // one card: the store's offer shows its next price
+            output = StartTests.play(Boot + "click btnStorePanel\nwait 1\nclick mBtnOffer[0]\nwait 1\nclick mBtnOption1\nwait 3\n"
+                + "click PurchaseCharacterPopup(Clone)/mBtnClose\nwait 1\nshow mDailyOfferList\n", player("g0.6.1=1000"));
+            Assert.Contains("mTxtCost: 30", StartTests.after(output, "show mDailyOfferList"));
         }
 
         [Fact]

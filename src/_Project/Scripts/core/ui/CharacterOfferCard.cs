@@ -63,7 +63,17 @@ namespace IdleDefense
 
         public void setData(CharacterData pData, int pIndex)
         {
+            if (mData != null && isActiveAndEnabled)
+            {
+                mData.onInfoChanged -= onInfoChanged;
+            }
+
             mData = pData;
+            if (mData != null && isActiveAndEnabled)
+            {
+                mData.onInfoChanged += onInfoChanged;
+            }
+
             mOfferIndex = pIndex;
             mImgIcon.sprite = pData.getUnlockedIcon();
             checkStatus();
