@@ -43,12 +43,13 @@ namespace IdleDefense
 
         public void setType(ChestType type)
         {
-            if (chestAnimation.Skeleton == null)
+            if (chestAnimation != null && chestAnimation.Skeleton == null)
             {
                 return;
             }
             this.type = type;
 
+            if (chestAnimation != null)
             switch (type)
             {
                 case ChestType.Wooden:
@@ -61,6 +62,8 @@ namespace IdleDefense
                     chestAnimation.Skeleton.SetSkin(goldenSkin);
                     break;
             }
+            if (chestAnimation2 != null)
+                setType((int)type);
         }
 
         public void openChest(Action onOpened)
