@@ -248,6 +248,8 @@ namespace IdleDefense
 			mCurrentTarget.setValue (1);
 			if (pAllCount) {
 				mCurrentCount.setValue (0);
+				mCurrentGoldCount = NetBigInteger.create(0);
+				mCurrentGoldCountStr.setValue ("0");
 				save ();
 			}
 		}
