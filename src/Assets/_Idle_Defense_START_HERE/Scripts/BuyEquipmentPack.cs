@@ -33,6 +33,10 @@ namespace IdleDefense
         {
             mStorePanel = pStorePanel;
             mShopItemData = pData;
+            if (isActiveAndEnabled)
+            {
+                mShopItemData.onInfoChanged += onInfoChanged;
+            }
             mBtnBuy.onClick.AddListener(btnBuy_Pressed);
             mInitialzed = true;
             updateInfo();

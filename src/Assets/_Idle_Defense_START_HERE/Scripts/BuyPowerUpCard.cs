@@ -39,6 +39,10 @@ namespace IdleDefense
         public void setData(PowerUpData pPowerUpData, StorePanel pStorePanel, int pIndex)
         {
             mPowerUpData = pPowerUpData;
+            if (isActiveAndEnabled)
+            {
+                mPowerUpData.onInfoChanged += onInfoChanged;
+            }
             mStorePanel = pStorePanel;
             mIndex = pIndex;
             mBtnBuy.onClick.AddListener(btnBuy_Pressed);

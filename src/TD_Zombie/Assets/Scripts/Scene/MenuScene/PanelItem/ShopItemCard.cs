@@ -72,6 +72,10 @@ namespace IdleDefense
 			mBtnBuy.onClick.AddListener(btnBuy_Pressed);
 			mStorePanel = pStorePanel;
 			mShopItem = pShopItem;
+			if (isActiveAndEnabled)
+			{
+				mShopItem.onInfoChanged += onInfoChanged;
+			}
 			updateInfo();
 			if (mShopItem.currencyType == 3)
 			{
