@@ -92,7 +92,7 @@ namespace IdleDefense
                     return i;
                 }
             }
-            return 1;
+            return 15;
         }
 
         public override void updateRealAtt(bool pForce = false)
