@@ -1,5 +1,5 @@
 // Unity's scene and prefab files hold every serialized reference of the game's components; none is in the commit.
-// A reference that no job needs to point somewhere particular is filled here generically, as the issue allows:
+// A reference that no job needs to point somewhere particular is filled here generically:
 // a fresh object of the field's type, named after the field, a child of its owner, or a template (a prefab)
 // when the code instantiates it; a list of objects gets one; missing art is a blank Sprite. Unity's defaults for
 // the rest: "" for a string, an empty array, a new serializable object.
@@ -13,7 +13,7 @@ namespace Host
 {
     public static class Fill
     {
-        // Fields that the code instantiates (shared/jobs.md §2b) and whose names say neither "prefab" nor "...Fx".
+        // Fields that the code instantiates and whose names say neither "prefab" nor "...Fx".
         public static readonly HashSet<string> Prefabs = new HashSet<string> {
             "introCinematic", "skillRangeView", "skillAura", "waterSplash", "mCourier", "equipCharacterView",
             "characterCard", "artifactView", "artifactRowList", "mAttributesStaticPanel",

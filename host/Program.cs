@@ -1,4 +1,4 @@
-// The start of the game outside Unity (issue 8): it plays Unity's part on the stand-ins of stubs/. It starts the game
+// The start of the game outside Unity: it plays Unity's part on the stand-ins of stubs/. It starts the game
 // server's stand-in and points the game's hosts at it, builds scene 0 and registers "GamePrototype", runs the frame
 // loop at a fixed step and reads a player's commands from stdin, one a line:
 //   click NAME | press NAME | release NAME | key KEY | tap [NAME] | drag FROM TO | type NAME TEXT | away | back | wait SECONDS | show [NAME] | quit

@@ -1,4 +1,4 @@
-// The game's two scenes and the prefabs its code instantiates, built as Unity would load them (shared/jobs.md §1, §2):
+// The game's two scenes and the prefabs its code instantiates, built as Unity would load them:
 // objects made inactive, components added, references set (explicitly where a job needs a particular object,
 // generically by Fill otherwise), then activated in the order the game needs.
 using System;
@@ -51,7 +51,7 @@ namespace Host
             Fill.Add<Canvas>(priority.gameObject).worldCamera = cam;
             priority.messagePopup = Fill.Make<MessagePopup>("messagePopup", priority.transform);
             priority.messagePopup.gameObject.SetActive(false);
-            // LoadingScene's Awake before GameInit's (jobs.md §1a), so that init runs once, from LoadingScene.Start.
+            // LoadingScene's Awake before GameInit's, so that init runs once, from LoadingScene.Start.
             Activate(cam, loading, init, priority);
         }
 
