@@ -1110,7 +1110,7 @@ namespace IdleDefense
 
                 if (LogicGeneral.checkReachStage(30))
                 {
-                    mRGame.getEventDispatcher().raise(new ReachedTutorialMilestoneEvent() { tutorialId = 8, launchDelay = 4.0f });
+                    mRGame.getEventDispatcher().raise(new ReachedTutorialMilestoneEvent() { tutorialId = TutGroup.TUT_FREE_CHEST, launchDelay = 4.0f });
                 }
             }
 
@@ -1188,7 +1188,7 @@ namespace IdleDefense
             {
                 if (LogicGeneral.checkReachWave(399) && mGamePlayGroup.getResetTimes() == 0)
                 {
-                    mRGame.getEventDispatcher().raise(new ReachedTutorialMilestoneEvent() { tutorialId = 5, launchDelay = 1.0f });
+                    mRGame.getEventDispatcher().raise(new ReachedTutorialMilestoneEvent() { tutorialId = TutGroup.TUT_GO_HOME, launchDelay = 1.0f });
                 }
             }
         }
@@ -1326,8 +1326,8 @@ namespace IdleDefense
 
             if (resetTimes == 1)
             {
-                mRGame.getEventDispatcher().raise(new ReachedTutorialMilestoneEvent() { tutorialId = 6, launchDelay = 1.0f });
-                mRGame.getEventDispatcher().raise(new ReachedTutorialMilestoneEvent() { tutorialId = 7, launchDelay = 3.0f });
+                mRGame.getEventDispatcher().raise(new ReachedTutorialMilestoneEvent() { tutorialId = TutGroup.TUT_AFTER_GO_HOME, launchDelay = 1.0f });
+                mRGame.getEventDispatcher().raise(new ReachedTutorialMilestoneEvent() { tutorialId = TutGroup.TUT_POWER_UP, launchDelay = 3.0f });
             }
         }
 
@@ -1355,8 +1355,8 @@ namespace IdleDefense
                 return;
             }
 
-            bool tut1Clear = mGameData.getTutGroup().isTutCompleted(0);
-            bool tut2Clear = mGameData.getTutGroup().isTutCompleted(1);
+            bool tut1Clear = mGameData.getTutGroup().isTutCompleted(TutGroup.TUT_ACTIVE_SKILL);
+            bool tut2Clear = mGameData.getTutGroup().isTutCompleted(TutGroup.TUT_UPGRADE_HERO);
 
             if (tut1Clear && tut2Clear)
             {

@@ -19,15 +19,15 @@ namespace IdleDefense
             mGameManager = pGameManager;
             mTutorialScene = pTutorialScene;
             mTutList = new List<TutStep>();
-            mTutList.Add(new TutActiveSkill(0, this));
-            mTutList.Add(new TutUpgradeHero(1, this));
-            mTutList.Add(new TutEquipHero(2, this));
-            mTutList.Add(new TutRecieveItem(3, this));
-            mTutList.Add(new TutRecieveSameSlotItem(4, this));
-            mTutList.Add(new TutGoHome(5, this));
-            mTutList.Add(new TutAfterGoHome(6, this));
-            mTutList.Add(new TutPowerUp(7, this));
-            mTutList.Add(new TutFreeChest(8, this));
+            mTutList.Add(new TutActiveSkill(TutGroup.TUT_ACTIVE_SKILL, this));
+            mTutList.Add(new TutUpgradeHero(TutGroup.TUT_UPGRADE_HERO, this));
+            mTutList.Add(new TutEquipHero(TutGroup.TUT_EQUIP_HERO, this));
+            mTutList.Add(new TutRecieveItem(TutGroup.TUT_RECIEVE_ITEM, this));
+            mTutList.Add(new TutRecieveSameSlotItem(TutGroup.TUT_RECIEVE_SAME_SLOT_ITEM, this));
+            mTutList.Add(new TutGoHome(TutGroup.TUT_GO_HOME, this));
+            mTutList.Add(new TutAfterGoHome(TutGroup.TUT_AFTER_GO_HOME, this));
+            mTutList.Add(new TutPowerUp(TutGroup.TUT_POWER_UP, this));
+            mTutList.Add(new TutFreeChest(TutGroup.TUT_FREE_CHEST, this));
 
         }
         public static void newInstance(GameManager pGameManager, TutorialScene pTutorialScene)

@@ -222,7 +222,7 @@ namespace IdleDefense{
 		public void addWaitingItem(ItemData newItem){
 			if (!mWaitingItems.Contains (newItem)) {
 				mWaitingItems.Add (newItem);
-				mRGame.getEventDispatcher ().raise (new ReachedTutorialMilestoneEvent(){tutorialId = 4, launchDelay = 1f});
+				mRGame.getEventDispatcher ().raise (new ReachedTutorialMilestoneEvent(){tutorialId = TutGroup.TUT_RECIEVE_SAME_SLOT_ITEM, launchDelay = 1f});
 			}
 		}
 
@@ -232,7 +232,7 @@ namespace IdleDefense{
 
 		public void addNewEquippedSlot(int slotId){
 			mNewEquippedSlot.Add (slotId);
-			mRGame.getEventDispatcher ().raise (new ReachedTutorialMilestoneEvent(){tutorialId = 3, launchDelay = 1f});
+			mRGame.getEventDispatcher ().raise (new ReachedTutorialMilestoneEvent(){tutorialId = TutGroup.TUT_RECIEVE_ITEM, launchDelay = 1f});
 		}
 
 		public List<int> getNewEquippedSlots(){
@@ -302,7 +302,7 @@ namespace IdleDefense{
 			base.unlock ();
 			setCollectable (true);
 			mRGame.getEventDispatcher ().raise (new UnlockNewCharactersEvent(){newCharacter = this});
-			mRGame.getEventDispatcher ().raise (new ReachedTutorialMilestoneEvent(){tutorialId = 2, launchDelay = 1f});
+			mRGame.getEventDispatcher ().raise (new ReachedTutorialMilestoneEvent(){tutorialId = TutGroup.TUT_EQUIP_HERO, launchDelay = 1f});
 		}
 
 		public float getAverageAttackSpeed(){
