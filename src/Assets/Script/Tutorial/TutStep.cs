@@ -30,7 +30,7 @@ namespace IdleDefense
             }
             else if (!mCompleted && mReady)
             {
-                if (mId == 0 || mId == 1)
+                if (mId == TutGroup.TUT_ACTIVE_SKILL || mId == TutGroup.TUT_UPGRADE_HERO)
                 {
                     return;
                 }
