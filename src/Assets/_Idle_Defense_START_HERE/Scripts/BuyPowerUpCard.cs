@@ -107,7 +107,7 @@ namespace IdleDefense
         {
             if (!mInitialzed)
                 return;
-            if (mPowerUpData.getType() == 3)
+            if (mPowerUpData.getType() == PowerUpGroup.BOOST_GOLD)
                 StartCoroutine(iEConvertGold());
         }
 
@@ -171,30 +171,30 @@ namespace IdleDefense
                     RFirebaseAnalytics.LogEvent("buy_power_up", new Firebase.Analytics.Parameter("power_up_name", mPowerUpData.getDefaultName()));
                     switch (mPowerUpData.getType())
                     {
-                        case 1:
+                        case PowerUpGroup.AUTO_SKILL:
                             mPowerUpData.use(0);
                             RFirebaseAnalytics.LogEvent("total_gem_spent_to_auto_skill", "total_gem", mPowerUpData.getGemPrice());
                             break;
-                        case 2:
+                        case PowerUpGroup.BOOST_DAMAGE:
                             mPowerUpData.use(0);
                             RFirebaseAnalytics.LogEvent("total_gem_spent_to_boost_dmg", "total_gem", mPowerUpData.getGemPrice());
                             break;
-                        case 3:
+                        case PowerUpGroup.BOOST_GOLD:
                             mPowerUpData.useOfflineGold(0, mGold);
                             RFirebaseAnalytics.LogEvent("total_gem_spent_to_gold", "total_gem", mPowerUpData.getGemPrice());
                             break;
-                        case 0:
+                        case PowerUpGroup.SPEED_UP:
                             mPowerUpData.use(0);
                             RFirebaseAnalytics.LogEvent("total_gem_spent_to_speed_up", "total_gem", mPowerUpData.getGemPrice());
                             break;
                     }
-                    playFX(mPowerUpData.getType() == 3);
+                    playFX(mPowerUpData.getType() == PowerUpGroup.BOOST_GOLD);
                 }
             }
             else
                 if (stock > 0)
                 {
-                if (mPowerUpData.getType() != 3)
+                if (mPowerUpData.getType() != PowerUpGroup.BOOST_GOLD)
                 {
                     mPowerUpData.use(1);
                     playFX(false);

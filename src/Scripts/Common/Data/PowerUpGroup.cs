@@ -72,11 +72,11 @@ namespace IdleDefense
 
         public TimerTask getTimerTaskByType(int pPowerUpType){
             switch(pPowerUpType) {
-                case 0:
+                case SPEED_UP:
                     return mGameSpeedTask;
-                case 1:
+                case AUTO_SKILL:
                     return mAutoSkillTask;
-                case 2:
+                case BOOST_DAMAGE:
                     return mBonusDamageTask;
             }
             return null;
@@ -90,11 +90,11 @@ namespace IdleDefense
 
         public void onPowerUpUse(int pType, int pSecondsDuration, Transform pSource) {
             TimerTask task = null;
-            if (pType == 0) {
+            if (pType == SPEED_UP) {
                 task = mGameSpeedTask;
-            } else if (pType == 1) {
+            } else if (pType == AUTO_SKILL) {
                 task = mAutoSkillTask;
-            } else if (pType == 2) {
+            } else if (pType == BOOST_DAMAGE) {
                 task = mBonusDamageTask;
             }
 
