@@ -21,7 +21,7 @@ namespace IdleDefense
 		{
 			var character = getCharacter();
 			var animCfg = character.getAnimationController().getAnimConfig();
-			if(animCfg.isConfig(8, pAnimationName, pEventName))
+			if(animCfg.isConfig(AnimCfg.ANIM_SKILL, pAnimationName, pEventName))
 			{
 				var caster = getCharacter();
 				var pos = caster.transform.position;

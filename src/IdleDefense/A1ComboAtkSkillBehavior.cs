@@ -22,7 +22,7 @@ namespace IdleDefense
 		{
 			var character = getCharacter();
 			var animCfg = character.getAnimationController().getAnimConfig();
-			if(pAnimationName == getSkillAnimation() && animCfg.isConfig(8, pEventName))
+			if(pAnimationName == getSkillAnimation() && animCfg.isConfig(AnimCfg.ANIM_SKILL, pEventName))
 			{
 				var weapon = getWeapon();
 				if(weapon != null)

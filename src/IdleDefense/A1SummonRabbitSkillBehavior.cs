@@ -35,7 +35,7 @@ namespace IdleDefense
 		{
 			var character = getCharacter();
 			var animCfg = character.getAnimationController().getAnimConfig();
-			if(animCfg.isConfig(8, pAnimationName, pEventName))
+			if(animCfg.isConfig(AnimCfg.ANIM_SKILL, pAnimationName, pEventName))
 			{
 				var fx = character.getGameManager().getPoolsManager().obtainHitFx(mSkillFx);
 				fx.show(character.transform.position + new Vector3( - 0.2f, 1.8f), character.getCurrentZOrder() + 1);

@@ -216,8 +216,8 @@ namespace IdleDefense {
 
         void onAnimationAttackEvent( string pAnimationName, string pEventName ) {
             AnimCfg animCfg = mCharacter.getAnimationController().getAnimConfig();
-            if ( animCfg.isConfig(6, pEventName) ) {
-                if ( animCfg.isConfig(0, pAnimationName) || animCfg.isConfig(1, pAnimationName) ) {
+            if ( animCfg.isConfig(AnimCfg.EVENT_ATTACK, pEventName) ) {
+                if ( animCfg.isConfig(AnimCfg.ANIM_ATTACK_MELEE, pAnimationName) || animCfg.isConfig(AnimCfg.ANIM_ATTACK_RANGE, pAnimationName) ) {
                     dealDamage();
                 }
             }
