@@ -43,27 +43,7 @@ namespace IdleDefense
 
         public void setType(ChestType type)
         {
-            if (chestAnimation != null && chestAnimation.Skeleton == null)
-            {
-                return;
-            }
-            this.type = type;
-
-            if (chestAnimation != null)
-            switch (type)
-            {
-                case ChestType.Wooden:
-                    chestAnimation.Skeleton.SetSkin(woodenSkin);
-                    break;
-                case ChestType.Silver:
-                    chestAnimation.Skeleton.SetSkin(silverSkin);
-                    break;
-                case ChestType.Golden:
-                    chestAnimation.Skeleton.SetSkin(goldenSkin);
-                    break;
-            }
-            if (chestAnimation2 != null)
-                setType((int)type);
+            setType((int)type);
         }
 
         public void openChest(Action onOpened)
