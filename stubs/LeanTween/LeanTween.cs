@@ -176,10 +176,7 @@ public class LeanTween : MonoBehaviour
         foreach (LTDescr lTween in sTweens.Where(t => t.id == uniqueId).ToArray()) stop(lTween);
     }
 
-    public static void cancel(GameObject gameObject)
-    {
-        foreach (LTDescr lTween in sTweens.Where(t => !t.valueTween && t.target == gameObject).ToArray()) stop(lTween);
-    }
+    public static void cancel(GameObject gameObject) => cancel(gameObject, false);
 
     public static void cancel(GameObject gameObject, bool callOnComplete)
     {
