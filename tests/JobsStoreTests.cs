@@ -163,5 +163,14 @@ namespace Tests
             Assert.Equal(1f, Time.timeScale);  // the game, paused for the video, goes on
             Assert.DoesNotContain("Exception", output);
         }
+
+        [Fact]
+        public void TheOfflineGoldIsStillCollectedWhenThePopupIsClosedAfterAVideoThatWasNotShown()
+        {
+            string output = StartTests.play(JobsProgressTests.Boot + "click mBtnX2ByAd\nwait 1\nkey Escape\nwait 6\nshow\n",  // no ad ready
+                JobsProgressTests.player("g0.2.1=0,25", "g0.2.5=0," + (DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 3600)));
+            long gold = long.Parse(Regex.Match(StartTests.after(output, "show"), @"battle: wave \d+, gold (\d+)").Groups[1].Value);
+            Assert.InRange(gold, 1500, 1600);
+        }
     }
 }

@@ -118,12 +118,12 @@ namespace IdleDefense
 
         private void btnX2ByAd_Pressed()
         {
-            mSelected = true;
             AdManager adManager = AdManager.getInstance();
             if (adManager.isAdReady())
             {
                 adManager.showVideoAd(delegate (string callback)
                 {
+                    mSelected = true;
                     mOfflineGold = mOfflineGold.Multiply(ralderix.NetBigInteger.Two);
                     mRGame.getEventDispatcher().raise<CollectOfflineGoldEvent>(new CollectOfflineGoldEvent
                     {
